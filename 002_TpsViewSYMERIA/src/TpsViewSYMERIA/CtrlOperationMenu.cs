@@ -10,12 +10,12 @@
  * the action and use the shared _mnuSelection and _iCurrentNextCycle fields.
  */
 using System;
+using String = System.String;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Globalization;
 using System.Text;
 using System.Windows.Forms;
-using DRAVEVIO.Robotics.Tps;
 using DRAVEVIO.Robotics.Tps.Taf;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using DRAVEVIO.Robotics.Controllers;
@@ -644,7 +644,7 @@ namespace TpsViewSYMERIA
             {
                 // Once RAPID is executing, the cycle-start box has nothing left to do, so it is
                 // closed and disposed.
-                if (_dravevioCtrl.CtrlRapidExecStatus == ExecutionStatus.Executing)
+                if (_dravevioCtrl.CtrlRapidExecStatus == ExecutionStatus.Running)
                 {
                     HideStartDialog();
                 }

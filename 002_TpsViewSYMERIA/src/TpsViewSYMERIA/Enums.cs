@@ -11,7 +11,11 @@ namespace TpsViewSYMERIA
         Undefined = -1,
         NoRobot = 0,
         Service = 1,
-        Production = 2
+        Production = 2,
+        /// <summary>
+        /// The cell has not been given a mode yet; switching from it goes to Service.
+        /// </summary>
+        Init = 3
     }
 
     internal enum CycleState
@@ -34,7 +38,8 @@ namespace TpsViewSYMERIA
         Continuous = 0,
         CycleCountStart = 1,
         CycleCountAction = 2,
-        Periodical = 3
+        Periodical = 3,
+        CycleStoppedIdle = 4
     }
 
     internal enum MenuDataType
@@ -66,7 +71,8 @@ namespace TpsViewSYMERIA
         Info = 1,
         Warning = 2,
         Error = 3,
-        Gui = 4
+        Gui = 4,
+        General = 5
     }
 
     internal enum StationStatusType
@@ -76,6 +82,15 @@ namespace TpsViewSYMERIA
         Busy = 2,
         Ready = 3,
         Enable = 4
+    }
+
+    /// <summary>
+    /// Column indexes of VariableListView, which creates its columns in the order description,
+    /// value, button.
+    /// </summary>
+    internal enum VariableListViewColumnOrder
+    {
+        VALUE = 1
     }
 
     internal enum TaskState

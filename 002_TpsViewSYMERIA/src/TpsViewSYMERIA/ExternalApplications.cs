@@ -12,7 +12,6 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Security.Cryptography;
 using System.IO;
-using Dcl.FileSystem;
 using DRAVEVIO.Robotics.Tps.Taf;
 using DRAVEVIO.Robotics;
 using DRAVEVIO.Robotics.Helper;

@@ -8,6 +8,7 @@
  * StringHelper.CreateException together with the offending value.
  */
 using System;
+using String = System.String;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using System.Globalization;
 using DRAVEVIO.Robotics.Helper;

@@ -9,6 +9,7 @@
  * cleared, and hidden message numbers are never announced.
  */
 using System;
+using String = System.String;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -16,7 +17,7 @@ using System.Threading;
 using DRAVEVIO.Robotics.Controllers.EventLogDomain;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Helper;
-using DRAVEVIO.Robotics.Helper.Declaration;
+using static DRAVEVIO.Robotics.Helper.Declaration;
 using DRAVEVIO.Robotics.Tps.Resources;
 using System.Collections.ObjectModel;
 using System.Globalization;

@@ -9,6 +9,7 @@
  * part, preview, next, group-signal, last and preselected indexes into NextCycleData.
  */
 using System;
+using String = System.String;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
@@ -23,7 +24,7 @@ using DRAVEVIO.Robotics.Tps.Taf;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using DRAVEVIO.Robotics.Tps.Resources;
 using DRAVEVIO.Robotics.Helper;
-using DRAVEVIO.Robotics.Helper.Declaration;
+using static DRAVEVIO.Robotics.Helper.Declaration;
 
 namespace TpsViewSYMERIA
 {
@@ -375,43 +376,43 @@ namespace TpsViewSYMERIA
         /// </summary>
         private CellModeType _opCurrentCellMode;
 
-        private RapidVariablePath _rvpCycleTime = null;
+        private RapidVariablePath _rvpCycleTime = default;
         /// <summary>
         /// Looked up by variable name across the task's modules instead of being built from a fixed
         /// name. UpdateCycleDataList returns without loading when its VariableName is empty.
         /// </summary>
-        private RapidVariablePath _rvpCycleDataList = null;
+        private RapidVariablePath _rvpCycleDataList = default;
         /// <summary>
         /// Resolved the same way as the cycle-data list. UpdateUserVariableInfoList returns with an
         /// empty list when its VariableName is empty.
         /// </summary>
-        private RapidVariablePath _rvpInfoVariableList = null;
+        private RapidVariablePath _rvpInfoVariableList = default;
         /// <summary>
         /// The readonly paths are built in the constructor from the task name and a VariablePath
         /// constant, so they exist even when the RAPID variable does not. Whether the variable
         /// exists only becomes apparent when it is read or written.
         /// </summary>
-        private readonly RapidVariablePath _rvpActiveStation = null;
-        private readonly RapidVariablePath _rvpCurrentPart = null;
-        private readonly RapidVariablePath _rvpManualSelectedPartData = null;
-        private readonly RapidVariablePath _rvpCycleTimeTrigger = null;      
-        private readonly RapidVariablePath _rvpCellOpMode = null;
-        private readonly RapidVariablePath _rvpNextCycleIndex = null;
-        private readonly RapidVariablePath _rvpPreSelectedCycleIndex = null;
-        private readonly RapidVariablePath _rvpPreviewNextCycleIndex = null;
-        private readonly RapidVariablePath _rvpCycleStatus = null;
-        private readonly RapidVariablePath _rvpEndOfCycle = null;
-        private readonly RapidVariablePath _rvpHomeRunActive = null;
-        private readonly RapidVariablePath _rvpGhostModeRequest = null;
-        private readonly RapidVariablePath _rvpGhostModeActive = null;
-        private readonly RapidVariablePath _rvpGripperServiceSequence = null;
-        private readonly RapidVariablePath _rvpCurrentCycleIndex = null;
-        private readonly RapidVariablePath _rvpServiceRoutineName = null;
-        private readonly RapidVariablePath _rvpSetupRoutineName = null;
-        private readonly RapidVariablePath _rvpTestMode = null;
-        private readonly RapidVariablePath _rvpLoggingMode = null;
-        private readonly RapidVariablePath _rvpLastCycleIndex = null;
-        private readonly RapidVariablePath _rvpCycleDataChanged = null;
+        private readonly RapidVariablePath _rvpActiveStation = default;
+        private readonly RapidVariablePath _rvpCurrentPart = default;
+        private readonly RapidVariablePath _rvpManualSelectedPartData = default;
+        private readonly RapidVariablePath _rvpCycleTimeTrigger = default;      
+        private readonly RapidVariablePath _rvpCellOpMode = default;
+        private readonly RapidVariablePath _rvpNextCycleIndex = default;
+        private readonly RapidVariablePath _rvpPreSelectedCycleIndex = default;
+        private readonly RapidVariablePath _rvpPreviewNextCycleIndex = default;
+        private readonly RapidVariablePath _rvpCycleStatus = default;
+        private readonly RapidVariablePath _rvpEndOfCycle = default;
+        private readonly RapidVariablePath _rvpHomeRunActive = default;
+        private readonly RapidVariablePath _rvpGhostModeRequest = default;
+        private readonly RapidVariablePath _rvpGhostModeActive = default;
+        private readonly RapidVariablePath _rvpGripperServiceSequence = default;
+        private readonly RapidVariablePath _rvpCurrentCycleIndex = default;
+        private readonly RapidVariablePath _rvpServiceRoutineName = default;
+        private readonly RapidVariablePath _rvpSetupRoutineName = default;
+        private readonly RapidVariablePath _rvpTestMode = default;
+        private readonly RapidVariablePath _rvpLoggingMode = default;
+        private readonly RapidVariablePath _rvpLastCycleIndex = default;
+        private readonly RapidVariablePath _rvpCycleDataChanged = default;
         private RapidKernel _rapKernel;
 
         /// <summary>
@@ -690,7 +691,7 @@ namespace TpsViewSYMERIA
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
         private void SetupRapidData()
         {
-            RapidVariablePath dname = null;
+            RapidVariablePath dname = default;
             RapidVariablePath guiIsRunningName;
             bool bNotEmpty;
             RapidVariablePath gripperUasOKPath;

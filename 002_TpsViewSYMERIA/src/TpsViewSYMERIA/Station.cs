@@ -9,14 +9,14 @@
  * Dispose detaches everything.
  */
 using System;
+using String = System.String;
 using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using DRAVEVIO.Robotics.Controllers;
-using DRAVEVIO.Robotics.Controllers.Discovery;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Helper;
-using DRAVEVIO.Robotics.Helper.Declaration;
+using static DRAVEVIO.Robotics.Helper.Declaration;
 using DRAVEVIO.Robotics.Tps.Resources;
 using DRAVEVIO.Robotics.Tps.Taf;
 using Rapid = DRAVEVIO.Robotics.Controllers.RapidDomain;

@@ -493,7 +493,7 @@ namespace TpsViewSYMERIA
         }
         // Shows the unfiltered list and recomputes the command flags, then Refresh greys items by
         // operating mode.
-        UpdateListView( String.Empty );
+        UpdateListView( string.Empty );
         this.Refresh();
       }
       catch ( Exception ex )
@@ -717,7 +717,7 @@ namespace TpsViewSYMERIA
     }
 
     [System.Diagnostics.CodeAnalysis.SuppressMessage( "Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes" )]
-    private void UpdateListView( String category )
+    private void UpdateListView( string category )
     {
       try
       {

@@ -11,6 +11,7 @@
  * toggles between two texts and icons.
  */
 using System;
+using String = System.String;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
@@ -88,13 +89,13 @@ namespace TpsViewSYMERIA
                     // Each entry above also keeps its normal icon index 2 in Tag, because
                     // UpdateControllerModuleIcons swaps ImageIndex to 4 for unselected entries and
                     // restores it from Tag.
-                    grpLoadedModules.Title = Helper.GRM.GetString("TXT_PRJ_SEL_SYSTEM_PARAMETER");
-                    grpProjectModules.Title = Helper.GRM.GetString("TXT_PRJ_SEL_PROJECT_PARAMETER");
+                    grpLoadedModules.Title = DRAVEVIO.Robotics.Helper.GRM.GetString("TXT_PRJ_SEL_SYSTEM_PARAMETER");
+                    grpProjectModules.Title = DRAVEVIO.Robotics.Helper.GRM.GetString("TXT_PRJ_SEL_PROJECT_PARAMETER");
                 }
                 else
                 {
-                    grpProjectModules.Title = Helper.GRM.GetString("TXT_PRJ_SEL_PROJECT_MODULES");
-                    grpLoadedModules.Title = Helper.GRM.GetString("TXT_PRJ_SEL_LOADED_MODULES");
+                    grpProjectModules.Title = DRAVEVIO.Robotics.Helper.GRM.GetString("TXT_PRJ_SEL_PROJECT_MODULES");
+                    grpLoadedModules.Title = DRAVEVIO.Robotics.Helper.GRM.GetString("TXT_PRJ_SEL_LOADED_MODULES");
                 }
                 _bShowSysParameter = sysParam;
             }
@@ -724,7 +725,7 @@ namespace TpsViewSYMERIA
         {
             try
             {
-                _btnInfo.Image = Helper.GRM.ResizeBitMap(_btnInfo.Size.Width, _btnInfo.Size.Height, Properties.Resources.menu_up);
+                _btnInfo.Image = DRAVEVIO.Robotics.Helper.GRM.ResizeBitMap(_btnInfo.Size.Width, _btnInfo.Size.Height, Properties.Resources.menu_up);
             }
             catch (Exception ex)
             {

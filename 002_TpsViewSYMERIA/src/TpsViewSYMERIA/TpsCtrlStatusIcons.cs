@@ -16,7 +16,6 @@ using System.Globalization;
 using System.Threading;
 using System.Windows.Forms;
 using DRAVEVIO.Robotics.Controllers;
-using DRAVEVIO.Robotics.Controllers.Discovery;
 using DRAVEVIO.Robotics.Helper;
 using DRAVEVIO.Robotics.Controllers.IOSystemDomain;
 using DRAVEVIO.Robotics.Tps.Taf;

@@ -367,7 +367,7 @@ namespace TpsViewSYMERIA
         int listItemTop;
         // With a header, rows start 27 pixels lower; with 40 pixel rows and 36 pixel buttons the
         // first button lands at 27 + 2 = 29.
-        if(HeaderStyle == HeaderStyle.None)
+        if(HeaderStyle == ColumnHeaderStyle.None)
         {
           listItemTop = (ItemHeigth - _iBtnHeight) / 2;
         }

@@ -21,21 +21,15 @@ namespace TpsViewSYMERIA
     using System.Resources;
 	using DRAVEVIO.Robotics;
 	using DRAVEVIO.Robotics.Controllers;
-	using DRAVEVIO.Robotics.Controllers.Configuration;
 	using DRAVEVIO.Robotics.Controllers.RapidDomain;
 	using DRAVEVIO.Robotics.Controllers.FileSystemDomain;
 	using DRAVEVIO.Robotics.Controllers.IOSystemDomain;
 	using DRAVEVIO.Robotics.Controllers.EventLogDomain;
-	using JobData;
 	using DRAVEVIO.Robotics.ScreenMaker.Windows.Forms;
-	using DRAVEVIO.Robotics.GTPU.Windows.Forms;
 	using DRAVEVIO.Robotics.Helper;
 	using DRAVEVIO.Robotics.Tps.Resources;
 	using DRAVEVIO.Robotics.Tps.Taf;
 	using DRAVEVIO.Robotics.Tps.Windows.Forms;
-	using DRAVEVIO.Robotics.TpsViewSYMERIA.Events;
-	using Dcl.FileSystem;
-	using TpsCtrlHotEdit;
 
 	internal class VariableListViewItem : DRAVEVIO.Robotics.Tps.Windows.Forms.ListViewItem, DRAVEVIO.Robotics.Tps.Taf.ITpsViewActivation
 	{
@@ -412,7 +406,7 @@ namespace TpsViewSYMERIA
 				switch (opMode)
 				{
 					case ControllerOperatingMode.Auto:
-					case ControllerOperatingMode.ManualReduced:
+					case ControllerOperatingMode.ManualReducedSpeed:
 					case ControllerOperatingMode.ManualFullSpeed:
 						break;
 					default:

@@ -13,7 +13,6 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Windows.Forms;
-using DRAVEVIO.Robotics.GTPU.Windows.Forms;
 
 using DRAVEVIO.Robotics.Helper;
 using DRAVEVIO.Robotics.Tps.Resources;

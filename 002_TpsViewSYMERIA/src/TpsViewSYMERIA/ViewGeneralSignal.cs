@@ -9,6 +9,7 @@
  * changes.
  */
 using System;
+using String = System.String;
 using System.Text;
 using System.Windows.Forms;
 using System.ComponentModel;

@@ -14,6 +14,7 @@
 namespace TpsViewSYMERIA
 {
     using System;
+    using String = System.String;
     using System.Globalization;
     using System.Text;
     using DRAVEVIO.Robotics.Controllers;
@@ -2380,13 +2381,13 @@ namespace TpsViewSYMERIA
             // 
             this.grpPartCheck.Controls.Add(this.lsvPartSensors);
             this.grpPartCheck.Controls.Add(this.lsvGripPart);
-            this.grpPartCheck.HorizontalAlign = DRAVEVIO.Robotics.Tps.Windows.Forms.HorAlign.left;
+            this.grpPartCheck.HorizontalAlign = DRAVEVIO.Robotics.Tps.Windows.Forms.HorAlign.Left;
             this.grpPartCheck.LineStyle = DRAVEVIO.Robotics.Tps.Windows.Forms.LineStyle.Thin;
             this.grpPartCheck.Location = new System.Drawing.Point(320, 3);
             this.grpPartCheck.Name = "grpPartCheck";
             this.grpPartCheck.Size = new System.Drawing.Size(317, 271);
             this.grpPartCheck.Title = "Part control";
-            this.grpPartCheck.VerticalAlign = DRAVEVIO.Robotics.Tps.Windows.Forms.VerAlign.top;
+            this.grpPartCheck.VerticalAlign = DRAVEVIO.Robotics.Tps.Windows.Forms.VerAlign.Top;
             // 
             // lsvPartSensors
             // 
@@ -2429,13 +2430,13 @@ namespace TpsViewSYMERIA
             this.grpActuator.Controls.Add(this.lblVariableName);
             this.grpActuator.Controls.Add(this.panSignalHeader);
             this.grpActuator.Controls.Add(this.lsvGripData);
-            this.grpActuator.HorizontalAlign = DRAVEVIO.Robotics.Tps.Windows.Forms.HorAlign.left;
+            this.grpActuator.HorizontalAlign = DRAVEVIO.Robotics.Tps.Windows.Forms.HorAlign.Left;
             this.grpActuator.LineStyle = DRAVEVIO.Robotics.Tps.Windows.Forms.LineStyle.Thin;
             this.grpActuator.Location = new System.Drawing.Point(3, 3);
             this.grpActuator.Name = "grpActuator";
             this.grpActuator.Size = new System.Drawing.Size(311, 271);
             this.grpActuator.Title = "Actuators";
-            this.grpActuator.VerticalAlign = DRAVEVIO.Robotics.Tps.Windows.Forms.VerAlign.top;
+            this.grpActuator.VerticalAlign = DRAVEVIO.Robotics.Tps.Windows.Forms.VerAlign.Top;
             // 
             // panGripDataSensors
             // 

@@ -24,7 +24,6 @@ using DRAVEVIO.Robotics.Helper;
 using DRAVEVIO.Robotics.Tps.Resources;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using DRAVEVIO.Robotics.Tps.Controls;
-using DRAVEVIO.Robotics.GTPU.Windows.Forms;
 
 using DRAVEVIO.Robotics.Tps.Taf;
 using DRAVEVIO.Robotics.Taf.Base;
@@ -447,7 +446,7 @@ namespace TpsViewSYMERIA
 
 					// The data filter doesn't work properly with regexp in module names.
 					// Therefore, we need to refine the search further down in this method. 
-					Collection<RapidVariablePath> paths = _dravevioCtrl.GetAllRapidData(string.IsNullOrEmpty(moduleFilter) ? RapidDataFilter.Task : RapidDataFilter.Module, _rapTask.TaskName, string.Empty, routineFilter, SymbolTypes.PersistantVariable);
+					Collection<RapidVariablePath> paths = _dravevioCtrl.GetAllRapidData(string.IsNullOrEmpty(moduleFilter) ? RapidDataFilter.Task : RapidDataFilter.Module, _rapTask.TaskName, string.Empty, routineFilter, SymbolTypes.PersistentVariable);
 
 					if (paths.Count == 0)
 					{

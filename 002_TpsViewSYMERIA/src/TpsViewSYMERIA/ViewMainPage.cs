@@ -23,7 +23,6 @@ using DRAVEVIO.Robotics.Tps.Taf;
 using DRAVEVIO.Robotics.Tps.Resources;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using DRAVEVIO.Robotics.ScreenMaker.Windows.Forms;
-using DRAVEVIO.Robotics.GTPU.Windows.Forms;
 using DRAVEVIO.Robotics.Helper;
 
 using Button = DRAVEVIO.Robotics.Tps.Windows.Forms.Button;

@@ -20,7 +20,6 @@ using DRAVEVIO.Robotics.Helper;
 using DRAVEVIO.Robotics.Tps.Taf;
 using DRAVEVIO.Robotics.Tps.Resources;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
-using DRAVEVIO.Robotics.Tps.Windows.Forms.ListViewControls;
 using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Controllers.IOSystemDomain;
 using ListViewItem = DRAVEVIO.Robotics.Tps.Windows.Forms.ListViewItem;
@@ -442,7 +441,7 @@ namespace TpsViewSYMERIA
                 int index = -1;
                 foreach (ListViewItem item in lsvPartData.Items)
                 {
-                    PartData part = item.Tag as PartData;
+                    PartData part = (PartData)item.Tag;
                     if (newProgCode < part.ProgCode)
                     {
                         index = item.Index;
@@ -584,7 +583,7 @@ namespace TpsViewSYMERIA
 
                 foreach (ListViewItem listItem in lsvPartData.Items)
                 {
-                    PartData part = listItem.Tag as PartData;
+                    PartData part = (PartData)listItem.Tag;
                     if (!(part.IsValid))
                     {
                         listItem.ImageIndex = 3;
@@ -660,7 +659,7 @@ namespace TpsViewSYMERIA
 
                     if (listItem.Tag != null)
                     {
-                        PartData part = listItem.Tag as PartData;
+                        PartData part = (PartData)listItem.Tag;
                         if (!(part.IsValid))
                         {
                             listItem.ImageIndex = 3;
@@ -1206,7 +1205,7 @@ namespace TpsViewSYMERIA
                         }
                         if (listItem.Tag != null)
                         {
-                            part = listItem.Tag as PartData;
+                            part = (PartData)listItem.Tag;
 
                             #region If the signal is equal to the part value in the Part selection pick list, check if the other codes match the values
 
@@ -2017,7 +2016,7 @@ namespace TpsViewSYMERIA
 
                 PartSelectAllowed = true;
 
-                PartData part = lsvPartData.SelectedItem.Tag as PartData;
+                PartData part = (PartData)lsvPartData.SelectedItem.Tag;
                 // Fields and check-code rows are cleared first, so nothing from the previously
                 // shown part remains.
                 ClearPropertyFields();
@@ -2176,7 +2175,7 @@ namespace TpsViewSYMERIA
                 }
                 else if (lsvPartData.SelectedItem != null)
                 {
-                    part = lsvPartData.SelectedItem.Tag as PartData;
+                    part = (PartData)lsvPartData.SelectedItem.Tag;
                     if (!(part.Equals(PartData.Empty)))
                     {
                         if (part.IsValid)
@@ -2321,7 +2320,7 @@ namespace TpsViewSYMERIA
                         // Activate part
                         if (lsvPartData.SelectedItem != null)
                         {
-                            SetManualPartData(lsvPartData.SelectedItem.Tag as PartData);
+                            SetManualPartData((PartData)lsvPartData.SelectedItem.Tag);
                         }
                     }
                     else

@@ -19,7 +19,7 @@ using System.Windows.Forms;
 using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Helper;
-using DRAVEVIO.Robotics.Helper.Declaration;
+using static DRAVEVIO.Robotics.Helper.Declaration;
 using DRAVEVIO.Robotics.ScreenMaker.Windows.Forms;
 using DRAVEVIO.Robotics.Taf.Base;
 using DRAVEVIO.Robotics.Tps.Resources;
@@ -63,7 +63,7 @@ namespace TpsViewSYMERIA
     /// <summary>
     /// Error indicator whose visibility follows ErrLog.NewErrors through ErrLog_ErrorLogChanged.
     /// </summary>
-    PictureBox picInternalError;
+    System.Windows.Forms.PictureBox picInternalError;
     IContainer components;
     DravevioController _dravevioCtrl;
     RapidKernel _rapKernel;
@@ -1098,7 +1098,7 @@ namespace TpsViewSYMERIA
       this.mnuService = new DRAVEVIO.Robotics.Tps.Windows.Forms.MenuItem();
       this.mnuPPtoMain = new DRAVEVIO.Robotics.Tps.Windows.Forms.MenuItem();
       this.mnuMotorsOn = new DRAVEVIO.Robotics.Tps.Windows.Forms.MenuItem();
-      this.picInternalError = new PictureBox();
+      this.picInternalError = new System.Windows.Forms.PictureBox();
       this.mnuController = new DRAVEVIO.Robotics.Tps.Windows.Forms.MenuItem();
       this.mnuAllPPToMain = new DRAVEVIO.Robotics.Tps.Windows.Forms.MenuItem();
       this.mnuFunctions = new DRAVEVIO.Robotics.Tps.Windows.Forms.MenuItem();

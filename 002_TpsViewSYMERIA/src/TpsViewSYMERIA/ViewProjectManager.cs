@@ -12,6 +12,7 @@ namespace TpsViewSYMERIA
 {
 #region Using directives
 using System;
+using String = System.String;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
@@ -21,7 +22,6 @@ using DRAVEVIO.Robotics;
 using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Controllers.FileSystemDomain;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
-using DRAVEVIO.Robotics.Dcl;
 using DRAVEVIO.Robotics.Helper;
 using DRAVEVIO.Robotics.Tps.Resources;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
@@ -1328,7 +1328,7 @@ class ViewProjectManager : TpsForm
                     var aModule = task.RobotTask.GetModules();
                     for (int i = 0; i < aModule.Length; i++)
                     {
-                        if (aModule[i].ModuleType != ModuleType.System)
+                        if (aModule[i].ModuleType != ModuleType.SysModule)
                         {
                             _bUnknownProjectLoaded = true;
                         }
@@ -1794,7 +1794,7 @@ class ViewProjectManager : TpsForm
                             rapidModules[i].Dispose();
                             rapidModules[i] = null;
                         }
-                        else if (rapidModules[i].ModuleType == ModuleType.System)
+                        else if (rapidModules[i].ModuleType == ModuleType.SysModule)
                         {
                             rapidModules[i].Dispose();
                             rapidModules[i] = null;

@@ -12,7 +12,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using DRAVEVIO.Robotics.Helper.Declaration;
+using static DRAVEVIO.Robotics.Helper.Declaration;
 using DRAVEVIO.Robotics.Tps.Taf;
 using Rapid = DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
@@ -1159,7 +1159,7 @@ namespace TpsViewSYMERIA
         {
           _rapTask.ResetCycleCounter = true;
           btnResetCycle.Enabled = false;
-          if (_rapTask.TaskExecutionState != Rapid.ExecutionState.running)
+          if (_rapTask.TaskExecutionState != Rapid.ExecutionState.Running)
           {
             GTPUMessageBox.Show(
               this,
@@ -1196,7 +1196,7 @@ namespace TpsViewSYMERIA
         {
           _rapTask.ResetCycleCounter = true;
           btnResetCycle.Enabled = false;
-          if (_rapTask.TaskExecutionState != Rapid.ExecutionState.running)
+          if (_rapTask.TaskExecutionState != Rapid.ExecutionState.Running)
           {
             GTPUMessageBox.Show(
               this,
@@ -1217,7 +1217,7 @@ namespace TpsViewSYMERIA
             taskLoop.ResetCycleCounter = true;
           }
 
-          if (_dravevioCtrl.CtrlRapidExecStatus == Rapid.ExecutionStatus.running)
+          if (_dravevioCtrl.CtrlRapidExecStatus == Rapid.ExecutionStatus.Running)
           {
             // The state string AllRobots marks this dialog as covering all tasks, so the closed
             // callback calls AllPPtoMain instead of the single-task PPtoMain.

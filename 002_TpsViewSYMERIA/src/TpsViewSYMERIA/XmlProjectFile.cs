@@ -223,7 +223,7 @@ namespace TpsViewSYMERIA
                     {
                         if (module != null)
                         {
-                            if (module.ModuleType == ModuleType.Program)
+                            if (module.ModuleType == ModuleType.ProgramModule)
                             {
                                 _liRapidModules[i].ModuleNames.Add(string.Format(CultureInfo.InvariantCulture, "{0}.mod", module.Name));
                             }

@@ -20,7 +20,6 @@ using DRAVEVIO.Robotics.Controllers.EventLogDomain;
 
 using DRAVEVIO.Robotics.Tps.Resources;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
-using Instance.Config;
 
 using Timer = System.Threading.Timer;
 using String = System.String;
@@ -520,6 +519,19 @@ namespace DRAVEVIO.Robotics.Helper
                 // listed in this switch keeps the local-only baseline.
                 case RapidDataFilter.GlobalAndLocalInTask:
                     props.GlobalRapidSymbol = true;
+                    break;
+
+                // Task: the whole task, global and local symbols of every module, matched by
+                // pattern.
+                case RapidDataFilter.Task:
+                    props.GlobalRapidSymbol = true;
+                    break;
+
+                // Module: data declared at module level only, global and local, matched by
+                // pattern; the search does not descend into routines.
+                case RapidDataFilter.Module:
+                    props.GlobalRapidSymbol = true;
+                    props.Recursive = false;
                     break;
             }
 

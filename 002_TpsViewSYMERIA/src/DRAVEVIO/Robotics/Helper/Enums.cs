@@ -23,7 +23,15 @@ namespace DRAVEVIO.Robotics.Helper
         GlobalInTask = 2,
         LocalInTask = 3,
         LocalInRoutines = 4,
-        GlobalAndLocalInTask = 5
+        GlobalAndLocalInTask = 5,
+        /// <summary>
+        /// Data of the whole task, searched through every module of the task.
+        /// </summary>
+        Task = 6,
+        /// <summary>
+        /// Module-level data only: symbols declared in a module, not inside routines.
+        /// </summary>
+        Module = 7
     }
 
     internal enum ConfigDomainType
@@ -43,6 +51,20 @@ namespace DRAVEVIO.Robotics.Helper
         General = 2,
         Startup = 3,
         Parameter = 4,
-        Info = 5
+        Info = 5,
+        Error = 6,
+        Warning = 7,
+        UserDefined = 8,
+        Ignore = 9,
+        Critical = 10,
+        ExecutionOfRapidCode = 11,
+        Text = 12,
+        Error2 = 13,
+        Internal = 14,
+        Operation = 15,
+        Service = 16,
+        GUI = 17,
+        External = 18,
+        ProzessData = 19
     }
 }

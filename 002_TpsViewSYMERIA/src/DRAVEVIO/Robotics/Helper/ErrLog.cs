@@ -17,7 +17,6 @@ using System.Windows.Forms;
 using System.Globalization;
 using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Controllers.FileSystemDomain;
-using DRAVEVIO.Robotics.ScreenMaker.Data;
 using DRAVEVIO.Robotics.Tps.Resources;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using Trace = DRAVEVIO.Robotics.Diagnostics.Trace;
