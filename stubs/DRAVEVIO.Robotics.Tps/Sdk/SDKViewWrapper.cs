@@ -2,7 +2,7 @@
  * Stand-in for the pendant framework's SDK view wrapper (DRAVEVIO.Robotics.Tps.SDK.Base): it loads
  * the named assembly from the program's folder, creates the named (possibly internal) view class,
  * shows that view inside itself and passes Install, Uninstall, Activate and Deactivate on to the
- * view's ITpsViewSetup and ITpsViewActivation.
+ * view's ITpsViewSetup and ITpsViewActivation, and InitNewContext to the view's method of that name.
  */
 using System;
 using System.IO;
@@ -74,9 +74,14 @@ namespace DRAVEVIO.Robotics.Tps.SDK.Base
             }
         }
 
-        /// <summary>A new context for the view; the hosted views take none.</summary>
+        /// <summary>Passes a new context to the view's InitNewContext(object), when it has one.</summary>
         public void InitNewContext(object context)
         {
+            MethodInfo method = _view.GetType().GetMethod("InitNewContext", new[] { typeof(object) });
+            if (method != null)
+            {
+                method.Invoke(_view, new[] { context });
+            }
         }
 
         /// <summary>Keeps the view over the whole wrapper.</summary>
@@ -86,18 +91,12 @@ namespace DRAVEVIO.Robotics.Tps.SDK.Base
             Place();
         }
 
-        /// <summary>Disposes the view with the wrapper.</summary>
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && !_view.IsDisposed)
-            {
-                _view.Dispose();
-            }
-            base.Dispose(disposing);
-        }
-
         private void Place()
         {
+            if (_view == null)
+            {
+                return;
+            }
             TpsForm form = _view as TpsForm;
             if (form != null)
             {

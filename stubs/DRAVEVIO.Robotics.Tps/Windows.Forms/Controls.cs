@@ -474,7 +474,7 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
         }
 
         /// <summary>Whether the lamp is lit (true), dark (false) or neither (null).</summary>
-        internal bool? State
+        private bool? State
         {
             get
             {
@@ -607,8 +607,9 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
         {
             base.OnPaint(e);
             Size text = WF.TextRenderer.MeasureText(_title, TpsFont.Font10b);
-            int titleY = VerticalAlign == VerAlign.Bottom ? Height - text.Height : 0;
-            int lineY = VerticalAlign == VerAlign.Bottom ? titleY - 1 : text.Height / 2;
+            bool bottom = VerticalAlign == VerAlign.Bottom;
+            int titleY = bottom ? Height - text.Height : 0;
+            int lineY = titleY + text.Height / 2;
             using (Pen pen = new Pen(Color.FromArgb(120, 130, 150)))
             {
                 if (_lineStyle == LineStyle.TopLines)
@@ -617,7 +618,9 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
                 }
                 else
                 {
-                    e.Graphics.DrawRectangle(pen, 0, lineY, Width - 1, Height - 1 - lineY);
+                    int top = bottom ? 0 : lineY;
+                    int end = bottom ? lineY : Height - 1;
+                    e.Graphics.DrawRectangle(pen, 0, top, Width - 1, end - top);
                 }
             }
             if (_title.Length > 0)
@@ -740,10 +743,13 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
     }
 
     /// <summary>
-    /// A tab control with the pendant's add and remove calls.
+    /// A tab control with the pendant's add and remove calls. It raises no SelectedIndexChanged
+    /// while it is being disposed (Mono would, for every page it removes).
     /// </summary>
     public class TabControl : WF.TabControl
     {
+        private bool _disposing;
+
         /// <summary>Border of the control; kept for the designer code.</summary>
         public WF.BorderStyle BorderStyle { get; set; }
 
@@ -757,6 +763,22 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
         public void RemoveTabPage(int index)
         {
             TabPages.RemoveAt(index);
+        }
+
+        /// <summary>Raises SelectedIndexChanged, except while disposing.</summary>
+        protected override void OnSelectedIndexChanged(EventArgs e)
+        {
+            if (!_disposing)
+            {
+                base.OnSelectedIndexChanged(e);
+            }
+        }
+
+        /// <summary>Disposes the control and its pages without selection events.</summary>
+        protected override void Dispose(bool disposing)
+        {
+            _disposing = true;
+            base.Dispose(disposing);
         }
     }
 

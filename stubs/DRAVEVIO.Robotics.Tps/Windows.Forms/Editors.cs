@@ -16,7 +16,7 @@ using WF = System.Windows.Forms;
 namespace DRAVEVIO.Robotics.Tps.Windows.Forms
 {
     /// <summary>
-    /// A text box; without a caret it only shows its text.
+    /// A text box; without a caret it only shows its text and is skipped by the Tab key.
     /// </summary>
     public class TextBox : WF.TextBox
     {
@@ -26,7 +26,12 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
         public bool CaretVisible
         {
             get { return _caretVisible; }
-            set { _caretVisible = value; SetReadOnly(!value); }
+            set
+            {
+                _caretVisible = value;
+                TabStop = value;
+                SetReadOnly(!value);
+            }
         }
 
         /// <summary>Whether selected text is shown as selected.</summary>
@@ -54,12 +59,6 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
     {
         private bool _editing;
         private string _before;
-
-        /// <summary>Whether an edit is in progress.</summary>
-        internal bool Editing
-        {
-            get { return _editing; }
-        }
 
         /// <summary>
         /// Starts an edit: the box takes typing, gets the focus and selects its text.

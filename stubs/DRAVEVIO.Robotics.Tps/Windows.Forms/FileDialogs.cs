@@ -3,8 +3,8 @@
  * The dialog lists the folders (and, for the open-file dialog, the files matching the filter) of
  * its current folder; a tap on a folder opens it, a tap on a file chooses it, "Up" goes to the
  * parent. OK closes with DialogResult.OK and the chosen FileName or SelectedPath, Cancel with
- * DialogResult.Cancel; both raise Closed. Paths are written with forward slashes; a "ctrl:"
- * prefix is ignored for the lookup.
+ * DialogResult.Cancel; both raise Closed. Hidden entries (names starting with a dot) are not
+ * listed. Paths are written with forward slashes; a "ctrl:" prefix is ignored for the lookup.
  */
 using System;
 using System.Collections.Generic;
@@ -47,8 +47,8 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
             _mnuOK.Click += delegate { Finish(WF.DialogResult.OK); };
             _mnuCancel.Click += delegate { Finish(WF.DialogResult.Cancel); };
             MainMenu.MenuItems.Add(_mnuUp);
-            MainMenu.MenuItems.Add(_mnuCancel);
             MainMenu.MenuItems.Add(_mnuOK);
+            MainMenu.MenuItems.Add(_mnuCancel);
         }
 
         /// <summary>The dialog's title.</summary>
@@ -95,14 +95,22 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
             folders.Sort(StringComparer.OrdinalIgnoreCase);
             foreach (string dir in folders)
             {
-                _lsvEntries.Items.Add(new Entry(Path.GetFileName(dir) + "/", true));
+                Add(Path.GetFileName(dir) + "/", true);
             }
             foreach (string file in ListFiles(local))
             {
-                _lsvEntries.Items.Add(new Entry(Path.GetFileName(file), false));
+                Add(Path.GetFileName(file), false);
             }
             _lsvEntries.TopItemIndex = 0;
             Browsed();
+        }
+
+        private void Add(string name, bool isFolder)
+        {
+            if (!name.StartsWith(".", StringComparison.Ordinal))
+            {
+                _lsvEntries.Items.Add(new Entry(name, isFolder));
+            }
         }
 
         /// <summary>
@@ -131,7 +139,7 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
         }
 
         /// <summary>Joins the current folder and a name.</summary>
-        internal string Combine(string name)
+        private string Combine(string name)
         {
             return _folder.EndsWith("/", StringComparison.Ordinal) ? _folder + name : _folder + "/" + name;
         }

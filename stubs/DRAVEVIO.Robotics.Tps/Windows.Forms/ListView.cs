@@ -353,7 +353,7 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
                 return;
             }
             int index = _topItemIndex + (e.Y - HeaderHeightNow) / _itemHeight;
-            if (index < _items.Count && _items[index].Enabled)
+            if (index < _items.Count && _items[index] != null && _items[index].Enabled)
             {
                 SelectedIndex = index;
                 OnItemActivate(EventArgs.Empty);
@@ -389,7 +389,10 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
                 int rows = VisibleRows + 1;
                 for (int i = _topItemIndex; i < _items.Count && i < _topItemIndex + rows; i++)
                 {
-                    DrawRow(g, _items[i], GetItemBounds(_items[i]), rowFont, images, i == _selectedIndex && _showSelection);
+                    if (_items[i] != null)
+                    {
+                        DrawRow(g, _items[i], GetItemBounds(_items[i]), rowFont, images, i == _selectedIndex && _showSelection);
+                    }
                 }
                 if (ScrollWidth > 0)
                 {
@@ -402,10 +405,6 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
                 {
                     rowFont.Dispose();
                 }
-            }
-            if (BorderStyle != WF.BorderStyle.None)
-            {
-                WF.ControlPaint.DrawBorder(g, ClientRectangle, Color.Gray, WF.ButtonBorderStyle.Solid);
             }
         }
 
@@ -512,21 +511,20 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
         {
             if (_owner.Sorting == SortOrder.Ascending && index == Count)
             {
-                while (index > 0 && string.Compare(this[index - 1].Text, item.Text, StringComparison.CurrentCulture) > 0)
+                while (index > 0 && string.Compare(TextOf(this[index - 1]), TextOf(item), StringComparison.CurrentCulture) > 0)
                 {
                     index--;
                 }
             }
             base.InsertItem(index, item);
-            item.ListView = _owner;
+            SetList(item, _owner);
             _owner.ItemsChanged(index, 1);
         }
 
         /// <summary>Removes the row.</summary>
         protected override void RemoveItem(int index)
         {
-            ListViewItem item = this[index];
-            item.ListView = null;
+            SetList(this[index], null);
             base.RemoveItem(index);
             _owner.ItemsChanged(index, -1);
         }
@@ -534,9 +532,9 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
         /// <summary>Replaces the row.</summary>
         protected override void SetItem(int index, ListViewItem item)
         {
-            this[index].ListView = null;
+            SetList(this[index], null);
             base.SetItem(index, item);
-            item.ListView = _owner;
+            SetList(item, _owner);
             _owner.ItemsChanged(index, 0);
         }
 
@@ -545,7 +543,7 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
         {
             foreach (ListViewItem item in this)
             {
-                item.ListView = null;
+                SetList(item, null);
             }
             base.ClearItems();
             _owner.ItemsChanged(-1, 0);
@@ -558,11 +556,25 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
             List<ListViewItem> sorted = new List<ListViewItem>(list);
             sorted.Sort((a, b) =>
             {
-                int c = string.Compare(a.Text, b.Text, StringComparison.CurrentCulture);
+                int c = string.Compare(TextOf(a), TextOf(b), StringComparison.CurrentCulture);
                 return c != 0 ? c : list.IndexOf(a).CompareTo(list.IndexOf(b));
             });
             list.Clear();
             list.AddRange(sorted);
+        }
+
+        /// <summary>The row's text; empty for an empty slot (callers may store null).</summary>
+        private static string TextOf(ListViewItem item)
+        {
+            return item == null ? string.Empty : item.Text;
+        }
+
+        private static void SetList(ListViewItem item, ListView list)
+        {
+            if (item != null)
+            {
+                item.ListView = list;
+            }
         }
     }
 

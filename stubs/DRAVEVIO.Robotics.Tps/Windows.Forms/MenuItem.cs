@@ -2,7 +2,8 @@
  * Stand-in for the pendant framework's menu: MenuItem (not a control; a Click event and its own
  * sub-items) and the command bar that shows a TpsForm's MainMenu items as buttons along the bottom
  * of the form. A button click raises the item's Click, or opens the item's sub-items as a pop-up;
- * the buttons follow the items' Text, Image, Enabled, Width and DockToRight.
+ * the buttons follow the items' Text, Image, Enabled and Width; items that dock to the right sit,
+ * in their order, at the right end.
  */
 using System;
 using System.Collections.Generic;
@@ -242,6 +243,13 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
             int right = Width;
             foreach (MenuItem item in _menu.MenuItems)
             {
+                if (item.DockToRight)
+                {
+                    right -= Math.Max(item.Width, 40);
+                }
+            }
+            foreach (MenuItem item in _menu.MenuItems)
+            {
                 WF.Button button;
                 if (!_buttons.TryGetValue(item, out button))
                 {
@@ -259,8 +267,8 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
                 int width = Math.Max(item.Width, 40);
                 if (item.DockToRight)
                 {
-                    right -= width;
                     button.Bounds = new Rectangle(right, 1, width - 1, Height - 2);
+                    right += width;
                 }
                 else
                 {

@@ -17,7 +17,7 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
     public class TpsForm : UserControl
     {
         /// <summary>Height of the title strip shown above a full view.</summary>
-        internal const int TitleHeight = 30;
+        private const int TitleHeight = 30;
         /// <summary>Height of the title bar a dialog-like form draws at its top.</summary>
         private const int FormTitleHeight = 32;
 
@@ -121,7 +121,6 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
             }
             LayInto(area);
             Visible = true;
-            Focus();
         }
 
         /// <summary>

@@ -358,9 +358,9 @@ namespace DRAVEVIO.Robotics.Helper
                                     "      <Message2>{0}</Message2>", sbExceptions));
 
                                 // StackTrace is null for an exception that was never thrown, so it
-                                // becomes empty; every '&' is written as '_'.
+                                // becomes empty; every '&' is written as '_', '<' and '>' as '(' and ')'.
                                 sw.WriteLine(string.Format(CultureInfo.InvariantCulture,
-                                    "      <StackTrace>{0}</StackTrace>", (ex.StackTrace ?? string.Empty).Replace('&', '_')));
+                                    "      <StackTrace>{0}</StackTrace>", (ex.StackTrace ?? string.Empty).Replace('&', '_').Replace('<', '(').Replace('>', ')')));
                             }
 
                             sw.WriteLine("    </Message>");
