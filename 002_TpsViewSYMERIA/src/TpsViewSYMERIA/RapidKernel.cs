@@ -1205,9 +1205,9 @@ namespace TpsViewSYMERIA
                 }
                 else
                 {
-                    // Images are looked up under "<ProjectFolderPath>/<Title>/Images". An untitled
+                    // Images are looked up under "<ProjectFolderPath>/<Title>/IMAGES". An untitled
                     // project clears the image path.
-                    GRM.ImageLibPath = string.Format(CultureInfo.InvariantCulture, "{0}/{1}/Images", ProjectFolderPath, CurrentProject.Title);
+                    GRM.ImageLibPath = string.Format(CultureInfo.InvariantCulture, "{0}/{1}/IMAGES", ProjectFolderPath, CurrentProject.Title);
                 }
             }
             catch(Exception exc)

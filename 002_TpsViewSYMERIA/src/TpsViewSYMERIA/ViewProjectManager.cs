@@ -1716,7 +1716,7 @@ class ViewProjectManager : TpsForm
             foreach (RapidTask task in _rapKernel.RapidTasks)
             {
                 _dravevioCtrl.ProgramStop();
-                string fileName = String.Format(CultureInfo.InvariantCulture, "{0}/Rapid/{1}/{2}.pgf", destPath, task.TaskName, task.TaskName);
+                string fileName = String.Format(CultureInfo.InvariantCulture, "{0}/RAPID/{1}/{2}.pgf", destPath, task.TaskName, task.TaskName);
                 try
                 {  
                     if (CreateProgramFile(project, task.TaskName, fileName))

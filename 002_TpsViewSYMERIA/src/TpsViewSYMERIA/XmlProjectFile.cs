@@ -532,7 +532,7 @@ namespace TpsViewSYMERIA
         /// <summary>
         /// Finds the first task whose name matches exactly. It then compares moduleName, ignoring
         /// case, against each stored name with its extension removed. For example, "mainmodule"
-        /// matches "MainModule.mod" in task T_ROB1 and gives "Rapid/T_ROB1/MainModule.mod".
+        /// matches "MainModule.mod" in task T_ROB1 and gives "RAPID/T_ROB1/MainModule.mod".
         /// </summary>
         public string GetProjectModulePath(string taskName, string moduleName)
         {
@@ -548,7 +548,7 @@ namespace TpsViewSYMERIA
                             {
                                 if(moduleName.Equals(Path.GetFileNameWithoutExtension(_liRapidModules[i].ModuleNames[j]), StringComparison.OrdinalIgnoreCase))
                                 {
-                                    return string.Format(CultureInfo.InvariantCulture, "Rapid/{0}/{1}", taskName, _liRapidModules[i].ModuleNames[j]);
+                                    return string.Format(CultureInfo.InvariantCulture, "RAPID/{0}/{1}", taskName, _liRapidModules[i].ModuleNames[j]);
                                 }
                             }
                             // Returns as soon as the first matching task has no matching module,

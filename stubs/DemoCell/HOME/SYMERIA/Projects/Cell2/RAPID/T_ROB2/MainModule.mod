@@ -1,0 +1,7 @@
+! Demo cell of the simulated controller: program module MainModule of task T_ROB2 in project
+! Cell2 (not loaded): the unloader only waits.
+MODULE MainModule
+    PROC main()
+        WaitTime 1;
+    ENDPROC
+ENDMODULE

@@ -1,0 +1,187 @@
+/*
+ * Test fixture: every test runs the plug-in over a fresh copy of the demo cell, on one user
+ * interface thread as the pendant does. The copy is made in a scratch folder and the simulated
+ * controller is pointed at it; afterwards the plug-in's shared controller connection and kernel
+ * are released, so that the next test starts over. Dialogs are answered through the pendant
+ * stand-in's list of open message boxes.
+ */
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+
+using DRAVEVIO.Robotics.Controllers;
+using DRAVEVIO.Robotics.Helper;
+using DRAVEVIO.Robotics.Tps.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TpsViewSYMERIA.Tests
+{
+    internal sealed class Cell : IDisposable
+    {
+        private static readonly string DemoCell = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DemoCell");
+        private static Thread _uiThread;
+        private static Form _uiForm;
+
+        private Form _window;
+
+        private Cell()
+        {
+            Folder = Path.Combine(Path.GetTempPath(), "SymeriaTest-" + Guid.NewGuid().ToString("N"));
+            foreach (string file in Directory.GetFiles(DemoCell, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(Folder, file.Substring(DemoCell.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            Simulation.SystemFolder = Folder;
+        }
+
+        /// <summary>The system folder of this test's controller.</summary>
+        public string Folder { get; private set; }
+
+        /// <summary>
+        /// Runs a test on the user interface thread over a fresh copy of the demo cell.
+        /// </summary>
+        public static void Run(Action<Cell> test)
+        {
+            Exception failure = null;
+            UiForm.Invoke(new MethodInvoker(delegate
+            {
+                using (Cell cell = new Cell())
+                {
+                    try
+                    {
+                        test(cell);
+                    }
+                    catch (Exception ex)
+                    {
+                        failure = ex;
+                    }
+                }
+            }));
+            if (failure != null)
+            {
+                throw new Exception(failure.Message, failure);
+            }
+        }
+
+        /// <summary>
+        /// Shows a view in a 640x480 window, as the pendant shows the plug-in.
+        /// </summary>
+        public T Show<T>(T view) where T : Control
+        {
+            if (_window == null)
+            {
+                _window = new Form { ClientSize = new System.Drawing.Size(640, 480) };
+                _window.Show();
+            }
+            _window.Controls.Add(view);
+            view.BringToFront();
+            Pump();
+            return view;
+        }
+
+        /// <summary>
+        /// Lets the window process what is waiting, timers included, for the given time.
+        /// </summary>
+        public static void Pump(int milliseconds = 50)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            do
+            {
+                Application.DoEvents();
+                Thread.Sleep(5);
+            }
+            while (DateTime.Now < end);
+        }
+
+        /// <summary>
+        /// Presses a button of the latest message box and returns that box's text.
+        /// </summary>
+        public static string Answer(string button)
+        {
+            Pump();
+            MessageBoxDialog box = GTPUMessageBox.OpenBoxes.LastOrDefault();
+            Assert.True(box != null, "no message box is open to press " + button);
+            string text = box.Message;
+            box.Press(button);
+            Pump();
+            return text;
+        }
+
+        /// <summary>The texts of the message boxes open now, the latest last.</summary>
+        public static string[] Boxes
+        {
+            get { return GTPUMessageBox.OpenBoxes.Select(b => b.Message).ToArray(); }
+        }
+
+        /// <summary>Reads a RAPID value from the controller, as RAPID text.</summary>
+        public static string Rapid(string task, string module, string name)
+        {
+            using (Controller controller = new Controller())
+            using (var data = controller.Rapid.GetRapidData(new[] { task, module, name }))
+            {
+                return data.Value.ToString();
+            }
+        }
+
+        public void Dispose()
+        {
+            foreach (MessageBoxDialog box in GTPUMessageBox.OpenBoxes)
+            {
+                box.Dispose();
+            }
+            if (_window != null)
+            {
+                _window.Dispose();
+            }
+            // The shared kernel and controller connection are released only where a test made them.
+            Release(typeof(TpsViewSYMERIA.RapidKernel), "_rapKernel");
+            Release(typeof(DravevioController), "_dravevioController");
+            try
+            {
+                Directory.Delete(Folder, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        private static void Release(Type type, string field)
+        {
+            IDisposable instance = (IDisposable)type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            if (instance != null)
+            {
+                instance.Dispose();
+            }
+        }
+
+        private static Form UiForm
+        {
+            get
+            {
+                if (_uiThread == null)
+                {
+                    ManualResetEvent ready = new ManualResetEvent(false);
+                    _uiThread = new Thread(delegate ()
+                    {
+                        _uiForm = new Form { ShowInTaskbar = false };
+                        IntPtr handle = _uiForm.Handle;
+                        ready.Set();
+                        Application.Run();
+                    });
+                    _uiThread.IsBackground = true;
+                    _uiThread.SetApartmentState(ApartmentState.STA);
+                    _uiThread.Start();
+                    ready.WaitOne();
+                }
+                return _uiForm;
+            }
+        }
+    }
+}
