@@ -14,8 +14,11 @@ using System.Windows.Forms;
 
 using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Helper;
+using DRAVEVIO.Robotics.Tps.Taf;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using Xunit;
+
+using MenuItem = DRAVEVIO.Robotics.Tps.Windows.Forms.MenuItem;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -71,6 +74,19 @@ namespace TpsViewSYMERIA.Tests
         }
 
         /// <summary>
+        /// Starts the plug-in as the pendant does: the start page is shown, installed and
+        /// activated, and its start-up timer has run.
+        /// </summary>
+        public ViewMainPage Start()
+        {
+            ViewMainPage page = Show(new ViewMainPage());
+            ((ITpsViewSetup)page).Install(null, null);
+            ((ITpsViewActivation)page).Activate();
+            Pump(500);
+            return page;
+        }
+
+        /// <summary>
         /// Shows a view in a 640x480 window, as the pendant shows the plug-in.
         /// </summary>
         public T Show<T>(T view) where T : Control
@@ -98,6 +114,53 @@ namespace TpsViewSYMERIA.Tests
                 Thread.Sleep(5);
             }
             while (DateTime.Now < end);
+        }
+
+        /// <summary>
+        /// Taps a control or a menu item as the operator does.
+        /// </summary>
+        public static void Click(object target)
+        {
+            MenuItem item = target as MenuItem;
+            if (item != null)
+            {
+                item.PerformClick();
+            }
+            else
+            {
+                typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new object[] { EventArgs.Empty });
+            }
+            Pump();
+        }
+
+        /// <summary>A non-public field of an object, such as a control or a child view.</summary>
+        public static T Field<T>(object owner, string name)
+        {
+            for (Type type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+                if (field != null)
+                {
+                    return (T)field.GetValue(owner);
+                }
+            }
+            throw new MissingFieldException(owner.GetType().Name, name);
+        }
+
+        /// <summary>Calls a non-public method of an object, such as an event handler.</summary>
+        public static object Call(object owner, string method, params object[] args)
+        {
+            for (Type type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                MethodInfo info = type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+                if (info != null)
+                {
+                    object result = info.Invoke(owner, args);
+                    Pump();
+                    return result;
+                }
+            }
+            throw new MissingMethodException(owner.GetType().Name, method);
         }
 
         /// <summary>

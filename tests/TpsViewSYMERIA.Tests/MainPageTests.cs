@@ -2,7 +2,6 @@
  * Jobs of the main page: start-up, the confirmation dialog settings, the error log and the
  * operator message header.
  */
-using DRAVEVIO.Robotics.Tps.Taf;
 using Xunit;
 
 namespace TpsViewSYMERIA.Tests
@@ -14,10 +13,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewMainPage page = cell.Show(new ViewMainPage());
-                ((ITpsViewSetup)page).Install(null, null);
-                ((ITpsViewActivation)page).Activate();
-                Cell.Pump(500);
+                ViewMainPage page = cell.Start();
                 Assert.Contains("Cell1", page.Text);
             });
         }
