@@ -1054,16 +1054,16 @@ namespace TpsViewSYMERIA
         }
 
         /// <summary>
-        /// Pulses the motors-on output, with a length of 1000, only in Auto mode while the
-        /// controller reports the EmergencyStop state. In every other mode or state the call does
-        /// nothing.
+        /// Pulses the motors-on output, with a length of 1000, only in Auto mode and while the
+        /// controller is not in the EmergencyStop state (that one is reset first). In every other
+        /// mode or state the call does nothing.
         /// </summary>
         public void SwitchMotorsOn()
         {
             try
             {
                 if (_dravevioCtrl.CtrlOpMode == DRAVEVIO.Robotics.Controllers.ControllerOperatingMode.Auto &&
-                    _dravevioCtrl.CtrlStatus == DRAVEVIO.Robotics.Controllers.ControllerState.EmergencyStop)
+                    _dravevioCtrl.CtrlStatus != DRAVEVIO.Robotics.Controllers.ControllerState.EmergencyStop)
                 {
                     _dravevioCtrl.PulseDigitalSignal(Declaration.Signals.DoMotorsOn, 1000);
                 }
