@@ -45,12 +45,13 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                CtrlOperationMenu menu = OperationMenu(OpenProduction(cell.Start()), 0);
+                ViewProduction production = OpenProduction(cell.Start());
 
-                Tap(Cell.Field<CtrlMenuItem2>(menu, "_mniChangeOpMode"));
+                Tap(Cell.Field<CtrlMenuItem2>(OperationMenu(production, 0), "_mniChangeOpMode"));
 
                 Assert.Equal("1", Cell.Rapid("T_ROB1", "MT_BASE", "MT_nCellOpMode"));
                 Assert.Equal(1f, Signal("goT_ROB1_OpMode"));
+                Assert.True(Cell.Field<TpsMenuItem>(production, "mnuService").Enabled);
             });
         }
 
@@ -250,16 +251,16 @@ namespace TpsViewSYMERIA.Tests
         #region Rules: cycle editor
 
         [Theory]
-        [InlineData(2, 0, 0, "TXT_DLG_CYCLE_COUNT_ZERO", "[\"Warm-up\",\"1\",2,1,3,0,1,0]")]
-        [InlineData(4, 2, 0, "TXT_DLG_CYCLE_INTERVAL_ZERO", "[\"Clean chuck\",\"5\",4,3,2,0,0,0]")]
-        public void CycleEditorWarnsOfZeroCountOrInterval(int arrayIndex, int count, int interval, string warning, string record)
+        [InlineData(2, 0, "TXT_DLG_CYCLE_COUNT_ZERO", "[\"Warm-up\",\"1\",2,1,3,0,1,0]")]
+        [InlineData(4, 2, "TXT_DLG_CYCLE_INTERVAL_ZERO", "[\"Clean chuck\",\"5\",4,3,2,0,0,0]")]
+        public void CycleEditorWarnsOfZeroCountOrInterval(int arrayIndex, int count, string warning, string record)
         {
             Cell.Run(cell =>
             {
                 cell.Start();
                 ViewCycleData editor = cell.Show(new ViewCycleData(RapidKernel.GetInstance().RapidTasks[0], arrayIndex));
                 Cell.Field<NumEditor>(editor, "nedCycleCount").Value = count;
-                Cell.Field<NumEditor>(editor, "nedInterval").Value = interval;
+                Cell.Field<NumEditor>(editor, "nedInterval").Value = 0;
 
                 Cell.Click(Cell.Field<TpsMenuItem>(editor, "mnuApply"));
 
@@ -273,16 +274,16 @@ namespace TpsViewSYMERIA.Tests
         #region Rules: external applications
 
         [Theory]
-        [InlineData("", "Camera", "FALSE", "", "CameraView", "HOME/Camera.gtpu.dll", false)]
-        [InlineData("Camera", "", "FALSE", "", "CameraView", "HOME/Camera.gtpu.dll", false)]
-        [InlineData("Camera", "Camera", "FALSE", "", "", "HOME/Camera.gtpu.dll", false)]
-        [InlineData("Camera", "Camera", "TRUE", "", "CameraView", "HOME/Camera.dll", false)]
-        [InlineData("Camera", "Camera", "FALSE", "", "CameraView", "TEMP/Camera.gtpu.dll", false)]
-        [InlineData("Camera", "Camera", "FALSE", "", "CameraView", "HOME/Camera.gtpu.dll", true)]
-        [InlineData("Camera", "Camera", "FALSE", "", "CameraView", "SYSTEM/Camera.gtpu.dll", true)]
-        [InlineData("Editor", "RAPIDEDITOR", "FALSE", "", "", "TEMP/none", true)]
+        [InlineData("", "Camera", "FALSE", "CameraView", "HOME/Camera.gtpu.dll", false)]
+        [InlineData("Camera", "", "FALSE", "CameraView", "HOME/Camera.gtpu.dll", false)]
+        [InlineData("Camera", "Camera", "FALSE", "", "HOME/Camera.gtpu.dll", false)]
+        [InlineData("Camera", "Camera", "TRUE", "CameraView", "HOME/Camera.dll", false)]
+        [InlineData("Camera", "Camera", "FALSE", "CameraView", "TEMP/Camera.gtpu.dll", false)]
+        [InlineData("Camera", "Camera", "FALSE", "CameraView", "HOME/Camera.gtpu.dll", true)]
+        [InlineData("Camera", "Camera", "FALSE", "CameraView", "SYSTEM/Camera.gtpu.dll", true)]
+        [InlineData("Editor", "RAPIDEDITOR", "FALSE", "", null, true)]
         public void ExternalApplicationNeedsItsSettingsAndItsLibrary(string menuName, string dllName, string embedded,
-            string nameSpace, string className, string libraryFile, bool valid)
+            string className, string libraryFile, bool valid)
         {
             Cell.Run(cell =>
             {
@@ -291,9 +292,11 @@ namespace TpsViewSYMERIA.Tests
                 controller.WriteParameter(menuName, "PROC", "MT_APPLICATIONS", "APP3", "MenuName");
                 controller.WriteParameter(dllName, "PROC", "MT_APPLICATIONS", "APP3", "Dllname");
                 controller.WriteParameter(embedded, "PROC", "MT_APPLICATIONS", "APP3", "Embedded");
-                controller.WriteParameter(nameSpace, "PROC", "MT_APPLICATIONS", "APP3", "Namespace");
                 controller.WriteParameter(className, "PROC", "MT_APPLICATIONS", "APP3", "Class");
-                File.WriteAllText(Path.Combine(cell.Folder, libraryFile), "");
+                if (libraryFile != null)
+                {
+                    File.WriteAllText(Path.Combine(cell.Folder, libraryFile), "");
+                }
 
                 Assert.Equal(valid, new ExternalApplication("APP3").IsValid);
             });
