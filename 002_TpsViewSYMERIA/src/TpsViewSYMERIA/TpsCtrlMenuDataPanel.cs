@@ -867,9 +867,9 @@ namespace TpsViewSYMERIA
             }
           }
 
-          // Collects each required position whose signal reads exactly 0. Example: mask 0x02 with
-          // RobotInSafe 0 appends the safe-position text followed by ", ".
-          if( menu.ValidPosition != AnyPosition )
+          // When the robot is in none of the allowed positions, collects each one whose signal
+          // reads 0. Example: mask 0x02 with RobotInSafe 0 appends the safe-position text and ", ".
+          if( menu.ValidPosition != AnyPosition && !ValidPosition() )
           {
             if( _rapTask.RobotInHome == 0 && ( menu.ValidPosition & InHome ) == 0x01 )
             {
