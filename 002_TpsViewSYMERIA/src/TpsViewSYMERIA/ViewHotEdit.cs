@@ -446,7 +446,7 @@ namespace TpsViewSYMERIA
 
 					// The data filter doesn't work properly with regexp in module names.
 					// Therefore, we need to refine the search further down in this method. 
-					Collection<RapidVariablePath> paths = _dravevioCtrl.GetAllRapidData(string.IsNullOrEmpty(moduleFilter) ? RapidDataFilter.Task : RapidDataFilter.Module, _rapTask.TaskName, string.Empty, routineFilter, SymbolTypes.PersistentVariable);
+					Collection<RapidVariablePath> paths = _dravevioCtrl.GetAllRapidData(string.IsNullOrEmpty(moduleFilter) ? RapidDataFilter.Task : RapidDataFilter.Module, _rapTask.TaskName, string.Empty, routineFilter, SymbolTypes.RapidProcedure);
 
 					if (paths.Count == 0)
 					{
@@ -736,7 +736,7 @@ namespace TpsViewSYMERIA
 
 				foreach (HotEditData data in _rapTask.HotEditList)
 				{
-					mpModuleReg = new Regex(EvaluateRegExFilter(data.ModuleName));
+					mpModuleReg = new Regex(EvaluateModuleRegExFilter(data.ModuleName));
 					mpRoutineReg = new Regex(EvaluateRegExFilter(data.RoutineName));
 
 					// RobtargetInList matches by regex, but mpExist below compares literally. A

@@ -32,6 +32,6 @@ MODULE MT_CELL
         ["",""],["",""],["",""],["",""],["",""],["",""]];
     PERS grpseq gsGrip{3} := [[0,1,"grJaws","grVacuum","","","","","0.5"],[1,2,"grJaws","","","","","","0"],
         [0,0,"","","","","","",""]];
-    PERS hoteditdata hePick{2} := [["Pick shaft","","&","","pApp_&,pPick_&","pDep_&",""],["","","","","","",""]];
+    PERS hoteditdata hePick{2} := [["Pick shaft","","&","rPick_&","pApp_&,pPick_&","pDep_&",""],["","","","","","",""]];
     PERS hoteditdata heLathe_T1{1} := [["Load lathe","","MT_PART_T1","","pLathe_T1","",""]];
 ENDMODULE
