@@ -410,7 +410,7 @@ namespace TpsViewSYMERIA
         {
             // Gate for starting a sequence: rights, a selected sequence, mode Auto or
             // ManualReducedSpeed, motors on, RAPID fully Stopped, a program pointer set (task not
-            // NotInit) and no service routine already running in the task. A null controller or
+            // NoProgramPointer) and no service routine already running in the task. A null controller or
             // task skips the checks that depend on it.
             get
             {
@@ -431,9 +431,9 @@ namespace TpsViewSYMERIA
                 }
                 if (_rapTask != null)
                 {
-                    if (_rapTask.TaskExecutionState == ExecutionState.NotInit)
+                    if (_rapTask.TaskExecutionState == ExecutionState.NoProgramPointer)
                         return false;
-                    if (_rapTask.TaskExecutionType == ExecutionType.Service)
+                    if (_rapTask.TaskExecutionType == ExecutionType.Forward)
                         return false;
                 }
                 return true;
@@ -465,9 +465,9 @@ namespace TpsViewSYMERIA
                 }
                 if (_rapTask != null)
                 {
-                    if (_rapTask.TaskExecutionState == ExecutionState.NotInit)
+                    if (_rapTask.TaskExecutionState == ExecutionState.NoProgramPointer)
                         return GRM.GetString("TXT_GRIP_NO_PP_SET");
-                    if (_rapTask.TaskExecutionType == ExecutionType.Service)
+                    if (_rapTask.TaskExecutionType == ExecutionType.Forward)
                         return GRM.GetString("TXT_SERVICEROUTINE_IS_RUNNING");
                 }
                 return GRM.GetString("TXT_GRIP_UNKNOWN_REASON");
@@ -1131,13 +1131,13 @@ namespace TpsViewSYMERIA
                     {
                         if (_dravevioCtrl.CtrlRapidExecStatus == ExecutionStatus.Stopped)
                         {
-                            if (_rapTask.TaskExecutionState == ExecutionState.NotInit)
+                            if (_rapTask.TaskExecutionState == ExecutionState.NoProgramPointer)
                             {
                                 mnuCloseSignal.Text = GRM.GetString("TXT_MENU_PPTOMAIN");
                                 mnuCloseSignal.Enabled = true;
                                 UpdateTaskState(TaskState.Blocked);
                             }
-                            else if (_rapTask.TaskExecutionType == ExecutionType.Service)
+                            else if (_rapTask.TaskExecutionType == ExecutionType.Forward)
                             {
                                 mnuOpenSignal.Text = GRM.GetString("TXT_MENU_CANCEL_ROUTINE");
                                 UpdateTaskState(TaskState.Pause);
@@ -1148,7 +1148,7 @@ namespace TpsViewSYMERIA
                                 UpdateTaskState(TaskState.Stopped);
                             }
                         }
-                        else if (_rapTask.TaskExecutionType == ExecutionType.Service)
+                        else if (_rapTask.TaskExecutionType == ExecutionType.Forward)
                         {
                             UpdateTaskState(TaskState.Running);
                             mnuOpenSignal.Enabled = false;
@@ -1770,7 +1770,7 @@ namespace TpsViewSYMERIA
                     // task, else starts the selected sequence when MenuGripSeqEnabled allows. The
                     // service check comes first, so cancelling is not held back by the start
                     // conditions.
-                    if (_rapTask.TaskExecutionType == ExecutionType.Service)
+                    if (_rapTask.TaskExecutionType == ExecutionType.Forward)
                     {
                         _dravevioCtrl.CancelRapidRoutine(_rapTask.TaskName);
                     }
@@ -1854,7 +1854,7 @@ namespace TpsViewSYMERIA
                     // On the sequence tab the right item acts only as PP to main, offered when the
                     // user has rights and the task has no program pointer; in any other state a
                     // click does nothing.
-                    if (_bUasUseGripper && _rapTask.TaskExecutionState == ExecutionState.NotInit)
+                    if (_bUasUseGripper && _rapTask.TaskExecutionState == ExecutionState.NoProgramPointer)
                     {
                         GTPUMessageBox.Show(this, new MessageBoxEventHandler(PPtoMain_Dialog_Closed ), String.Format(CultureInfo.InvariantCulture, GRM.GetString("TXT_DLG_RESET_PP"), _rapTask.TaskName), GRM.GetString("TXT_DLG_RESET_PP_TITLE"), System.Windows.Forms.MessageBoxIcon.Question, System.Windows.Forms.MessageBoxButtons.YesNo);
                     }
