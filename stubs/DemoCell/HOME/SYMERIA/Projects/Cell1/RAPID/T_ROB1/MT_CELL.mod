@@ -30,7 +30,7 @@ MODULE MT_CELL
         ["","",""],["","",""],["","",""],["","",""]];
     PERS grppart gpSensors := ["Part sensors",-1,["Part in jaws","diGrip1Part"],["Jaws closed","diGrip1Closed"],
         ["",""],["",""],["",""],["",""],["",""],["",""]];
-    PERS grpseq gsGrip{3} := [[0,1,"grJaws","grVacuum","","","","","0.5"],[1,2,"grJaws","","","","","","0"],
+    PERS grpseq gsGrip{3} := [[0,1,"grJaws","grVacuum","","","","","0.5"],[1,0,"grJaws","","","","","","0"],
         [0,0,"","","","","","",""]];
     PERS hoteditdata hePick{2} := [["Pick shaft","","&","rPick_&","pApp_&,pPick_&","pDep_&",""],["","","","","","",""]];
     PERS hoteditdata heLathe_T1{1} := [["Load lathe","","MT_PART_T1","","pLathe_T1","",""]];
