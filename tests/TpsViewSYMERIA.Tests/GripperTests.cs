@@ -1,0 +1,349 @@
+/*
+ * Jobs of the gripper view: opening and closing an actuator, running and cancelling a gripper
+ * sequence, inspecting the part signals and refreshing; and the rules they rest on: how the
+ * grpdata, grppart and grpseq records are read, the valve commands (toggle, pulse, set), the
+ * checks that refuse an actuator command or a sequence run, and the tool-code filter.
+ */
+using System.IO;
+using System.Linq;
+using System.Threading;
+
+using DRAVEVIO.Robotics.Controllers;
+using DRAVEVIO.Robotics.Controllers.RapidDomain;
+using DRAVEVIO.Robotics.Helper;
+using DRAVEVIO.Robotics.Tps.Windows.Forms;
+using Xunit;
+
+namespace TpsViewSYMERIA.Tests
+{
+    public class GripperTests
+    {
+        [Fact]
+        public void ClosingTheJawsSetsTheCloseOutputAndResetsTheOpenOutput()
+        {
+            Cell.Run(cell =>
+            {
+                ViewGripper view = OpenGripper(cell);
+                Select(view, "lsvGripData", "Jaws");
+
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuCloseSignal"));
+
+                Assert.Equal(string.Format(GRM.GetString("TXT_DLG_GRIP_ACT_CTRL_CLOSE"), "Close"), Cell.Answer("Yes"));
+                Assert.Equal(1, Signal("doGrip1Close"));
+                Assert.Equal(0, Signal("doGrip1Open"));
+            });
+        }
+
+        [Fact]
+        public void RunningASequenceCallsTheGripperRoutineAndTheSameKeyCancelsIt()
+        {
+            Cell.Run(cell =>
+            {
+                ViewGripper view = OpenGripper(cell);
+                MenuItem run = Cell.Field<MenuItem>(view, "mnuOpenSignal");
+                Cell.Field<TabControl>(view, "tabControl1").SelectedIndex = 1;
+                Cell.Pump();
+
+                Cell.Click(run);
+
+                Assert.Equal("\"gsGrip\"", Cell.Rapid("T_ROB1", "MT_GRIP_BASE", "MT_stGrpSequence"));
+                Assert.Equal(ExecutionType.Forward, Task("T_ROB1").ExecutionType);
+                Assert.Equal("MT_ServiceGripSequence", Task("T_ROB1").MotionPointer.Routine);
+                Assert.Equal(GRM.GetString("TXT_MENU_CANCEL_ROUTINE"), run.Text);
+
+                Cell.Click(run);
+
+                Assert.Equal(ExecutionType.Cycle, Task("T_ROB1").ExecutionType);
+                Assert.Equal(GRM.GetString("TXT_MENU_RUN_SEQUENCE"), run.Text);
+            });
+        }
+
+        [Fact]
+        public void ThePartsTabShowsThePartSignalsAndRefreshReadsTheirNewLabels()
+        {
+            Cell.Run(cell =>
+            {
+                Simulation.SetSignal("diGrip1Part", 1);
+                ViewGripper view = OpenGripper(cell);
+
+                Assert.Equal(new[] { "Part in jaws=1", "Jaws closed=0" }, PartSensors(view));
+
+                WriteRapid("T_ROB1", "MT_CELL", "gpSensors", "[\"Part sensors\",-1,[\"Shaft in jaws\",\"diGrip1Part\"],[\"\",\"\"],[\"\",\"\"],[\"\",\"\"],[\"\",\"\"],[\"\",\"\"],[\"\",\"\"],[\"\",\"\"]]");
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuRefresh"));
+
+                Assert.Equal(new[] { "Shaft in jaws=1" }, PartSensors(view));
+            });
+        }
+
+        [Fact]
+        public void GripperRecordsAreReadComponentByComponent()
+        {
+            Cell.Run(cell =>
+            {
+                RapidTask task = RapidKernel.GetInstance().RapidTasks[0];
+
+                GripData jaws = task.GripperData.Single(d => d.Label == "Jaws");
+                Assert.Equal(new object[] { -1, true, "doGrip1Close", "doGrip1Open", 0.0, "Close", "Open" },
+                    new object[] { jaws.ToolCode, jaws.IsValidated, jaws.Valve.OutputClose, jaws.Valve.OutputOpen, jaws.Valve.PulseLenOpen, jaws.Valve.CloseButtonText, jaws.Valve.OpenButtonText });
+                Assert.Equal("Jaws:diGrip1Closed/diGrip1Opened", string.Join("", jaws.GetSensors().Select(s => s.Label.Length == 0 ? "" : s.Label + ":" + s.CloseSignal + "/" + s.OpenSignal)));
+
+                GripPart part = task.GripperPart.Single();
+                Assert.Equal(new[] { "Part in jaws=diGrip1Part", "Jaws closed=diGrip1Closed" },
+                    part.GetSensors().Where(s => s.SignalName.Length > 0).Select(s => s.Label + "=" + s.SignalName));
+
+                GripSequenceList sequence = task.GripperSequences.Single();
+                Assert.Equal("gsGrip", sequence.VariablePath.VariableName);
+                Assert.Equal(new[] { "Close 1 grJaws,grVacuum 0.5", "Open 0 grJaws 0" }, sequence.Sequences.Select(s => string.Format("{0} {1} {2} {3}",
+                    s.GripPosition, s.GripAction, string.Join(",", s.GetActuators().Where(a => a.Length > 0)), s.WaitingTime)));
+            });
+        }
+
+        [Theory]
+        [InlineData("Jaws", "GripDataOpenValve", 1, "doGrip1Open", 0)]
+        [InlineData("Jaws", "GripDataCloseValve", 2, "doGrip1Close", 0)]
+        [InlineData("Vacuum", "GripDataCloseValve", 2, "doGrip1Vac", 1)]
+        public void AValveCommandTogglesOnlyWhenTheActuatorHasBothOutputs(string actuator, string command, int times, string output, float value)
+        {
+            Cell.Run(cell =>
+            {
+                ViewGripper view = OpenGripper(cell);
+                Select(view, "lsvGripData", actuator);
+
+                for (int i = 0; i < times; i++)
+                {
+                    Cell.Call(view, command);
+                }
+
+                Assert.Equal(value, Signal(output));
+            });
+        }
+
+        [Fact]
+        public void AValveWithAPulseLengthPulsesItsOutput()
+        {
+            Cell.Run(cell =>
+            {
+                WriteRapid("T_ROB1", "MT_CELL", "grJaws", "[\"Jaws\",-1,TRUE,0.5,FALSE,FALSE,[\"doGrip1Close\",0.2,\"doGrip1Open\",0,\"Close\",\"Open\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"]]");
+                ViewGripper view = OpenGripper(cell);
+                Select(view, "lsvGripData", "Jaws");
+
+                Cell.Call(view, "GripDataCloseValve");
+                Assert.Equal(1, Signal("doGrip1Close"));
+                Thread.Sleep(400);
+                Assert.Equal(0, Signal("doGrip1Close"));
+            });
+        }
+
+        [Theory]
+        [InlineData("ManualFullSpeed", "TXT_GRIP_OPMODE_MANUAL_REQ")]
+        [InlineData("MotorsOff", "TXT_GRIP_MOTORS_NOT_ON")]
+        [InlineData("Running", "TXT_GRIP_PROGR_IS_RUNNING")]
+        [InlineData("NoGripperGrant", "TXT_GRIP_NO_UAS_RIGHTS")]
+        public void AnActuatorCommandIsRefusedWithItsReason(string condition, string reason)
+        {
+            Cell.Run(cell =>
+            {
+                Apply(cell, condition);
+                ViewGripper view = OpenGripper(cell);
+                Select(view, "lsvGripData", "Jaws");
+
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuOpenSignal"));
+
+                Assert.Equal(string.Format(GRM.GetString("TXT_GRIP_CTRL_NOK"), GRM.GetString(reason)), Cell.Answer("OK"));
+                Assert.Equal(1, Signal("doGrip1Open"));
+            });
+        }
+
+        [Fact]
+        public void AnActuatorWithAnUnknownOutputIsRefused()
+        {
+            Cell.Run(cell =>
+            {
+                WriteRapid("T_ROB1", "MT_CELL", "grJaws", "[\"Jaws\",-1,TRUE,0.5,FALSE,FALSE,[\"doGrip1Close\",0,\"doNoValve\",0,\"Close\",\"Open\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"]]");
+                ViewGripper view = OpenGripper(cell);
+                while (Cell.Boxes.Length > 0)
+                {
+                    Cell.Answer("OK");
+                }
+
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuCloseSignal"));
+
+                Assert.Equal(string.Format(GRM.GetString("TXT_GRIP_CTRL_NOK"), string.Format(GRM.GetString("TXT_GRIP_OPEN_OUTP_UNDEF"), "doNoValve")), Cell.Answer("OK"));
+                Assert.Equal(0, Signal("doGrip1Close"));
+            });
+        }
+
+        [Theory]
+        [InlineData("NoProgramPointer", "TXT_GRIP_NO_PP_SET")]
+        [InlineData("MotorsOff", "TXT_GRIP_MOTORS_NOT_ON")]
+        [InlineData("ManualFullSpeed", "TXT_GRIP_OPMODE_MANUAL_REQ")]
+        public void ASequenceRunIsRefusedWithItsReason(string condition, string reason)
+        {
+            Cell.Run(cell =>
+            {
+                Apply(cell, condition);
+                ViewGripper view = OpenGripper(cell);
+                Cell.Field<TabControl>(view, "tabControl1").SelectedIndex = 1;
+                Cell.Pump();
+
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuOpenSignal"));
+
+                Assert.Equal(string.Format(GRM.GetString("TXT_DLG_GRIP_SEQ_NOT_RUN"), GRM.GetString(reason)), Cell.Answer("OK"));
+                Assert.Equal("\"\"", Cell.Rapid("T_ROB1", "MT_GRIP_BASE", "MT_stGrpSequence"));
+            });
+        }
+
+        [Fact]
+        public void WithoutAProgramPointerTheSequenceTabMovesItToMain()
+        {
+            Cell.Run(cell =>
+            {
+                Apply(cell, "NoProgramPointer");
+                ViewGripper view = OpenGripper(cell);
+                Cell.Field<TabControl>(view, "tabControl1").SelectedIndex = 1;
+                Cell.Pump();
+                MenuItem ppToMain = Cell.Field<MenuItem>(view, "mnuCloseSignal");
+                Assert.Equal(GRM.GetString("TXT_MENU_PPTOMAIN"), ppToMain.Text);
+
+                Cell.Click(ppToMain);
+                Cell.Answer("Yes");
+
+                Assert.Equal(ExecutionState.Ready, Task("T_ROB1").ExecutionState);
+                Assert.Equal("main", Task("T_ROB1").MotionPointer.Routine);
+            });
+        }
+
+        [Theory]
+        [InlineData(3, "Jaws|Vacuum", "gsGrip")]
+        [InlineData(2, "Jaws", "")]
+        public void TheToolCodeInputFiltersActuatorsAndTheSequencesUsingThem(int toolCode, string actuators, string sequences)
+        {
+            Cell.Run(cell =>
+            {
+                WriteRapid("T_ROB1", "MT_CELL", "grVacuum", "[\"Vacuum\",3,TRUE,0.2,TRUE,FALSE,[\"doGrip1Vac\",0,\"\",0,\"Suck\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"]]");
+                Simulation.SetSignal("giT_ROB1_ToolCode", toolCode);
+                ViewGripper view = OpenGripper(cell);
+
+                Assert.Equal(actuators, Items(view, "lsvGripData"));
+                Assert.Equal(sequences, Items(view, "lsvGripSeqSelection"));
+            });
+        }
+
+        [Fact]
+        public void ASequenceNamingAnUnknownActuatorIsHiddenWithAMessage()
+        {
+            Cell.Run(cell =>
+            {
+                WriteRapid("T_ROB1", "MT_CELL", "gsGrip", "[[0,1,\"grJaws\",\"grNone\",\"\",\"\",\"\",\"\",\"0.5\"],[0,0,\"\",\"\",\"\",\"\",\"\",\"\",\"\"],[0,0,\"\",\"\",\"\",\"\",\"\",\"\",\"\"]]");
+                ViewGripper view = OpenGripper(cell);
+
+                Assert.Contains("grNone", Cell.Answer("OK"));
+                Assert.Equal("", Items(view, "lsvGripSeqSelection"));
+            });
+        }
+
+        private static ViewGripper OpenGripper(Cell cell)
+        {
+            ViewMainPage page = cell.Start();
+            Cell.Click(Cell.Field<object>(page, "btnProduction"));
+            ViewProduction production = Cell.Field<ViewProduction>(page, "_frmProduction");
+            Cell.Click(Cell.Field<MenuItem>(production, "mnuGripper"));
+            return Cell.Field<ViewGripper>(production, "_frmGripperView");
+        }
+
+        /// <summary>Sets up a controller condition before the plug-in starts.</summary>
+        private static void Apply(Cell cell, string condition)
+        {
+            switch (condition)
+            {
+                case "ManualFullSpeed":
+                    Simulation.SetOperatingMode(ControllerOperatingMode.ManualFullSpeed);
+                    break;
+                case "MotorsOff":
+                    Simulation.SetControllerState(ControllerState.MotorsOff);
+                    break;
+                case "Running":
+                    using (Controller controller = new Controller())
+                    {
+                        controller.Rapid.Start();
+                    }
+                    break;
+                case "NoGripperGrant":
+                    string settings = Path.Combine(cell.Folder, "simulation.txt");
+                    File.WriteAllLines(settings, File.ReadAllLines(settings).Where(l => l != "Grant = SYMERIA_GRIPPER"));
+                    break;
+                case "NoProgramPointer":
+                    using (Controller controller = new Controller())
+                    using (Task task = controller.Rapid.GetTask("T_ROB1"))
+                    {
+                        task.SetProgramPointer("MT_PART_T1", "rPick_T1");
+                        task.GetModule("MT_PART_T1").Delete();
+                    }
+                    break;
+            }
+        }
+
+        private static void Select(ViewGripper view, string list, string text)
+        {
+            ListView listView = Cell.Field<ListView>(view, list);
+            listView.SelectedIndex = listView.Items.Cast<ListViewItem>().ToList().FindIndex(i => i.Text == text);
+            Cell.Pump();
+        }
+
+        private static string Items(ViewGripper view, string list)
+        {
+            return string.Join("|", Cell.Field<ListView>(view, list).Items.Cast<ListViewItem>().Select(i => i.Text));
+        }
+
+        private static string[] PartSensors(ViewGripper view)
+        {
+            return Cell.Field<ListView>(view, "lsvPartSensors").Items.Cast<ListViewItem>().Select(i => i.Text + "=" + i.SubItems[1].Text).ToArray();
+        }
+
+        private static float Signal(string name)
+        {
+            using (Controller controller = new Controller())
+            {
+                return controller.IOSystem.GetSignal(name).Value;
+            }
+        }
+
+        private static Task Task(string name)
+        {
+            using (Controller controller = new Controller())
+            {
+                return controller.Rapid.GetTask(name);
+            }
+        }
+
+        /// <summary>Writes a RAPID value as the robot program would.</summary>
+        private static void WriteRapid(string task, string module, string name, string value)
+        {
+            using (Controller controller = new Controller())
+            using (RapidData data = controller.Rapid.GetRapidData(new[] { task, module, name }))
+            {
+                data.Value = new RapidText(value);
+            }
+        }
+
+        private sealed class RapidText : IRapidData
+        {
+            private string _text;
+
+            public RapidText(string text)
+            {
+                _text = text;
+            }
+
+            public void FillFromString(string value)
+            {
+                _text = value;
+            }
+
+            public override string ToString()
+            {
+                return _text;
+            }
+        }
+    }
+}
