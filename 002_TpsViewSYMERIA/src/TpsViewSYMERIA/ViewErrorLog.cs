@@ -691,6 +691,7 @@ namespace TpsViewSYMERIA
             try
             {
                 ErrLog.ClearLog();
+                this._xmlErrLog.ErrorMessages.Clear();
                 this.lsvMessages.Items.Clear();
                 this.ClearDetails();
                 this.mnuClear.Enabled = false;
