@@ -2,12 +2,27 @@
  * Jobs of the main page: start-up, the confirmation dialog settings, the error log and the
  * operator message header.
  */
+using System;
+using System.IO;
+using System.Windows.Forms;
+
+using DRAVEVIO.Robotics.Controllers;
+using DRAVEVIO.Robotics.Controllers.RapidDomain;
+using DRAVEVIO.Robotics.Helper;
+using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using Xunit;
+
+using Button = DRAVEVIO.Robotics.Tps.Windows.Forms.Button;
+using ListView = DRAVEVIO.Robotics.Tps.Windows.Forms.ListView;
+using TextBox = DRAVEVIO.Robotics.Tps.Windows.Forms.TextBox;
+using MenuItem = DRAVEVIO.Robotics.Tps.Windows.Forms.MenuItem;
 
 namespace TpsViewSYMERIA.Tests
 {
     public class MainPageTests
     {
+        #region Start-up
+
         [Fact]
         public void StartUpShowsTheLoadedProjectAndEnablesTheButtons()
         {
@@ -15,7 +30,153 @@ namespace TpsViewSYMERIA.Tests
             {
                 ViewMainPage page = cell.Start();
                 Assert.Contains("Cell1", page.Text);
+                Assert.Contains("2.04.01", Cell.Field<TpsLabel>(page, "lblVersion").Title);
+                foreach (string button in new[] { "btnProjectManager", "btnProduction", "btnSignals", "btnSetup" })
+                {
+                    Assert.True(Cell.Field<Control>(page, button).Enabled, button);
+                }
             });
+        }
+
+        [Fact]
+        public void RapidAskingWhetherTheGuiRunsIsAnsweredWithTwo()
+        {
+            Cell.Run(cell =>
+            {
+                cell.Start();
+                Assert.Equal("3", Cell.Rapid("T_ROB2", "MT_BASE", "MT_nGUIRunning"));
+                WriteRapid("T_ROB2", "MT_BASE", "MT_nGUIRunning", new Num(1));
+                Assert.Equal("2", Cell.Rapid("T_ROB2", "MT_BASE", "MT_nGUIRunning"));
+            });
+        }
+
+        [Fact]
+        public void WithoutTheProjectManagerGrantTheProjectButtonStaysDisabled()
+        {
+            Cell.Run(cell =>
+            {
+                DropGrant(cell, "SYMERIA_PROJECT_MANAGER");
+                ViewMainPage page = cell.Start();
+                Assert.False(Cell.Field<Control>(page, "btnProjectManager").Enabled);
+                Assert.True(Cell.Field<Control>(page, "btnProduction").Enabled);
+            });
+        }
+
+        #endregion
+
+        #region Confirmation dialogs (J1)
+
+        [Theory]
+        [InlineData("mnuDialogProgStart", "conf_dialog_progstart")]
+        [InlineData("mnuDialogHomeRun", "conf_dialog_homerun")]
+        [InlineData("mnuDialogGripper", "conf_dialog_gripper")]
+        public void TappingAConfirmationSettingSwitchesItInTheConfiguration(string menu, string attribute)
+        {
+            Cell.Run(cell =>
+            {
+                MenuItem item = Cell.Field<MenuItem>(cell.Start(), menu);
+                Cell.Click(item);
+                Assert.False(item.Checked);
+                Assert.Equal("False", DialogSetting(attribute));
+                Cell.Click(item);
+                Assert.True(item.Checked);
+                Assert.Equal("True", DialogSetting(attribute));
+            });
+        }
+
+        [Fact]
+        public void WithoutTheWriteConfigurationGrantTheSettingsMenuIsEmpty()
+        {
+            Cell.Run(cell =>
+            {
+                DropGrant(cell, "WriteConfiguration");
+                ViewMainPage page = cell.Start();
+                Assert.Empty(Cell.Field<MenuItem>(page, "mnuSettings").MenuItems);
+            });
+        }
+
+        #endregion
+
+        #region Error log (J2)
+
+        [Fact]
+        public void ErrorLogShowsNewEntriesOnRefreshAndClearStartsAnEmptyLog()
+        {
+            Cell.Run(cell =>
+            {
+                ViewMainPage page = cell.Start();
+                ErrLog.WriteToLog(ErrorCategory.General, "Cell.First", "first");
+                Cell.Click(Cell.Field<MenuItem>(page, "mnuErrorLogs"));
+                ViewErrorLog view = Cell.Field<ViewErrorLog>(page, "_frmErroLog");
+                ListView list = Cell.Field<ListView>(view, "lsvMessages");
+                Assert.Single(list.Items);
+                Assert.Equal("first", Cell.Field<TextBox>(view, "txtMessageText").Text);
+
+                ErrLog.WriteToLog(ErrorCategory.General, "Cell.Second", "second");
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuRefresh"));
+                Assert.Equal(2, list.Items.Count);
+                Assert.True(File.Exists(Path.Combine(cell.Folder, "HOME/SYMERIA/SYMERIA_Errors.xml")));
+
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuClear"));
+                Assert.Empty(list.Items);
+                ErrLog.WriteToLog(ErrorCategory.General, "Cell.Third", "third");
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuRefresh"));
+                Assert.Single(list.Items);
+                Assert.Equal("third", Cell.Field<TextBox>(view, "txtMessageText").Text);
+            });
+        }
+
+        #endregion
+
+        #region Operator messages (J3)
+
+        [Fact]
+        public void AcknowledgingAMessageEmptiesItsSlotAndTellsItsTask()
+        {
+            Cell.Run(cell =>
+            {
+                ViewMainPage page = cell.Start();
+                TpsCtrlMsgTitlePanel header = Cell.Field<TpsCtrlMsgTitlePanel>(page, "_panMessageHeader");
+                Assert.Contains("Gripper empty", header.Title);
+
+                TpsCtrlMsgDetails details = Cell.Field<TpsCtrlMsgDetails>(header, "_frmDetails");
+                Button ok = Cell.Field<Button>(details, "_btnOK1");
+                Assert.True(details.Visible && ok.Visible);
+                Cell.Click(ok);
+
+                string messages = Cell.Rapid("T_ROB1", "MT_BASE", "imsgGUI_Message");
+                Assert.DoesNotContain("Gripper empty", messages);
+                Assert.Contains("Lathe door open", messages);
+                Assert.Equal("1", Cell.Rapid("T_ROB2", "MT_BASE", "MT_nMsgBtnPressed"));
+                Assert.Equal("0", Cell.Rapid("T_ROB1", "MT_BASE", "MT_nMsgBtnPressed"));
+            });
+        }
+
+        #endregion
+
+        private static void DropGrant(Cell cell, string grant)
+        {
+            string settings = Path.Combine(cell.Folder, "simulation.txt");
+            File.WriteAllText(settings, File.ReadAllText(settings).Replace("Grant = " + grant + "\n", string.Empty));
+        }
+
+        private static string DialogSetting(string attribute)
+        {
+            using (Controller controller = new Controller())
+            using (var configuration = controller.Configuration)
+            {
+                return configuration.Read("PROC", "MT_GUI_SETTINGS", "T_ROB1", attribute);
+            }
+        }
+
+        private static void WriteRapid(string task, string module, string name, IRapidData value)
+        {
+            using (Controller controller = new Controller())
+            using (RapidData data = controller.Rapid.GetRapidData(new[] { task, module, name }))
+            {
+                data.Value = value;
+            }
+            Cell.Pump();
         }
     }
 }
