@@ -790,14 +790,14 @@ namespace TpsViewSYMERIA
         {
             try
             {
-                // The task message is cleared first; then the parent title panel, when present,
-                // clears its own display.
-                MessageHandling.ClearTaskMessage(_msg);
-
+                // The parent title panel, when present, clears its own display first; clearing the
+                // task message then brings up the next message, if any.
                 if (_parent != null)
                 {
                     _parent.ClearMessage();
                 }
+
+                MessageHandling.ClearTaskMessage(_msg);
             }
             catch (Exception ex)
             {
