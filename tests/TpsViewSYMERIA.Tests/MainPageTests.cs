@@ -7,6 +7,7 @@ using System.IO;
 using System.Windows.Forms;
 
 using DRAVEVIO.Robotics.Controllers;
+using DRAVEVIO.Robotics.Controllers.EventLogDomain;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Helper;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
@@ -149,6 +150,27 @@ namespace TpsViewSYMERIA.Tests
                 Assert.Contains("Lathe door open", messages);
                 Assert.Equal("1", Cell.Rapid("T_ROB2", "MT_BASE", "MT_nMsgBtnPressed"));
                 Assert.Equal("0", Cell.Rapid("T_ROB1", "MT_BASE", "MT_nMsgBtnPressed"));
+                Assert.True(header.Visible);
+                Assert.Contains("Lathe door open", header.Title);
+            });
+        }
+
+        [Fact]
+        public void AcknowledgingASystemFailureBringsBackTheRobotMessage()
+        {
+            Cell.Run(cell =>
+            {
+                TpsCtrlMsgTitlePanel header = Cell.Field<TpsCtrlMsgTitlePanel>(cell.Start(), "_panMessageHeader");
+                Simulation.WriteEventLogMessage(11, 1502, EventLogEntryType.Information, "Mill not answering",
+                    "<Body><Description>The mill did not confirm the door state.</Description></Body>");
+                Cell.Pump();
+                Assert.Contains("111502 Mill not answering", header.Title);
+
+                Cell.Click(header);
+                Cell.Click(Cell.Field<Button>(Cell.Field<TpsCtrlMsgDetails>(header, "_frmDetails"), "_btnOK1"));
+                Assert.True(header.Visible);
+                Assert.Contains("Gripper empty", header.Title);
+                Assert.Contains("Gripper empty", Cell.Rapid("T_ROB1", "MT_BASE", "imsgGUI_Message"));
             });
         }
 
