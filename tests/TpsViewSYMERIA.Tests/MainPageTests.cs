@@ -127,6 +127,21 @@ namespace TpsViewSYMERIA.Tests
             });
         }
 
+        [Fact]
+        public void AnErrorWhileTheProjectLoadsOpensTheErrorLog()
+        {
+            Cell.Run(cell =>
+            {
+                string module = Path.Combine(cell.Folder, "RAPID/T_ROB1/MainModule.mod");
+                File.WriteAllText(module, File.ReadAllText(module).Replace("\"rCalibTool\",\"\"", "\"rNoSuchRoutine\",\"\""));
+                ViewMainPage page = cell.Start();
+                ViewErrorLog view = Cell.Field<ViewErrorLog>(page, "_frmErroLog");
+                Assert.NotNull(view);
+                Assert.Single(Cell.Field<ListView>(view, "lsvMessages").Items);
+                Assert.Contains("mnCalibTool", Cell.Field<TextBox>(view, "txtMessageText").Text);
+            });
+        }
+
         #endregion
 
         #region Operator messages (J3)
