@@ -116,6 +116,10 @@ namespace TpsViewSYMERIA.Tests
                 ErrLog.WriteToLog(ErrorCategory.General, "Cell.Second", "second");
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuRefresh"));
                 Assert.Equal(2, list.Items.Count);
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuGoFirst"));
+                Assert.Equal("first", Cell.Field<TextBox>(view, "txtMessageText").Text);
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuGoLast"));
+                Assert.Equal("second", Cell.Field<TextBox>(view, "txtMessageText").Text);
                 Assert.True(File.Exists(Path.Combine(cell.Folder, "HOME/SYMERIA/SYMERIA_Errors.xml")));
 
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuClear"));
@@ -124,6 +128,8 @@ namespace TpsViewSYMERIA.Tests
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuRefresh"));
                 Assert.Single(list.Items);
                 Assert.Equal("third", Cell.Field<TextBox>(view, "txtMessageText").Text);
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuBack"));
+                Assert.Null(Cell.Field<ViewErrorLog>(page, "_frmErroLog"));
             });
         }
 
