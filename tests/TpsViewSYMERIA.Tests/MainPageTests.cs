@@ -86,6 +86,20 @@ namespace TpsViewSYMERIA.Tests
         }
 
         [Fact]
+        public void ASettingThatCannotBeWrittenIsReported()
+        {
+            Cell.Run(cell =>
+            {
+                ViewMainPage page = cell.Start();
+                string proc = Path.Combine(cell.Folder, "SYSPAR/PROC.cfg");
+                File.Delete(proc);
+                Directory.CreateDirectory(proc);
+                Cell.Click(Cell.Field<MenuItem>(page, "mnuDialogHomeRun"));
+                Assert.StartsWith("Could not change the settings.", Cell.Answer("OK"));
+            });
+        }
+
+        [Fact]
         public void WithoutTheWriteConfigurationGrantTheSettingsMenuIsEmpty()
         {
             Cell.Run(cell =>
