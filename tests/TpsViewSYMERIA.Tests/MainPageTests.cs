@@ -2,7 +2,6 @@
  * Jobs of the main page: start-up, the confirmation dialog settings, the error log and the
  * operator message header.
  */
-using System;
 using System.IO;
 using System.Windows.Forms;
 
