@@ -1217,7 +1217,7 @@ namespace TpsViewSYMERIA
             taskLoop.ResetCycleCounter = true;
           }
 
-          if (_dravevioCtrl.CtrlRapidExecStatus == Rapid.ExecutionStatus.Running)
+          if (_dravevioCtrl.CtrlRapidExecStatus != Rapid.ExecutionStatus.Running)
           {
             // The state string AllRobots marks this dialog as covering all tasks, so the closed
             // callback calls AllPPtoMain instead of the single-task PPtoMain.
@@ -2013,7 +2013,7 @@ namespace TpsViewSYMERIA
       stateObject3.Add("Image", null);
       stateObject3.Add("BackColor", System.Drawing.SystemColors.Control);
       this.btnResetCycle.UndefinedState = stateObject3;
-      this.btnResetCycle.Visible = false;
+      this.btnResetCycle.Visible = true;
       this.btnResetCycle.Click += new System.EventHandler(this.cmdResetCycle_Click);
       // 
       // grpDebug
