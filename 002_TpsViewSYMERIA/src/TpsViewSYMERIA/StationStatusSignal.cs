@@ -40,8 +40,7 @@ namespace TpsViewSYMERIA
         /// </summary>
         readonly bool _bValid;
 		/// <summary>
-		/// Last value reported through StatusValueChanged; it starts false, so a first change that
-		/// computes false raises nothing.
+		/// Last value reported through StatusValueChanged; Activate seeds it with the current value.
 		/// </summary>
 		bool _bOldValue;
         Station _theStation = null; 
@@ -447,6 +446,7 @@ namespace TpsViewSYMERIA
         {
             try
             {
+                _bOldValue = Value;
                 if (_liSignals != null)
                 {
                     foreach (CrossConnSignal signal in _liSignals)
