@@ -131,6 +131,16 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
         }
 
         /// <summary>
+        /// Runs a delegate on the form's thread. An EventHandler given no arguments is called with
+        /// the form and EventArgs.Empty, as the framework does (Mono's Control.Invoke does that
+        /// only for a null argument list).
+        /// </summary>
+        public new object Invoke(Delegate method, params object[] args)
+        {
+            return base.Invoke(method, method is EventHandler && (args == null || args.Length == 0) ? new object[] { this, EventArgs.Empty } : args);
+        }
+
+        /// <summary>
         /// Takes the form off the screen and raises Closed.
         /// </summary>
         public void CloseMe()
