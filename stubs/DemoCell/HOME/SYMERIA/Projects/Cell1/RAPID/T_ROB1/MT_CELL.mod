@@ -11,6 +11,9 @@ MODULE MT_CELL
     PERS stationapp ST1_APPLICATIONS{1} := [["Lathe panel","","LathePanel.dll","DRAVEVIO.Robotics.Tps.LathePanel","LathePanel"]];
     PERS stationdata ST2 := ["ST2","Mill","CNC milling machine","mill.png","diST2_Ready &DoorClosed","diST2_Busy","","diST2_Enable",TRUE,TRUE,5,1];
     PERS stationsignal ST2_SIGNALS{2} := [["Door closed","diST2_DoorClosed","DoorClosed"],["Program number","goST2_Program","PrgNo"]];
+    PERS stationvariable ST2_VARIABLES1{1} := [["Mill feed","nMillFeed","","",0,100,TRUE,FALSE,TRUE,50,0]];
+    PERS stationvariable ST2_VARIABLES3{1} := [["Mill tool","nMillTool","","",1,24,TRUE,FALSE,FALSE,0,0]];
+    PERS stationvariable ST2_VARIABLES4{1} := [["Parts produced","nPartCount","","",0,0,FALSE,FALSE,TRUE,0,0]];
     PERS stationsignal ROBOT_SIGNALS{3} := [["Go home","doT_ROB1_GoHome",""],["At home","diT_ROB1_AtHome",""],["Part in jaws","diGrip1Part",""]];
     PERS stationvariable ROBOT_VARIABLES{2} := [["Speed override","nSpeedOverride","","",10,100,TRUE,TRUE,TRUE,100,0],
         ["Cycles since start","dnCycleCount","","",0,0,TRUE,FALSE,TRUE,0,0]];
@@ -18,6 +21,8 @@ MODULE MT_CELL
     PERS bool bCoolant := TRUE;
     PERS string stNcProgram := "O1001";
     PERS num nPartCount := 128;
+    PERS num nMillFeed := 80;
+    PERS num nMillTool := 3;
     PERS num nSpeedOverride := 100;
     PERS dnum dnCycleCount := 1024;
     PERS infodata MT_InfoView{3} := [["Parts produced","nPartCount","",""],["Spindle speed","nSpindleSpeed","MT_CELL",""],["","","",""]];
