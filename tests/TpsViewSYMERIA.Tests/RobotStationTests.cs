@@ -1,0 +1,248 @@
+/*
+ * Jobs of the robot station view (production → robot tile): resetting the cycle counter,
+ * preselecting a cycle, test mode, ghost mode and the RAPID logging level; then the branches they
+ * rest on: the reset for all robots, the counter column, deselecting, a refused preselection,
+ * ghost mode already active and the logging notices.
+ */
+using System.Collections.ObjectModel;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using DRAVEVIO.Robotics.Controllers;
+using Xunit;
+
+using Led = DRAVEVIO.Robotics.Tps.Windows.Forms.Led;
+using ListView = DRAVEVIO.Robotics.Tps.Windows.Forms.ListView;
+
+namespace TpsViewSYMERIA.Tests
+{
+    public class RobotStationTests
+    {
+        /// <summary>Opens production and taps a tile of the first task: 0 robot, 1 lathe, 2 mill.</summary>
+        internal static TpsCtrlStationView OpenTile(Cell cell, int tile)
+        {
+            ViewMainPage page = cell.Start();
+            Cell.Click(Cell.Field<Control>(page, "btnProduction"));
+            ViewProduction production = Cell.Field<ViewProduction>(page, "_frmProduction");
+            TpsCtrlTaskView taskView = Cell.Field<TpsCtrlTaskView>(production, "_tpsTaskView");
+            TpsCtrlTaskViewPanel panel = Cell.Field<TpsCtrlTaskViewPanel[]>(taskView, "_panTaskViewPanelArray")[0];
+            TpsCtrlStationView stations = Cell.Field<TpsCtrlStationView>(panel, "_panTpsCtrlStationView");
+            Cell.Click(Cell.Field<Collection<TpsCtrlStationPanel>>(stations, "_liPanels")[tile]);
+            return stations;
+        }
+
+        /// <summary>Changes the demo cell's text before the start, as a value RAPID left behind.</summary>
+        internal static void Preset(Cell cell, string file, string text, string replacement)
+        {
+            string path = Path.Combine(cell.Folder, file);
+            string content = File.ReadAllText(path);
+            Assert.Contains(text, content);
+            File.WriteAllText(path, content.Replace(text, replacement));
+        }
+
+        /// <summary>Writes a RAPID value as the robot program would.</summary>
+        internal static void RapidWrites(string task, string module, string name, string value)
+        {
+            using (Controller controller = new Controller())
+            using (var data = controller.Rapid.GetRapidData(new[] { task, module, name }))
+            {
+                var rapidValue = data.Value;
+                rapidValue.FillFromString(value);
+                data.Value = rapidValue;
+            }
+            Cell.Pump(1500);
+        }
+
+        private static ViewRobotStation OpenRobotStation(Cell cell)
+        {
+            return Cell.Field<ViewRobotStation>(OpenTile(cell, 0), "_frmRobotData");
+        }
+
+        private static string Rob1(string name)
+        {
+            return Cell.Rapid("T_ROB1", "MT_BASE", name);
+        }
+
+        [Fact]
+        public void ResetCycleCounterOfThisTaskSetsTheFlagUntilRapidClearsIt()
+        {
+            Cell.Run(cell =>
+            {
+                ViewRobotStation view = OpenRobotStation(cell);
+                Control button = Cell.Field<Control>(view, "btnResetCycle");
+                Assert.True(button.Visible);
+
+                Cell.Click(button);
+                Assert.Equal("Reset the production cycle of task T_ROB1 or of all robots?", Cell.Answer("T_ROB1"));
+                Assert.Equal("Set the program pointer of task T_ROB1 to main?", Cell.Answer("No"));
+
+                Assert.Equal("TRUE", Rob1("MT_bResetCycCnt"));
+                Assert.Equal("FALSE", Cell.Rapid("T_ROB2", "MT_BASE", "MT_bResetCycCnt"));
+                Assert.False(button.Enabled);
+                RapidWrites("T_ROB1", "MT_BASE", "MT_bResetCycCnt", "FALSE");
+                Assert.True(button.Enabled);
+            });
+        }
+
+        [Fact]
+        public void PreselectingACycleWritesItsIndexAndResetsTheCounter()
+        {
+            Cell.Run(cell =>
+            {
+                ViewRobotStation view = OpenRobotStation(cell);
+
+                Cell.Field<ComboBox>(view, "cbxPreSelectedCycle").SelectedIndex = 2;
+                Assert.Equal("Preselect cycle 'Warm-up'?", Cell.Answer("Yes"));
+
+                Assert.Equal("2", Rob1("MT_nPreSelectedCycleGUI"));
+                Assert.Equal("TRUE", Rob1("MT_bResetCycCnt"));
+                Assert.True(view.CycleDataChanged);
+            });
+        }
+
+        [Fact]
+        public void SwitchingTestModeOnWritesItAndTurnsTheStationViewSkyBlue()
+        {
+            Cell.Run(cell =>
+            {
+                TpsCtrlStationView stations = OpenTile(cell, 0);
+                CheckBox check = Cell.Field<CheckBox>(Cell.Field<ViewRobotStation>(stations, "_frmRobotData"), "chkTestMode");
+
+                Cell.Click(check);
+                Assert.Equal("Activate test mode?", Cell.Answer("Yes"));
+
+                Assert.Equal("TRUE", Rob1("MT_bTestMode"));
+                Assert.True(check.Checked);
+                Assert.Equal(Color.SkyBlue, stations.BackColor);
+            });
+        }
+
+        [Fact]
+        public void RequestingGhostModeWritesTheRequestAndTheLedFollowsRapid()
+        {
+            Cell.Run(cell =>
+            {
+                ViewRobotStation view = OpenRobotStation(cell);
+                CheckBox check = Cell.Field<CheckBox>(view, "chkGhostModeRequest");
+
+                Cell.Click(check);
+                Assert.Equal("Activate ghost mode?", Cell.Answer("Yes"));
+
+                Assert.Equal("TRUE", Rob1("MT_bGhostModeRequest"));
+                Assert.True(check.Checked);
+                RapidWrites("T_ROB1", "MT_BASE", "MT_bGhostModeActive", "TRUE");
+                Assert.Equal(true, Cell.Field<Led>(view, "ledGhostModeActive").Value);
+            });
+        }
+
+        [Fact]
+        public void ChoosingALoggingLevelWritesItToTheTask()
+        {
+            Cell.Run(cell =>
+            {
+                ViewRobotStation view = OpenRobotStation(cell);
+
+                Cell.Field<ComboBox>(view, "cbxLogging").SelectedIndex = 3;
+
+                Assert.Equal("Logging is activated.", Cell.Answer("OK"));
+                Assert.Equal("3", Rob1("MT_LogSection"));
+            });
+        }
+
+        [Fact]
+        public void ResetForAllRobotsSetsEveryTaskAndOffersAllProgramPointersToMain()
+        {
+            Cell.Run(cell =>
+            {
+                Cell.Click(Cell.Field<Control>(OpenRobotStation(cell), "btnResetCycle"));
+                Cell.Answer("All robots");
+
+                Assert.Equal("Set the program pointers of all tasks to main?", Cell.Answer("Yes"));
+                Assert.Equal(new string[0], Cell.Boxes);
+                Assert.Equal("TRUE", Rob1("MT_bResetCycCnt"));
+                Assert.Equal("TRUE", Cell.Rapid("T_ROB2", "MT_BASE", "MT_bResetCycCnt"));
+            });
+        }
+
+        [Fact]
+        public void CycleCounterColumnShowsTheCountsRapidKeeps()
+        {
+            Cell.Run(cell =>
+            {
+                ListView list = Cell.Field<ListView>(OpenRobotStation(cell), "lsvCycleList");
+
+                RapidWrites("T_ROB1", "MT_BASE", "MT_InternalCycleList", "[[\"Production\",\"4\",1,0,0,0,0,12]," +
+                    "[\"Warm-up\",\"1\",2,1,3,0,1,2],[\"Measure part\",\"2\",3,2,1,0,0,0],[\"Clean chuck\",\"5\",4,3,1,10,0,4],[\"\",\"\",0,0,0,0,0,0]]");
+
+                Assert.Equal("", list.Items[0].SubItems[1].Text);
+                Assert.Equal("2", list.Items[1].SubItems[1].Text);
+                Assert.Equal("4", list.Items[3].SubItems[1].Text);
+            });
+        }
+
+        [Fact]
+        public void DeselectingThePreselectedCycleAsksAndWritesZero()
+        {
+            Cell.Run(cell =>
+            {
+                Preset(cell, "RAPID/T_ROB1/MT_BASE.sys", "MT_nPreSelectedCycleGUI := 0", "MT_nPreSelectedCycleGUI := 2");
+                ComboBox combo = Cell.Field<ComboBox>(OpenRobotStation(cell), "cbxPreSelectedCycle");
+                Assert.Equal(2, combo.SelectedIndex);
+
+                combo.SelectedIndex = 0;
+
+                Assert.Equal("Deselect cycle 'Warm-up'?", Cell.Answer("Yes"));
+                Assert.Equal("0", Rob1("MT_nPreSelectedCycleGUI"));
+            });
+        }
+
+        [Fact]
+        public void RefusingAPreselectionPutsTheComboBack()
+        {
+            Cell.Run(cell =>
+            {
+                ComboBox combo = Cell.Field<ComboBox>(OpenRobotStation(cell), "cbxPreSelectedCycle");
+
+                combo.SelectedIndex = 1;
+                Cell.Answer("No");
+
+                Assert.Equal(0, combo.SelectedIndex);
+                Assert.Equal("0", Rob1("MT_nPreSelectedCycleGUI"));
+                Assert.Equal("FALSE", Rob1("MT_bResetCycCnt"));
+            });
+        }
+
+        [Fact]
+        public void GhostModeAlreadyActiveCannotBeRequested()
+        {
+            Cell.Run(cell =>
+            {
+                Preset(cell, "RAPID/T_ROB1/MT_BASE.sys", "MT_bGhostModeActive := FALSE", "MT_bGhostModeActive := TRUE");
+                CheckBox check = Cell.Field<CheckBox>(OpenRobotStation(cell), "chkGhostModeRequest");
+
+                Cell.Click(check);
+
+                Assert.Equal("Ghost mode cannot be changed now.", Cell.Answer("OK"));
+                Assert.False(check.Checked);
+                Assert.Equal("FALSE", Rob1("MT_bGhostModeRequest"));
+            });
+        }
+
+        [Theory]
+        [InlineData(3, 0, "Logging is deactivated.")]
+        [InlineData(2, 5, null)]
+        public void LoggingNoticeIsShownOnlyBetweenOffAndOn(int before, int after, string notice)
+        {
+            Cell.Run(cell =>
+            {
+                Preset(cell, "RAPID/T_ROB1/MT_BASE.sys", "MT_LogSection := 0", "MT_LogSection := " + before);
+                ViewRobotStation view = OpenRobotStation(cell);
+
+                Cell.Field<ComboBox>(view, "cbxLogging").SelectedIndex = after;
+
+                Assert.Equal(notice, Cell.Boxes.Length == 0 ? null : Cell.Answer("OK"));
+                Assert.Equal(after.ToString(), Rob1("MT_LogSection"));
+            });
+        }
+    }
+}
