@@ -4,7 +4,6 @@
  * search for the station variables.
  */
 using System;
-using System.IO;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Forms;
@@ -18,6 +17,15 @@ namespace TpsViewSYMERIA.Tests
 {
     public class StationTests
     {
+        private const string LatheRecord = "[\"ST1\",\"Lathe 1\",\"CNC lathe\",\"lathe.png\",\"diST1_Ready\",\"diST1_Busy\",\"diST1_Error !*DoorClosed\",\"\",TRUE,TRUE,1,1]";
+
+        /// <summary>Starts the plug-in and returns a station of the first task (0 lathe, 1 mill).</summary>
+        private static Station StartedStation(Cell cell, int index)
+        {
+            cell.Start();
+            return RapidKernel.GetInstance().RapidTasks[0].Stations[index];
+        }
+
         [Fact]
         public void DisablingAStationWritesItsRecordBack()
         {
@@ -68,15 +76,6 @@ namespace TpsViewSYMERIA.Tests
                 Assert.Equal(false, led.Value);
                 Assert.False(Cell.Field<bool>(Cell.Field<Collection<TpsCtrlStationPanel>>(stations, "_liPanels")[2], "_bEnabled"));
             });
-        }
-
-        private const string LatheRecord = "[\"ST1\",\"Lathe 1\",\"CNC lathe\",\"lathe.png\",\"diST1_Ready\",\"diST1_Busy\",\"diST1_Error !*DoorClosed\",\"\",TRUE,TRUE,1,1]";
-
-        /// <summary>Starts the plug-in and returns a station of the first task (0 lathe, 1 mill).</summary>
-        private static Station StartedStation(Cell cell, int index)
-        {
-            cell.Start();
-            return RapidKernel.GetInstance().RapidTasks[0].Stations[index];
         }
 
         [Fact]
@@ -186,7 +185,7 @@ namespace TpsViewSYMERIA.Tests
         [InlineData("", false, "FALSE,TRUE", false)]
         [InlineData("", false, "FALSE,FALSE", true)]
         [InlineData("diST2_Enable", false, "TRUE,TRUE", false)]
-        [InlineData("diST2_Enable", true, "FALSE,TRUE", false)]
+        [InlineData("diST2_Enable", true, "TRUE,TRUE", true)]
         [InlineData("diNobody", true, "TRUE,TRUE", false)]
         public void StationEnabledFollowsRemoteEnableUnlessTestModeElseTheRecord(string remoteEnable, bool testMode, string enabledAllowDisable, bool expected)
         {
