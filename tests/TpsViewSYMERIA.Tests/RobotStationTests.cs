@@ -1,8 +1,8 @@
 /*
  * Jobs of the robot station view (production → robot tile): resetting the cycle counter,
  * preselecting a cycle, test mode, ghost mode and the RAPID logging level; then the branches they
- * rest on: the reset for all robots, the counter column, deselecting, a refused preselection,
- * ghost mode already active and the logging notices.
+ * rest on: the reset for all robots, the counter column, deselecting, a refused preselection, a
+ * refused test-mode write, ghost mode already active and the logging notices.
  */
 using System.Collections.ObjectModel;
 using System.Drawing;
@@ -209,6 +209,22 @@ namespace TpsViewSYMERIA.Tests
                 Assert.Equal(0, combo.SelectedIndex);
                 Assert.Equal("0", Rob1("MT_nPreSelectedCycleGUI"));
                 Assert.Equal("FALSE", Rob1("MT_bResetCycCnt"));
+            });
+        }
+
+        [Fact]
+        public void RefusedTestModeWriteLeavesTheCheckBoxOff()
+        {
+            Cell.Run(cell =>
+            {
+                Preset(cell, "RAPID/T_ROB1/MT_BASE.sys", "TASK PERS bool MT_bTestMode", "TASK CONST bool MT_bTestMode");
+                CheckBox check = Cell.Field<CheckBox>(OpenRobotStation(cell), "chkTestMode");
+
+                Cell.Click(check);
+                Cell.Answer("Yes");
+
+                Assert.False(check.Checked);
+                Assert.Equal("FALSE", Rob1("MT_bTestMode"));
             });
         }
 
