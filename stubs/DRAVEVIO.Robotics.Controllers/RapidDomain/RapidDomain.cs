@@ -1117,10 +1117,10 @@ namespace DRAVEVIO.Robotics.Controllers.RapidDomain
             get { return _decl.IsTask && _decl.Storage == "PERS"; }
         }
 
-        /// <summary>RAPIDBool for scalar bool data, else the storage kind (RapidConstant, RapidVariable, RapidPersistent).</summary>
+        /// <summary>RAPIDBool for scalar bool data, else the storage kind (RapidConstant, VariableOrPersistent for VAR data, PersistentVariable).</summary>
         public SymbolTypes Type
         {
-            get { return _decl.Dims == null && _decl.TypeName.Equals("bool", StringComparison.OrdinalIgnoreCase) ? SymbolTypes.RAPIDBool : _decl.Kind; }
+            get { return _decl.Dims == null && _decl.TypeName.Equals("bool", StringComparison.OrdinalIgnoreCase) ? SymbolTypes.RAPIDBool : _decl.Kind == SymbolTypes.RapidVariable ? SymbolTypes.VariableOrPersistent : _decl.Kind; }
         }
 
         /// <summary>A copy of the current value (ArrayData for arrays); setting it writes the data.</summary>

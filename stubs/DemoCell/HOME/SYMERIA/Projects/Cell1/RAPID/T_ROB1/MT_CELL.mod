@@ -7,7 +7,8 @@ MODULE MT_CELL
         ["Open door","doST1_OpenDoor","OpenDoor"],["Feed override","aoST1_Feed",""],["","",""]];
     PERS stationvariable ST1_VARIABLES{3} := [["Spindle speed","nSpindleSpeed","MT_CELL","",0,6000,TRUE,FALSE,TRUE,1000,0],
         ["Coolant on","bCoolant","","",0,0,TRUE,TRUE,FALSE,0,0],["NC program","stNcProgram","","",0,0,TRUE,FALSE,FALSE,0,0]];
-    PERS stationvariable ST1_VARIABLES2{1} := [["Parts produced","nPartCount","","",0,0,FALSE,FALSE,TRUE,0,0]];
+    PERS stationvariable ST1_VARIABLES2{2} := [["Parts produced","nPartCount","","",0,0,FALSE,FALSE,TRUE,0,0],
+        ["Spindle load [%]","nSpindleLoad","","",0,0,FALSE,FALSE,FALSE,0,0]];
     PERS stationapp ST1_APPLICATIONS{1} := [["Lathe panel","","LathePanel.dll","DRAVEVIO.Robotics.Tps.LathePanel","LathePanel"]];
     PERS stationdata ST2 := ["ST2","Mill","CNC milling machine","mill.png","diST2_Ready &DoorClosed","diST2_Busy","","diST2_Enable",TRUE,TRUE,5,1];
     PERS stationsignal ST2_SIGNALS{2} := [["Door closed","diST2_DoorClosed","DoorClosed"],["Program number","goST2_Program","PrgNo"]];
@@ -18,6 +19,7 @@ MODULE MT_CELL
     PERS bool bCoolant := TRUE;
     PERS string stNcProgram := "O1001";
     PERS num nPartCount := 128;
+    VAR num nSpindleLoad := 35;
     PERS num nSpeedOverride := 100;
     PERS dnum dnCycleCount := 1024;
     PERS infodata MT_InfoView{3} := [["Parts produced","nPartCount","",""],["Spindle speed","nSpindleSpeed","MT_CELL",""],["","","",""]];
