@@ -1,0 +1,274 @@
+/*
+ * Jobs of the signal views: set, reset and write an output in the general signal view and in the
+ * Signals tabs of the robot and station views, refresh the signal pages; the rules beneath them:
+ * how the signal pages are built from the signalpage data and when the EIO access lets the
+ * pendant write an output.
+ */
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using DRAVEVIO.Robotics.Controllers;
+using DRAVEVIO.Robotics.Tps.Windows.Forms;
+using Xunit;
+
+namespace TpsViewSYMERIA.Tests
+{
+    public class SignalTests
+    {
+        #region General signal view
+
+        [Fact]
+        public void SetAndResetWriteTheSelectedOutput()
+        {
+            Cell.Run(cell =>
+            {
+                ViewGeneralSignal view = OpenSignalView(cell.Start());
+                SignalPanel panel = SelectTab(view, "Cell");
+                Select(panel, "lsvOutputs", "doT_ROB1_GoHome");
+
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuSetSignal"));
+                Assert.Equal(1, SignalValue("doT_ROB1_GoHome"));
+
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuResetSignal"));
+                Assert.Equal(0, SignalValue("doT_ROB1_GoHome"));
+            });
+        }
+
+        [Fact]
+        public void SetOnAnAnalogOutputWritesTheValueTypedInTheEditor()
+        {
+            Cell.Run(cell =>
+            {
+                ViewGeneralSignal view = OpenSignalView(cell.Start());
+                ListView outputs = Cell.Field<ListView>(SelectTab(view, "Cell"), "lsvOutputs");
+                Select(outputs, "aoST1_Feed");
+
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuSetSignal"));
+                NumEditor editor = Cell.Field<NumEditor>(outputs, "_numSignalValueEditor");
+                Assert.Equal(100m, editor.Maximum);
+                Type(editor, "75");
+
+                Assert.Equal(75, SignalValue("aoST1_Feed"));
+            });
+        }
+
+        [Fact]
+        public void RefreshShowsTheSignalPagesAsRapidNowHoldsThem()
+        {
+            Cell.Run(cell =>
+            {
+                ViewGeneralSignal view = OpenSignalView(cell.Start());
+                WriteRapid("T_ROB1", "MT_CELL", "spLathe", "[\"Lathe\",0,\"diST1_Ready\",\"doST1_OpenDoor\",\"\",\"\",\"\",\"\"]");
+
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuRefresh"));
+
+                TabControl tabs = Cell.Field<TabControl>(view, "tabControl");
+                Assert.Equal(new[] { "Lathe", "Gripper", "Cell" }, tabs.TabPages.Cast<TabPage>().Select(t => t.Text));
+                Assert.Equal(new[] { "doST1_OpenDoor" }, Rows(SelectTab(view, "Lathe"), "lsvOutputs"));
+            });
+        }
+
+        [Fact]
+        public void TheTaskMenuShowsTheSignalPagesOfTheOtherTask()
+        {
+            Cell.Run(cell =>
+            {
+                ViewGeneralSignal view = OpenSignalView(cell.Start());
+
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuSelectTask").MenuItems[1]);
+
+                Assert.Equal("T_ROB2", view.RapidTask.TaskName);
+                Assert.Equal(new[] { "doST3_Pump", "doGrip2Close", "doGrip2Open" }, Rows(SelectTab(view, "Washer"), "lsvOutputs"));
+            });
+        }
+
+        #endregion
+
+        #region Signals tabs of the robot and station views
+
+        [Fact]
+        public void TheRobotViewSetsAndResetsASignalOfItsSignalsTab()
+        {
+            Cell.Run(cell =>
+            {
+                ViewRobotStation view = OpenRobotStation(cell.Start());
+                SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Signals");
+                Select(Cell.Field<SignalPanel>(view, "_panSignals"), "lsvOutputs", "doT_ROB1_GoHome");
+
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuSetData"));
+                Assert.Equal(1, SignalValue("doT_ROB1_GoHome"));
+
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuResetData"));
+                Assert.Equal(0, SignalValue("doT_ROB1_GoHome"));
+            });
+        }
+
+        [Fact]
+        public void TheStationViewWritesAnOutputOfItsSignalsTabOnlyWhereTheModeAllowsIt()
+        {
+            Cell.Run(cell =>
+            {
+                ViewStationData view = OpenStation(cell.Start(), "ST1");
+                SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Signals");
+                MenuItem set = Cell.Field<MenuItem>(view, "mnuSetData");
+                Select(Cell.Field<SignalPanel>(view, "_panSignals"), "lsvOutputs", "doST1_OpenDoor");
+                Assert.False(set.Enabled);
+
+                Simulation.SetOperatingMode(ControllerOperatingMode.ManualReducedSpeed);
+                Cell.Pump(200);
+                Cell.Click(set);
+
+                Assert.Equal(1, SignalValue("doST1_OpenDoor"));
+            });
+        }
+
+        #endregion
+
+        #region Rules
+
+        [Fact]
+        public void SignalPagesAreMergedByNameSortedByIndexAndNameAndCapped()
+        {
+            Cell.Run(cell =>
+            {
+                InsertRapid(cell, "T_ROB1", "MT_CELL.mod", "    PERS grpdata grJaws :=",
+                    "    PERS signalpage spEmpty := [\"Empty\",0,\"\",\"\",\"\",\"\",\"\",\"\"];",
+                    "    PERS signalpage spDoors := [\"Doors\",2,\"diST1_DoorClosed\",\"\",\"\",\"\",\"\",\"\"];",
+                    "    PERS signalpage spBoth := [\"Both\",2,\"diST2_DoorClosed\",\"\",\"\",\"\",\"\",\"\"];",
+                    "    PERS signalpage spLast := [\"Last\",9,\"diST2_Ready\",\"\",\"\",\"\",\"\",\"\"];");
+                cell.Start();
+
+                Collection<SignalPage> pages = RapidKernel.GetInstance().RapidTasks[0].SignalPages;
+
+                Assert.Equal(PanelSignalPage.MAXSIGPAGES, pages.Count);
+                Assert.Equal(new[] { "Gripper", "Both", "Cell", "Doors" }, pages.Select(p => p.PageName));
+                Assert.Equal(new[] { "doMT_MotorsOn", "doMT_ResetEStop", "doT_ROB1_GoHome", "goT_ROB1_OpMode", "giT_ROB1_PrgNo",
+                    "aoST1_Feed", "diST1_Ready", "diST1_Busy", "diST1_Error", "doST1_OpenDoor" }, pages[2].Signals);
+            });
+        }
+
+        [Theory]
+        [InlineData("doT_ROB1_GoHome", ControllerOperatingMode.Auto, true)]
+        [InlineData("doST1_OpenDoor", ControllerOperatingMode.Auto, false)]
+        [InlineData("doST1_OpenDoor", ControllerOperatingMode.ManualFullSpeed, true)]
+        [InlineData("doMT_MotorsOn", ControllerOperatingMode.ManualReducedSpeed, false)]
+        public void AnOutputIsWrittenOnlyWhereItsEioAccessAllowsTheMode(string signal, ControllerOperatingMode mode, bool writable)
+        {
+            Cell.Run(cell =>
+            {
+                Simulation.SetOperatingMode(mode);
+                using (SignalListViewItem item = new SignalListViewItem(signal, string.Empty, string.Empty))
+                {
+                    item.SetSignalValue(1);
+
+                    Assert.Equal(writable, item.SignalAccessAllowed);
+                    Assert.Equal(writable ? 1 : 0, SignalValue(signal));
+                }
+            });
+        }
+
+        #endregion
+
+        #region Helpers
+
+        /// <summary>Opens the general signal view from the main page's Signals button.</summary>
+        private static ViewGeneralSignal OpenSignalView(ViewMainPage page)
+        {
+            Cell.Click(Cell.Field<object>(page, "btnSignals"));
+            return Cell.Field<ViewGeneralSignal>(page, "_frmSignalView");
+        }
+
+        /// <summary>Opens production and taps the given tile of the first task's station view.</summary>
+        internal static TpsCtrlStationView OpenStationView(ViewMainPage page)
+        {
+            Cell.Click(Cell.Field<object>(page, "btnProduction"));
+            TpsCtrlTaskView tasks = Cell.Field<TpsCtrlTaskView>(Cell.Field<ViewProduction>(page, "_frmProduction"), "_tpsTaskView");
+            return Cell.Field<TpsCtrlStationView>(Cell.Field<TpsCtrlTaskViewPanel[]>(tasks, "_panTaskViewPanelArray")[0], "_panTpsCtrlStationView");
+        }
+
+        /// <summary>Opens the robot view by tapping the robot tile in production.</summary>
+        internal static ViewRobotStation OpenRobotStation(ViewMainPage page)
+        {
+            TpsCtrlStationView stations = OpenStationView(page);
+            Cell.Click(Cell.Field<Collection<TpsCtrlStationPanel>>(stations, "_liPanels")[0]);
+            return Cell.Field<ViewRobotStation>(stations, "_frmRobotData");
+        }
+
+        /// <summary>Opens a station's view by tapping its tile in production.</summary>
+        internal static ViewStationData OpenStation(ViewMainPage page, string station)
+        {
+            TpsCtrlStationView stations = OpenStationView(page);
+            Cell.Click(Cell.Field<Collection<TpsCtrlStationPanel>>(stations, "_liPanels").First(p => p.StationClass != null && p.StationClass.Data.Name == station));
+            return Cell.Field<ViewStationData>(stations, "_frmViewStationData");
+        }
+
+        /// <summary>Selects the tab with that text and returns its tab page.</summary>
+        internal static TabPage SelectTab(TabControl tabs, string text)
+        {
+            TabPage page = tabs.TabPages.Cast<TabPage>().First(t => t.Text == text);
+            tabs.SelectedTab = page;
+            Cell.Pump();
+            return page;
+        }
+
+        private static SignalPanel SelectTab(ViewGeneralSignal view, string text)
+        {
+            return (SignalPanel)SelectTab(Cell.Field<TabControl>(view, "tabControl"), text).Tag;
+        }
+
+        private static void Select(SignalPanel panel, string list, string signal)
+        {
+            Select(Cell.Field<ListView>(panel, list), signal);
+        }
+
+        private static void Select(ListView list, string signal)
+        {
+            list.SelectedIndex = list.Items.Cast<ListViewItem>().First(i => i.Text == signal).Index;
+            Cell.Pump();
+        }
+
+        private static string[] Rows(SignalPanel panel, string list)
+        {
+            return Cell.Field<ListView>(panel, list).Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+        }
+
+        /// <summary>Types a value into an editor as the operator does and accepts it.</summary>
+        internal static void Type(DataEditor editor, string text)
+        {
+            Cell.Click(editor);
+            editor.Text = text;
+            Cell.Call(editor, "EndEdit", true);
+        }
+
+        internal static float SignalValue(string name)
+        {
+            using (Controller controller = new Controller())
+            {
+                return controller.IOSystem.GetSignal(name).Value;
+            }
+        }
+
+        /// <summary>Writes a RAPID value as the RAPID program would.</summary>
+        internal static void WriteRapid(string task, string module, string name, string value)
+        {
+            using (Controller controller = new Controller())
+            using (var data = controller.Rapid.GetRapidData(new[] { task, module, name }))
+            {
+                var copy = data.Value;
+                copy.FillFromString(value);
+                data.Value = copy;
+            }
+        }
+
+        /// <summary>Inserts declarations into a module of the cell's copy before the line starting with <paramref name="before"/>.</summary>
+        internal static void InsertRapid(Cell cell, string task, string module, string before, params string[] lines)
+        {
+            string file = Path.Combine(cell.Folder, "RAPID", task, module);
+            string text = File.ReadAllText(file);
+            Assert.Contains(before, text);
+            File.WriteAllText(file, text.Replace(before, string.Join("\n", lines) + "\n" + before));
+        }
+
+        #endregion
+    }
+}
