@@ -3,7 +3,7 @@
 ! and the service and setup menus of the unloader robot.
 MODULE MainModule
     TASK PERS cycledata MT_CycleList{3} := [["Unload","4",1,0,0,0,0,0],["Wash","5",2,3,1,5,0,0],["","",0,0,0,0,0,0]];
-    PERS partdata pdHousing := ["Housing","rHousing","",FALSE,11,4,0,-1,[-1,-1,-1,-1,-1,-1,-1,-1],"housing.png",[3,[0,0,40],[1,0,0,0],0,0,0],""];
+    PERS partdata pdHousing := ["Housing","rHousing","",FALSE,11,4,0,2,[5,-1,-1,-1,-1,-1,-1,-1],"housing.png",[3,[0,0,40],[1,0,0,0],0,0,0],""];
     PERS partdata pdFrame := ["Frame","rFrame","T_ROB1:T_ROB2",TRUE,3,3,0,-1,[-1,-1,-1,-1,-1,-1,-1,-1],"frame.png",[6,[0,0,80],[1,0,0,0],0,0,0],""];
     PERS menudata mnPurge := ["Purge washer","Washer","","rPurge","",255,TRUE,92,1,0];
     PERS menudata mnSyncRobots := ["Synchronise robots","Robot","","rSyncRobots","T_ROB1:T_ROB2",255,FALSE,0,3,0];
