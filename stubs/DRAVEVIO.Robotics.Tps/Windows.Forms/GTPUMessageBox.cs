@@ -261,6 +261,15 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
         }
 
         /// <summary>
+        /// A box taken away unpressed (with the window that shows it) is no longer open.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            GTPUMessageBox.Closed(this);
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
         /// Lays the box, sized to its text, in the middle of the area and brings it to the front.
         /// </summary>
         internal void LayOver(WF.Control area)
