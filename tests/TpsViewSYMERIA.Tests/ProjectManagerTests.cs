@@ -55,6 +55,7 @@ namespace TpsViewSYMERIA.Tests
                 Assert.StartsWith("[\"Cell2\"", Cell.Rapid("T_ROB1", "MT_BASE", "MT_piProject"));
                 Tap(pm, "mnuBack");
                 Assert.Contains("Cell2", page.Text);
+                Assert.Null(Cell.Field<object>(page, "_frmErroLog"));
             });
         }
 
