@@ -52,7 +52,8 @@ namespace TpsViewSYMERIA.Tests
                 Assert.Equal("Project Cell2 is loaded.", Cell.Boxes.Last());
                 Assert.Equal(new[] { "MT_BASE", "MT_GRIP_BASE", "MainModule" }, Modules("T_ROB1"));
                 Assert.StartsWith("[\"Bolt\"", Cell.Rapid("T_ROB1", "MainModule", "pdBolt"));
-                Assert.StartsWith("[\"Cell2\"", Cell.Rapid("T_ROB1", "MT_BASE", "MT_piProject"));
+                Assert.StartsWith("[\"Cell2\"", Cell.Rapid("T_ROB1", "MainModule", "MT_piProject"));
+                Assert.EndsWith("Cell2/IMAGES", DRAVEVIO.Robotics.Helper.GRM.ImageLibPath);
                 Tap(pm, "mnuBack");
                 Assert.Contains("Cell2", page.Text);
                 Assert.Null(Cell.Field<object>(page, "_frmErroLog"));
@@ -64,13 +65,18 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewProjectManager pm = Open(cell.Start());
+                ViewMainPage page = cell.Start();
+                ViewProjectManager pm = Open(page);
                 Tap(pm, "mnuUnload");
                 Assert.Equal("Save project Cell1 before it is unloaded?", Cell.Answer("No"));
                 Assert.Equal("Project Cell1 is unloaded.", Cell.Boxes.Last());
                 Assert.Equal(new[] { "MT_BASE", "MT_GRIP_BASE" }, Modules("T_ROB1"));
                 Assert.Equal(new[] { "MT_BASE", "MT_GRIP_BASE" }, Modules("T_ROB2"));
+                Tap(pm, "mnuBack");
+                pm = Open(page);
                 Assert.Equal("Project manager [undefined]", pm.Text);
+                Select(pm, "Cell1");
+                Assert.True(Cell.Field<MenuItem>(pm, "mnuLoad").Enabled);
             });
         }
 
@@ -105,7 +111,7 @@ namespace TpsViewSYMERIA.Tests
                 Assert.Equal("Cell3", new XmlProjectFile(ProjectPath(cell, "Cell3/Cell3.mtp")).Title);
                 Assert.True(File.Exists(ProjectPath(cell, "Cell3/RAPID/T_ROB2/MT_CELL.mod")));
                 Assert.True(File.Exists(ProjectPath(cell, "Cell3/IMAGES/shaft.png")));
-                Assert.StartsWith("[\"Cell3\"", Cell.Rapid("T_ROB1", "MT_BASE", "MT_piProject"));
+                Assert.StartsWith("[\"Cell3\"", Cell.Rapid("T_ROB1", "MainModule", "MT_piProject"));
                 Assert.Equal("Project manager [Cell3]", pm.Text);
             });
         }
@@ -541,7 +547,7 @@ namespace TpsViewSYMERIA.Tests
 
         private static void SetProjectInfo(Cell cell, string value)
         {
-            string file = Path.Combine(cell.Folder, "RAPID/T_ROB1/MT_BASE.sys");
+            string file = Path.Combine(cell.Folder, "RAPID/T_ROB1/MainModule.mod");
             File.WriteAllText(file, File.ReadAllText(file).Replace("[\"Cell1\",\"Demo machine tending cell\",\"1.0\",\"2024-01-15\"]", value));
         }
 

@@ -2,6 +2,8 @@
 ! project Cell1. The main routine, the routines of parts and menus, the cycle list, the parts
 ! and the service and setup menus of the loader robot.
 MODULE MainModule
+    ! The project this program belongs to (read from the first task only).
+    PERS projectinfo MT_piProject := ["Cell1","Demo machine tending cell","1.0","2024-01-15"];
     TASK PERS cycledata MT_CycleList{5} := [["Production","4",1,0,0,0,0,0],
         ["Warm-up","1",2,1,3,0,1,0],["Measure part","2",3,2,1,0,0,0],
         ["Clean chuck","5",4,3,1,10,0,0],["","",0,0,0,0,0,0]];
