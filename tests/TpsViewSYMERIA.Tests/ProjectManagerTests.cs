@@ -153,8 +153,10 @@ namespace TpsViewSYMERIA.Tests
             });
         }
 
-        [Fact]
-        public void OnTheControllerTheProjectsCanBeMovedIntoItsConfiguredFolder()
+        [Theory]
+        [InlineData("Copy", "All projects were copied to", true)]
+        [InlineData("Move", "All projects were moved to", false)]
+        public void OnTheControllerTheProjectsGoIntoItsConfiguredFolder(string button, string message, bool kept)
         {
             Cell.Run(cell =>
             {
@@ -164,12 +166,13 @@ namespace TpsViewSYMERIA.Tests
                 Directory.CreateDirectory(configured);
                 OnPendant(() => RapidKernel.GetInstance());
                 ViewProjectManager pm = Open(cell.Start());
-                OnPendant(() => Cell.Call(pm, "CheckProjectFolderLocation"));
-                Assert.Equal("The project folder is empty. Copy or move the projects from the default folder?", Cell.Answer("Move"));
-                Assert.StartsWith("All projects were moved to", Cell.Boxes.Last());
+                OnPendant(() => typeof(ViewProjectManager).GetMethod("CheckProjectFolderLocation", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pm, null));
+                Assert.Equal("The project folder is empty. Copy or move the projects from the default folder?", Cell.Answer(button));
+                Assert.StartsWith(message, Cell.Boxes.Last());
                 Assert.True(File.Exists(Path.Combine(configured, "Cell2/Cell2.mtp")));
-                Assert.False(Directory.Exists(ProjectPath(cell, "Cell2")));
+                Assert.Equal(kept, File.Exists(ProjectPath(cell, "Cell2/Cell2.mtp")));
                 Assert.Equal(new[] { "Cell1", "Cell2" }, Rows(pm).Select(r => r.Text));
+                Assert.Equal(new[] { 1, 0 }, Rows(pm).Select(r => r.ImageIndex));
             });
         }
 
@@ -260,6 +263,19 @@ namespace TpsViewSYMERIA.Tests
                 ViewProjectManager pm = Open(cell.Start());
                 Assert.Equal(new[] { "Project title 'Bolts' differs from its folder 'Cell2'. The title 'Cell2' is used." }, Cell.Boxes);
                 Assert.Equal("Cell2", ((XmlProjectFile)Rows(pm).Single(r => r.Text == "Cell2").Tag).Title);
+            });
+        }
+
+        [Fact]
+        public void AnUnreadableProjectFileIsReportedAndLeftOutOfTheList()
+        {
+            Cell.Run(cell =>
+            {
+                File.WriteAllText(ProjectPath(cell, "Cell2/Cell2.mtp"), "<Project><Description>");
+                ViewProjectManager pm = Open(cell.Start());
+                Assert.StartsWith("Could not read the project files.", Cell.Boxes.Single());
+                Assert.Equal(new[] { "Cell1" }, Rows(pm).Select(r => r.Text));
+                Assert.Equal("Project manager [Cell1]", pm.Text);
             });
         }
 
@@ -399,6 +415,28 @@ namespace TpsViewSYMERIA.Tests
                 Assert.Equal(today, date.Text);
                 date.Text = "";
                 Assert.Equal(today, date.Text);
+            });
+        }
+
+        [Fact]
+        public void SaveAsKeepsOnlyTheModulesLeftSelectedOnATaskPage()
+        {
+            Cell.Run(cell =>
+            {
+                ViewProjectSaveAs saveAs = OpenSaveAs(Open(cell.Start()));
+                TpsCtrlProjectModule page = Cell.Field<TpsCtrlProjectModule[]>(saveAs, "_tpsCtrlProjectModules")[0];
+                ListView selected = page.ProjectModules;
+                selected.SelectedIndex = selected.Items.Cast<ListViewItem>().ToList().FindIndex(i => i.Text == "MT_PART_T1.mod");
+                Cell.Call(selected, "OnItemActivate", EventArgs.Empty);
+                Button delete = Cell.Field<Button>(page, "btnDelete");
+                Assert.True(delete.Enabled);
+                Cell.Click(delete);
+                Cell.Field<DataEditor>(saveAs, "dteTitle").Text = "Cell3";
+                Tap(saveAs, "mnuOK");
+                Assert.Contains("Modules not saved: MT_PART_T1", Cell.Boxes);
+                XmlProjectFile saved = new XmlProjectFile(ProjectPath(cell, "Cell3/Cell3.mtp"));
+                Assert.Equal(new[] { "MainModule.mod", "MT_CELL.mod" }, saved.RapidModules[0].ModuleNames);
+                Assert.False(File.Exists(ProjectPath(cell, "Cell3/RAPID/T_ROB1/MT_PART_T1.mod")));
             });
         }
 
