@@ -594,9 +594,11 @@ namespace TpsViewSYMERIA.Tests
         /// real one (DravevioController.IsVirtual asks the platform). Under Mono the drawing stops
         /// working on that platform, so the action runs on a worker thread while the user
         /// interface thread waits; a message box it opens is laid out once the platform is back.
+        /// The resource class reads its folders for the PC first, as it keeps them for good.
         /// </summary>
         private static void OnPendant(Action action)
         {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(DRAVEVIO.Robotics.Helper.GRM).TypeHandle);
             FieldInfo os = typeof(Environment).GetField("os", BindingFlags.NonPublic | BindingFlags.Static);
             OperatingSystem platform = Environment.OSVersion;
             Exception failure = null;
