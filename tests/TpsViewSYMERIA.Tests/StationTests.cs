@@ -205,7 +205,7 @@ namespace TpsViewSYMERIA.Tests
         }
 
         [Theory]
-        [InlineData(0, "nSpindleSpeed bCoolant stNcProgram", "nPartCount", "", "")]
+        [InlineData(0, "nSpindleSpeed bCoolant stNcProgram", "nPartCount nSpindleLoad", "", "")]
         [InlineData(1, "nMillFeed", "", "nMillTool", "nPartCount")]
         public void StationVariablesAreFoundByTheirListNames(int index, string list1, string list2, string list3, string list4)
         {
