@@ -2624,7 +2624,7 @@ namespace TpsViewSYMERIA
 
         /// <summary>
         /// Set by _rdCurrentCycleIndex_ValueChanged from the controller's current index, and Empty
-        /// until that handler first runs after Activate.
+        /// until that handler first runs in Activate.
         /// </summary>
         internal CycleData CurrentCycleData { get; private set; }
         /// <summary>
@@ -4306,8 +4306,8 @@ namespace TpsViewSYMERIA
                 }
                 if (_rdCurrentCycleIndex != null)
                 {
-                    // The current cycle index is not read here. CurrentCycleData keeps its
-                    // previous value until the controller reports a change.
+                    // Read here like the other indexes, so CurrentCycleData matches the controller.
+                    _rdCurrentCycleIndex_ValueChanged(_rdCurrentCycleIndex, null);
                     _rdCurrentCycleIndex.ValueChanged += new DataValueChangedEventHandler(_rdCurrentCycleIndex_ValueChanged);
                 }
                 if (_rdLastCycleIndex != null)
