@@ -4341,9 +4341,9 @@ namespace TpsViewSYMERIA
                 }
                 if (this._rdCycleStatus != null)
                 {
-                    // Only the cache is seeded here. TaskRunState is not recomputed until the next
-                    // status or execution-state change.
+                    // The seeded status also sets TaskRunState, as a status change does.
                     this._currentCycleStatus = (CycleState)Convert.ToInt32(((Num)_rdCycleStatus.Value).Value);
+                    UpdateTaskRunState();
                     this._rdCycleStatus.ValueChanged += new DataValueChangedEventHandler(_rdCycleStatus_ValueChanged);
                 }
                 if (this._rdGhostModeActive != null)
