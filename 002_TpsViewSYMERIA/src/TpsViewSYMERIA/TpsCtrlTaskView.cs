@@ -230,6 +230,7 @@ namespace TpsViewSYMERIA
                             // Panel i is already stored in the array at this point, so an Activate
                             // triggered by this selection finds it.
                             _tabControl.SelectedIndex = i;
+                            _iSelectedPage = i; // a tab control without a window yet raises no SelectedIndexChanged
                         }
 
                         // Only tasks in the tabbed layout subscribe, because the handler indexes
@@ -574,7 +575,7 @@ namespace TpsViewSYMERIA
             try
             {
                 // The bounds check keeps _iSelectedPage inside the panel array. In the single-task
-                // layout it stays 0, because only the tab-change handler changes it.
+                // layout it stays 0, because only the tabbed layout changes it.
                 if (_panTaskViewPanelArray.Length > _iSelectedPage)
                 {
                     _panTaskViewPanelArray[_iSelectedPage].Activate();
