@@ -293,9 +293,15 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
     }
 
     /// <summary>
-    /// Base of the pendant's composite controls.
+    /// Base of the pendant's composite controls. As on the pendant, the control has its window from
+    /// the start, so that Invoke works before the control is first shown.
     /// </summary>
     public class TpsControl : UserControl
     {
+        /// <summary>Creates the control and its window.</summary>
+        public TpsControl()
+        {
+            CreateControl();
+        }
     }
 }
