@@ -13,6 +13,7 @@ using System.Threading;
 using System.Windows.Forms;
 
 using DRAVEVIO.Robotics.Controllers;
+using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Helper;
 using DRAVEVIO.Robotics.Tps.Taf;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
@@ -191,6 +192,60 @@ namespace TpsViewSYMERIA.Tests
             {
                 return data.Value.ToString();
             }
+        }
+
+        /// <summary>Writes a RAPID value, given as RAPID text, to the controller as the robot program would.</summary>
+        public static void WriteRapid(string task, string module, string name, string rapidText)
+        {
+            using (Controller controller = new Controller())
+            using (RapidData data = controller.Rapid.GetRapidData(new[] { task, module, name }))
+            {
+                IRapidData value = data.Value;
+                value.FillFromString(rapidText);
+                data.Value = value;
+            }
+        }
+
+        /// <summary>Reads the value of an I/O signal from the controller.</summary>
+        public static float Signal(string name)
+        {
+            using (Controller controller = new Controller())
+            using (var signal = controller.IOSystem.GetSignal(name))
+            {
+                return signal.Value;
+            }
+        }
+
+        /// <summary>A RAPID task of the controller, for its execution state and motion pointer.</summary>
+        public static Task Task(string name)
+        {
+            using (Controller controller = new Controller())
+            {
+                return controller.Rapid.GetTask(name);
+            }
+        }
+
+        /// <summary>The execution status of the RAPID program.</summary>
+        public static ExecutionStatus RapidStatus
+        {
+            get
+            {
+                using (Controller controller = new Controller())
+                {
+                    return controller.Rapid.ExecutionStatus;
+                }
+            }
+        }
+
+        /// <summary>Moves the program pointer of a stopped task into a routine, as RAPID's execution would.</summary>
+        public static void SetProgramPointer(string task, string module, string routine)
+        {
+            using (Controller controller = new Controller())
+            using (Task rapidTask = controller.Rapid.GetTask(task))
+            {
+                rapidTask.SetProgramPointer(module, routine);
+            }
+            Pump();
         }
 
         public void Dispose()

@@ -29,8 +29,8 @@ namespace TpsViewSYMERIA.Tests
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuCloseSignal"));
 
                 Assert.Equal(string.Format(GRM.GetString("TXT_DLG_GRIP_ACT_CTRL_CLOSE"), "Close"), Cell.Answer("Yes"));
-                Assert.Equal(1, Signal("doGrip1Close"));
-                Assert.Equal(0, Signal("doGrip1Open"));
+                Assert.Equal(1, Cell.Signal("doGrip1Close"));
+                Assert.Equal(0, Cell.Signal("doGrip1Open"));
             });
         }
 
@@ -47,13 +47,13 @@ namespace TpsViewSYMERIA.Tests
                 Cell.Click(run);
 
                 Assert.Equal("\"gsGrip\"", Cell.Rapid("T_ROB1", "MT_GRIP_BASE", "MT_stGrpSequence"));
-                Assert.Equal(ExecutionType.Forward, Task("T_ROB1").ExecutionType);
-                Assert.Equal("MT_ServiceGripSequence", Task("T_ROB1").MotionPointer.Routine);
+                Assert.Equal(ExecutionType.Forward, Cell.Task("T_ROB1").ExecutionType);
+                Assert.Equal("MT_ServiceGripSequence", Cell.Task("T_ROB1").MotionPointer.Routine);
                 Assert.Equal(GRM.GetString("TXT_MENU_CANCEL_ROUTINE"), run.Text);
 
                 Cell.Click(run);
 
-                Assert.Equal(ExecutionType.Cycle, Task("T_ROB1").ExecutionType);
+                Assert.Equal(ExecutionType.Cycle, Cell.Task("T_ROB1").ExecutionType);
                 Assert.Equal(GRM.GetString("TXT_MENU_RUN_SEQUENCE"), run.Text);
             });
         }
@@ -68,7 +68,7 @@ namespace TpsViewSYMERIA.Tests
 
                 Assert.Equal(new[] { "Part in jaws=1", "Jaws closed=0" }, PartSensors(view));
 
-                WriteRapid("T_ROB1", "MT_CELL", "gpSensors", "[\"Part sensors\",-1,[\"Shaft in jaws\",\"diGrip1Part\"],[\"\",\"\"],[\"\",\"\"],[\"\",\"\"],[\"\",\"\"],[\"\",\"\"],[\"\",\"\"],[\"\",\"\"]]");
+                Cell.WriteRapid("T_ROB1", "MT_CELL", "gpSensors", "[\"Part sensors\",-1,[\"Shaft in jaws\",\"diGrip1Part\"],[\"\",\"\"],[\"\",\"\"],[\"\",\"\"],[\"\",\"\"],[\"\",\"\"],[\"\",\"\"],[\"\",\"\"]]");
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuRefresh"));
 
                 Assert.Equal(new[] { "Shaft in jaws=1" }, PartSensors(view));
@@ -114,7 +114,7 @@ namespace TpsViewSYMERIA.Tests
                     Cell.Call(view, command);
                 }
 
-                Assert.Equal(value, Signal(output));
+                Assert.Equal(value, Cell.Signal(output));
             });
         }
 
@@ -123,14 +123,14 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                WriteRapid("T_ROB1", "MT_CELL", "grJaws", "[\"Jaws\",-1,TRUE,0.5,FALSE,FALSE,[\"doGrip1Close\",0.2,\"doGrip1Open\",0,\"Close\",\"Open\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"]]");
+                Cell.WriteRapid("T_ROB1", "MT_CELL", "grJaws", "[\"Jaws\",-1,TRUE,0.5,FALSE,FALSE,[\"doGrip1Close\",0.2,\"doGrip1Open\",0,\"Close\",\"Open\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"]]");
                 ViewGripper view = OpenGripper(cell);
                 Select(view, "lsvGripData", "Jaws");
 
                 Cell.Call(view, "GripDataCloseValve");
-                Assert.Equal(1, Signal("doGrip1Close"));
+                Assert.Equal(1, Cell.Signal("doGrip1Close"));
                 Thread.Sleep(400);
-                Assert.Equal(0, Signal("doGrip1Close"));
+                Assert.Equal(0, Cell.Signal("doGrip1Close"));
             });
         }
 
@@ -150,7 +150,7 @@ namespace TpsViewSYMERIA.Tests
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuOpenSignal"));
 
                 Assert.Equal(string.Format(GRM.GetString("TXT_GRIP_CTRL_NOK"), GRM.GetString(reason)), Cell.Answer("OK"));
-                Assert.Equal(1, Signal("doGrip1Open"));
+                Assert.Equal(1, Cell.Signal("doGrip1Open"));
             });
         }
 
@@ -159,7 +159,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                WriteRapid("T_ROB1", "MT_CELL", "grJaws", "[\"Jaws\",-1,TRUE,0.5,FALSE,FALSE,[\"doGrip1Close\",0,\"doNoValve\",0,\"Close\",\"Open\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"]]");
+                Cell.WriteRapid("T_ROB1", "MT_CELL", "grJaws", "[\"Jaws\",-1,TRUE,0.5,FALSE,FALSE,[\"doGrip1Close\",0,\"doNoValve\",0,\"Close\",\"Open\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"]]");
                 ViewGripper view = OpenGripper(cell);
                 while (Cell.Boxes.Length > 0)
                 {
@@ -169,7 +169,7 @@ namespace TpsViewSYMERIA.Tests
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuCloseSignal"));
 
                 Assert.Equal(string.Format(GRM.GetString("TXT_GRIP_CTRL_NOK"), string.Format(GRM.GetString("TXT_GRIP_OPEN_OUTP_UNDEF"), "doNoValve")), Cell.Answer("OK"));
-                Assert.Equal(0, Signal("doGrip1Close"));
+                Assert.Equal(0, Cell.Signal("doGrip1Close"));
             });
         }
 
@@ -208,8 +208,8 @@ namespace TpsViewSYMERIA.Tests
                 Cell.Click(ppToMain);
                 Cell.Answer("Yes");
 
-                Assert.Equal(ExecutionState.Ready, Task("T_ROB1").ExecutionState);
-                Assert.Equal("main", Task("T_ROB1").MotionPointer.Routine);
+                Assert.Equal(ExecutionState.Ready, Cell.Task("T_ROB1").ExecutionState);
+                Assert.Equal("main", Cell.Task("T_ROB1").MotionPointer.Routine);
             });
         }
 
@@ -220,7 +220,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                WriteRapid("T_ROB1", "MT_CELL", "grVacuum", "[\"Vacuum\",3,TRUE,0.2,TRUE,FALSE,[\"doGrip1Vac\",0,\"\",0,\"Suck\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"]]");
+                Cell.WriteRapid("T_ROB1", "MT_CELL", "grVacuum", "[\"Vacuum\",3,TRUE,0.2,TRUE,FALSE,[\"doGrip1Vac\",0,\"\",0,\"Suck\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"]]");
                 Simulation.SetSignal("giT_ROB1_ToolCode", toolCode);
                 ViewGripper view = OpenGripper(cell);
 
@@ -234,7 +234,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                WriteRapid("T_ROB1", "MT_CELL", "gsGrip", "[[0,1,\"grJaws\",\"grNone\",\"\",\"\",\"\",\"\",\"0.5\"],[0,0,\"\",\"\",\"\",\"\",\"\",\"\",\"\"],[0,0,\"\",\"\",\"\",\"\",\"\",\"\",\"\"]]");
+                Cell.WriteRapid("T_ROB1", "MT_CELL", "gsGrip", "[[0,1,\"grJaws\",\"grNone\",\"\",\"\",\"\",\"\",\"0.5\"],[0,0,\"\",\"\",\"\",\"\",\"\",\"\",\"\"],[0,0,\"\",\"\",\"\",\"\",\"\",\"\",\"\"]]");
                 ViewGripper view = OpenGripper(cell);
 
                 Assert.Contains("grNone", Cell.Answer("OK"));
@@ -298,52 +298,6 @@ namespace TpsViewSYMERIA.Tests
         private static string[] PartSensors(ViewGripper view)
         {
             return Cell.Field<ListView>(view, "lsvPartSensors").Items.Cast<ListViewItem>().Select(i => i.Text + "=" + i.SubItems[1].Text).ToArray();
-        }
-
-        private static float Signal(string name)
-        {
-            using (Controller controller = new Controller())
-            {
-                return controller.IOSystem.GetSignal(name).Value;
-            }
-        }
-
-        private static Task Task(string name)
-        {
-            using (Controller controller = new Controller())
-            {
-                return controller.Rapid.GetTask(name);
-            }
-        }
-
-        /// <summary>Writes a RAPID value as the robot program would.</summary>
-        private static void WriteRapid(string task, string module, string name, string value)
-        {
-            using (Controller controller = new Controller())
-            using (RapidData data = controller.Rapid.GetRapidData(new[] { task, module, name }))
-            {
-                data.Value = new RapidText(value);
-            }
-        }
-
-        private sealed class RapidText : IRapidData
-        {
-            private string _text;
-
-            public RapidText(string text)
-            {
-                _text = text;
-            }
-
-            public void FillFromString(string value)
-            {
-                _text = value;
-            }
-
-            public override string ToString()
-            {
-                return _text;
-            }
         }
     }
 }

@@ -41,7 +41,7 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 ViewHotEdit view = OpenHotEdit(cell);
-                SetProgramPointer("MT_PART_T1", "rPick_T1");
+                Cell.SetProgramPointer("T_ROB1", "MT_PART_T1", "rPick_T1");
 
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuCurrentPos"));
 
@@ -130,7 +130,7 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 ViewHotEdit view = OpenHotEdit(cell);
-                WriteRapid("T_ROB1", "MT_CELL", "heLathe_T1", "[[\"Unload lathe\",\"\",\"MT_PART_T1\",\"rUnload\",\"pLathe_T1\",\"\",\"\"]]");
+                Cell.WriteRapid("T_ROB1", "MT_CELL", "heLathe_T1", "[[\"Unload lathe\",\"\",\"MT_PART_T1\",\"rUnload\",\"pLathe_T1\",\"\",\"\"]]");
 
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuRefresh"));
                 Select(view, "Unload lathe");
@@ -146,9 +146,9 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                WriteRapid("T_ROB1", "MT_CELL", "hePick", "[[\"Pick shaft\",\"\",\"&\",\"rPick_&\",\"pPick_&\",\"\",\"\"],[\"\",\"\",\"\",\"\",\"\",\"\",\"\"]]");
+                Cell.WriteRapid("T_ROB1", "MT_CELL", "hePick", "[[\"Pick shaft\",\"\",\"&\",\"rPick_&\",\"pPick_&\",\"\",\"\"],[\"\",\"\",\"\",\"\",\"\",\"\",\"\"]]");
                 ViewHotEdit view = OpenHotEdit(cell);
-                SetProgramPointer("MT_PART_T1", "rPick_T1");
+                Cell.SetProgramPointer("T_ROB1", "MT_PART_T1", "rPick_T1");
 
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuCurrentPos"));
 
@@ -204,50 +204,10 @@ namespace TpsViewSYMERIA.Tests
             return Cell.Field<TpsCtrlHotEdit>(view, "_frmHotEdit").Targets.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
         }
 
-        private static void SetProgramPointer(string module, string routine)
-        {
-            using (Controller controller = new Controller())
-            using (Task task = controller.Rapid.GetTask("T_ROB1"))
-            {
-                task.SetProgramPointer(module, routine);
-            }
-            Cell.Pump();
-        }
-
         private static void SetCurrentPart(int progCode, int typeCode)
         {
-            WriteRapid("T_ROB1", "MT_BASE", "MT_pdCurrentPart", string.Format(
+            Cell.WriteRapid("T_ROB1", "MT_BASE", "MT_pdCurrentPart", string.Format(
                 "[\"Test\",\"rShaft\",\"\",FALSE,{0},{1},0,-1,[-1,-1,-1,-1,-1,-1,-1,-1],\"\",[1,[0,0,0],[1,0,0,0],0,0,0],\"\"]", progCode, typeCode));
-        }
-
-        /// <summary>Writes a RAPID value as the robot program would.</summary>
-        private static void WriteRapid(string task, string module, string name, string value)
-        {
-            using (Controller controller = new Controller())
-            using (RapidData data = controller.Rapid.GetRapidData(new[] { task, module, name }))
-            {
-                data.Value = new RapidText(value);
-            }
-        }
-
-        private sealed class RapidText : IRapidData
-        {
-            private string _text;
-
-            public RapidText(string text)
-            {
-                _text = text;
-            }
-
-            public void FillFromString(string value)
-            {
-                _text = value;
-            }
-
-            public override string ToString()
-            {
-                return _text;
-            }
         }
     }
 }

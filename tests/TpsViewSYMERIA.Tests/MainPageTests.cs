@@ -45,7 +45,8 @@ namespace TpsViewSYMERIA.Tests
             {
                 cell.Start();
                 Assert.Equal("3", Cell.Rapid("T_ROB2", "MT_BASE", "MT_nGUIRunning"));
-                WriteRapid("T_ROB2", "MT_BASE", "MT_nGUIRunning", new Num(1));
+                Cell.WriteRapid("T_ROB2", "MT_BASE", "MT_nGUIRunning", "1");
+                Cell.Pump();
                 Assert.Equal("2", Cell.Rapid("T_ROB2", "MT_BASE", "MT_nGUIRunning"));
             });
         }
@@ -223,16 +224,6 @@ namespace TpsViewSYMERIA.Tests
             {
                 return configuration.Read("PROC", "MT_GUI_SETTINGS", "T_ROB1", attribute);
             }
-        }
-
-        private static void WriteRapid(string task, string module, string name, IRapidData value)
-        {
-            using (Controller controller = new Controller())
-            using (RapidData data = controller.Rapid.GetRapidData(new[] { task, module, name }))
-            {
-                data.Value = value;
-            }
-            Cell.Pump();
         }
     }
 }

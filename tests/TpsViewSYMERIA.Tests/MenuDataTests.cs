@@ -34,7 +34,7 @@ namespace TpsViewSYMERIA.Tests
                 Tap(view, "mnuRunRoutine");
 
                 Assert.Equal(JawsRecord, Cell.Rapid("T_ROB1", "MT_BASE", "MT_mnRunMenuData"));
-                Assert.Equal(ExecutionStatus.Running, Status());
+                Assert.Equal(ExecutionStatus.Running, Cell.RapidStatus);
             });
         }
 
@@ -49,7 +49,7 @@ namespace TpsViewSYMERIA.Tests
                 Tap(view, "mnuRunRoutine");
 
                 Assert.Equal("\"rToService\"", Cell.Rapid("T_ROB1", "MT_BASE", "MT_stServiceRoutine"));
-                Assert.Equal(ExecutionType.Forward, TaskType("T_ROB1"));
+                Assert.Equal(ExecutionType.Forward, Cell.Task("T_ROB1").ExecutionType);
             });
         }
 
@@ -64,7 +64,7 @@ namespace TpsViewSYMERIA.Tests
                 Tap(view, "mnuRunRoutine");
                 Tap(view, "mnuCancelRoutine");
 
-                Assert.Equal(ExecutionType.Cycle, TaskType("T_ROB1"));
+                Assert.Equal(ExecutionType.Cycle, Cell.Task("T_ROB1").ExecutionType);
             });
         }
 
@@ -86,10 +86,7 @@ namespace TpsViewSYMERIA.Tests
                 Assert.Contains("T_ROB1", Cell.Answer("Yes"));
 
                 Assert.Equal(EmptyRecord, Cell.Rapid("T_ROB1", "MT_BASE", "MT_mnRunMenuData"));
-                using (Controller controller = new Controller())
-                {
-                    Assert.Equal(ExecutionState.Ready, controller.Rapid.GetTask("T_ROB1").ExecutionState);
-                }
+                Assert.Equal(ExecutionState.Ready, Cell.Task("T_ROB1").ExecutionState);
             });
         }
 
@@ -111,7 +108,7 @@ namespace TpsViewSYMERIA.Tests
 
                 Assert.Equal(routine1, Cell.Rapid("T_ROB1", "MT_BASE", "MT_stSetupRoutine"));
                 Assert.Equal(routine2, Cell.Rapid("T_ROB2", "MT_BASE", "MT_stSetupRoutine"));
-                Assert.Equal(ExecutionStatus.Running, Status());
+                Assert.Equal(ExecutionStatus.Running, Cell.RapidStatus);
             });
         }
 
@@ -121,7 +118,8 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 ViewMenuData view = OpenSetupMenu(cell);
-                WriteRapid("T_ROB1", "MainModule", "mnCalibTool", "[\"Calibrate TCP\",\"Robot\",\"\",\"rCalibTool\",\"\",255,FALSE,0,3,0]");
+                Cell.WriteRapid("T_ROB1", "MainModule", "mnCalibTool", "[\"Calibrate TCP\",\"Robot\",\"\",\"rCalibTool\",\"\",255,FALSE,0,3,0]");
+                Cell.Pump();
                 Tap(view, "mnuRefresh");
 
                 Assert.Contains("  Calibrate TCP", Texts(Panel(view, 0)));
@@ -158,7 +156,7 @@ namespace TpsViewSYMERIA.Tests
                         case "ProgramRunning": controller.Rapid.Start(); break;
                         case "RoutineCalled": controller.Rapid.GetTask("T_ROB1").CallRoutine("rChangeJaws"); break;
                         case "ProductionMode": RapidKernel.GetInstance().RapidTasks[0].CellOperationMode = CellModeType.Production; break;
-                        case "EntryActivated": WriteRapid("T_ROB1", "MT_BASE", "MT_mnRunMenuData", JawsRecord); break;
+                        case "EntryActivated": Cell.WriteRapid("T_ROB1", "MT_BASE", "MT_mnRunMenuData", JawsRecord); break;
                         case "Auto": Simulation.SetOperatingMode(ControllerOperatingMode.Auto); break;
                     }
                 }
@@ -351,19 +349,6 @@ namespace TpsViewSYMERIA.Tests
             Cell.Click(item);
         }
 
-        /// <summary>Writes a RAPID value as RAPID itself would.</summary>
-        private static void WriteRapid(string task, string module, string name, string text)
-        {
-            using (Controller controller = new Controller())
-            using (RapidData data = controller.Rapid.GetRapidData(new[] { task, module, name }))
-            {
-                IRapidData value = data.Value;
-                value.FillFromString(text);
-                data.Value = value;
-            }
-            Cell.Pump();
-        }
-
         /// <summary>Changes a file of the cell before the controller reads it.</summary>
         private static void Edit(Cell cell, string file, string from, string to)
         {
@@ -371,22 +356,6 @@ namespace TpsViewSYMERIA.Tests
             string text = File.ReadAllText(path);
             Assert.Contains(from, text);
             File.WriteAllText(path, text.Replace(from, to));
-        }
-
-        private static ExecutionStatus Status()
-        {
-            using (Controller controller = new Controller())
-            {
-                return controller.Rapid.ExecutionStatus;
-            }
-        }
-
-        private static ExecutionType TaskType(string task)
-        {
-            using (Controller controller = new Controller())
-            {
-                return controller.Rapid.GetTask(task).ExecutionType;
-            }
         }
 
         #endregion

@@ -96,7 +96,7 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 ViewPartData view = OpenPartData(cell.Start(), 0);
-                SignalTests.WriteRapid("T_ROB1", "MainModule", "pdFlange",
+                Cell.WriteRapid("T_ROB1", "MainModule", "pdFlange",
                     "[\"Flange DN50\",\"rFlange\",\"\",FALSE,2,2,0,1,[4,7,-1,-1,-1,-1,-1,-1],\"flange.png\",[1.2,[0,0,20],[1,0,0,0],0,0,0],\"\"]");
 
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuRefresh"));

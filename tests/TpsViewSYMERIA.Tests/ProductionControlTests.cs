@@ -34,8 +34,8 @@ namespace TpsViewSYMERIA.Tests
 
                 Tap(Cell.Field<CtrlMenuItem>(menu, "_mniHomeRun"));
 
-                Assert.Equal(1f, Signal("doT_ROB1_GoHome"));
-                Assert.Equal(1f, Signal("doT_ROB2_GoHome"));
+                Assert.Equal(1f, Cell.Signal("doT_ROB1_GoHome"));
+                Assert.Equal(1f, Cell.Signal("doT_ROB2_GoHome"));
                 Assert.NotNull(Cell.Field<CycleStartMessageBox>(menu, "_frmCycleStartMessageBox"));
             });
         }
@@ -50,7 +50,7 @@ namespace TpsViewSYMERIA.Tests
                 Tap(Cell.Field<CtrlMenuItem2>(OperationMenu(production, 0), "_mniChangeOpMode"));
 
                 Assert.Equal("1", Cell.Rapid("T_ROB1", "MT_BASE", "MT_nCellOpMode"));
-                Assert.Equal(1f, Signal("goT_ROB1_OpMode"));
+                Assert.Equal(1f, Cell.Signal("goT_ROB1_OpMode"));
                 Assert.True(Cell.Field<TpsMenuItem>(production, "mnuService").Enabled);
             });
         }
@@ -67,8 +67,9 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 ViewProduction production = OpenProduction(cell.Start());
-                WriteRapid("T_ROB1", "MT_BASE", "MT_nCycleStatus", 22);
-                WriteRapid("T_ROB2", "MT_BASE", "MT_nCycleStatus", 22);
+                Cell.WriteRapid("T_ROB1", "MT_BASE", "MT_nCycleStatus", "22");
+                Cell.WriteRapid("T_ROB2", "MT_BASE", "MT_nCycleStatus", "22");
+                Cell.Pump();
 
                 Cell.Click(Cell.Field<TpsMenuItem>(production, menuItem));
                 Cell.Answer("Yes");
@@ -91,7 +92,7 @@ namespace TpsViewSYMERIA.Tests
 
                 Cell.Click(Cell.Field<TpsMenuItem>(production, "mnuMotorsOn"));
 
-                Assert.Equal(1f, Signal(output));
+                Assert.Equal(1f, Cell.Signal(output));
             });
         }
 
@@ -185,8 +186,8 @@ namespace TpsViewSYMERIA.Tests
 
                 RapidKernel.GetInstance().RapidTasks[0].RemoteCtrl.ExecuteHomerun();
 
-                Assert.Equal(1f, Signal("doT_ROB1_GoHome"));
-                Assert.Equal(0f, Signal("doT_ROB2_GoHome"));
+                Assert.Equal(1f, Cell.Signal("doT_ROB1_GoHome"));
+                Assert.Equal(0f, Cell.Signal("doT_ROB2_GoHome"));
                 Assert.True(RapidKernel.GetInstance().AllTasksRunning);
             });
         }
@@ -201,8 +202,8 @@ namespace TpsViewSYMERIA.Tests
 
                 Cell.Click(Cell.Field<Control>(Cell.Field<CycleStartMessageBox>(menu, "_frmCycleStartMessageBox"), "cmdCancel"));
 
-                Assert.Equal(0f, Signal("doT_ROB1_GoHome"));
-                Assert.Equal(0f, Signal("doT_ROB2_GoHome"));
+                Assert.Equal(0f, Cell.Signal("doT_ROB1_GoHome"));
+                Assert.Equal(0f, Cell.Signal("doT_ROB2_GoHome"));
             });
         }
 
@@ -242,7 +243,7 @@ namespace TpsViewSYMERIA.Tests
                 RapidKernel.GetInstance().RapidTasks[0].SetRemoteCellOperationMode(request);
 
                 Assert.Equal(mode, Cell.Rapid("T_ROB1", "MT_BASE", "MT_nCellOpMode"));
-                Assert.Equal(acknowledge, Signal("goT_ROB1_OpMode"));
+                Assert.Equal(acknowledge, Cell.Signal("goT_ROB1_OpMode"));
             });
         }
 
@@ -335,26 +336,6 @@ namespace TpsViewSYMERIA.Tests
             System.Drawing.Rectangle bounds = item.Bounds;
             typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item.ListView,
                 new object[] { new MouseEventArgs(MouseButtons.Left, 1, bounds.X + 2, bounds.Y + bounds.Height / 2, 0) });
-            Cell.Pump();
-        }
-
-        private static float Signal(string name)
-        {
-            using (Controller controller = new Controller())
-            using (DRAVEVIO.Robotics.Controllers.IOSystemDomain.Signal signal = controller.IOSystem.GetSignal(name))
-            {
-                return signal.Value;
-            }
-        }
-
-        /// <summary>Writes a RAPID number as the robot program would.</summary>
-        private static void WriteRapid(string task, string module, string name, double value)
-        {
-            using (Controller controller = new Controller())
-            using (var data = controller.Rapid.GetRapidData(new[] { task, module, name }))
-            {
-                data.Value = new DRAVEVIO.Robotics.Controllers.RapidDomain.Num(value);
-            }
             Cell.Pump();
         }
 

@@ -40,19 +40,6 @@ namespace TpsViewSYMERIA.Tests
             File.WriteAllText(path, content.Replace(text, replacement));
         }
 
-        /// <summary>Writes a RAPID value as the robot program would.</summary>
-        internal static void RapidWrites(string task, string module, string name, string value)
-        {
-            using (Controller controller = new Controller())
-            using (var data = controller.Rapid.GetRapidData(new[] { task, module, name }))
-            {
-                var rapidValue = data.Value;
-                rapidValue.FillFromString(value);
-                data.Value = rapidValue;
-            }
-            Cell.Pump(1500);
-        }
-
         private static ViewRobotStation OpenRobotStation(Cell cell)
         {
             return Cell.Field<ViewRobotStation>(OpenTile(cell, 0), "_frmRobotData");
@@ -79,7 +66,8 @@ namespace TpsViewSYMERIA.Tests
                 Assert.Equal("TRUE", Rob1("MT_bResetCycCnt"));
                 Assert.Equal("FALSE", Cell.Rapid("T_ROB2", "MT_BASE", "MT_bResetCycCnt"));
                 Assert.False(button.Enabled);
-                RapidWrites("T_ROB1", "MT_BASE", "MT_bResetCycCnt", "FALSE");
+                Cell.WriteRapid("T_ROB1", "MT_BASE", "MT_bResetCycCnt", "FALSE");
+                Cell.Pump(1500);
                 Assert.True(button.Enabled);
             });
         }
@@ -130,7 +118,8 @@ namespace TpsViewSYMERIA.Tests
 
                 Assert.Equal("TRUE", Rob1("MT_bGhostModeRequest"));
                 Assert.True(check.Checked);
-                RapidWrites("T_ROB1", "MT_BASE", "MT_bGhostModeActive", "TRUE");
+                Cell.WriteRapid("T_ROB1", "MT_BASE", "MT_bGhostModeActive", "TRUE");
+                Cell.Pump(1500);
                 Assert.Equal(true, Cell.Field<Led>(view, "ledGhostModeActive").Value);
             });
         }
@@ -171,8 +160,9 @@ namespace TpsViewSYMERIA.Tests
             {
                 ListView list = Cell.Field<ListView>(OpenRobotStation(cell), "lsvCycleList");
 
-                RapidWrites("T_ROB1", "MT_BASE", "MT_InternalCycleList", "[[\"Production\",\"4\",1,0,0,0,0,12]," +
+                Cell.WriteRapid("T_ROB1", "MT_BASE", "MT_InternalCycleList", "[[\"Production\",\"4\",1,0,0,0,0,12]," +
                     "[\"Warm-up\",\"1\",2,1,3,0,1,2],[\"Measure part\",\"2\",3,2,1,0,0,0],[\"Clean chuck\",\"5\",4,3,1,10,0,4],[\"\",\"\",0,0,0,0,0,0]]");
+                Cell.Pump(1500);
 
                 Assert.Equal("", list.Items[0].SubItems[1].Text);
                 Assert.Equal("2", list.Items[1].SubItems[1].Text);

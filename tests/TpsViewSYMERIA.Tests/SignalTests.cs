@@ -27,10 +27,10 @@ namespace TpsViewSYMERIA.Tests
                 Select(panel, "lsvOutputs", "doT_ROB1_GoHome");
 
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuSetSignal"));
-                Assert.Equal(1, SignalValue("doT_ROB1_GoHome"));
+                Assert.Equal(1, Cell.Signal("doT_ROB1_GoHome"));
 
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuResetSignal"));
-                Assert.Equal(0, SignalValue("doT_ROB1_GoHome"));
+                Assert.Equal(0, Cell.Signal("doT_ROB1_GoHome"));
             });
         }
 
@@ -48,7 +48,7 @@ namespace TpsViewSYMERIA.Tests
                 Assert.Equal(100m, editor.Maximum);
                 Type(editor, "75");
 
-                Assert.Equal(75, SignalValue("aoST1_Feed"));
+                Assert.Equal(75, Cell.Signal("aoST1_Feed"));
             });
         }
 
@@ -58,7 +58,7 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 ViewGeneralSignal view = OpenSignalView(cell.Start());
-                WriteRapid("T_ROB1", "MT_CELL", "spLathe", "[\"Lathe\",0,\"diST1_Ready\",\"doST1_OpenDoor\",\"\",\"\",\"\",\"\"]");
+                Cell.WriteRapid("T_ROB1", "MT_CELL", "spLathe", "[\"Lathe\",0,\"diST1_Ready\",\"doST1_OpenDoor\",\"\",\"\",\"\",\"\"]");
 
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuRefresh"));
 
@@ -96,10 +96,10 @@ namespace TpsViewSYMERIA.Tests
                 Select(Cell.Field<SignalPanel>(view, "_panSignals"), "lsvOutputs", "doT_ROB1_GoHome");
 
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuSetData"));
-                Assert.Equal(1, SignalValue("doT_ROB1_GoHome"));
+                Assert.Equal(1, Cell.Signal("doT_ROB1_GoHome"));
 
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuResetData"));
-                Assert.Equal(0, SignalValue("doT_ROB1_GoHome"));
+                Assert.Equal(0, Cell.Signal("doT_ROB1_GoHome"));
             });
         }
 
@@ -118,7 +118,7 @@ namespace TpsViewSYMERIA.Tests
                 Cell.Pump(200);
                 Cell.Click(set);
 
-                Assert.Equal(1, SignalValue("doST1_OpenDoor"));
+                Assert.Equal(1, Cell.Signal("doST1_OpenDoor"));
             });
         }
 
@@ -162,7 +162,7 @@ namespace TpsViewSYMERIA.Tests
                     item.SetSignalValue(1);
 
                     Assert.Equal(writable, item.SignalAccessAllowed);
-                    Assert.Equal(writable ? 1 : 0, SignalValue(signal));
+                    Assert.Equal(writable ? 1 : 0, Cell.Signal(signal));
                 }
             });
         }
@@ -238,26 +238,6 @@ namespace TpsViewSYMERIA.Tests
             Cell.Click(editor);
             editor.Text = text;
             Cell.Call(editor, "EndEdit", true);
-        }
-
-        internal static float SignalValue(string name)
-        {
-            using (Controller controller = new Controller())
-            {
-                return controller.IOSystem.GetSignal(name).Value;
-            }
-        }
-
-        /// <summary>Writes a RAPID value as the RAPID program would.</summary>
-        internal static void WriteRapid(string task, string module, string name, string value)
-        {
-            using (Controller controller = new Controller())
-            using (var data = controller.Rapid.GetRapidData(new[] { task, module, name }))
-            {
-                var copy = data.Value;
-                copy.FillFromString(value);
-                data.Value = copy;
-            }
         }
 
         /// <summary>Inserts declarations into a module of the cell's copy before the line starting with <paramref name="before"/>.</summary>

@@ -44,7 +44,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                SignalTests.WriteRapid("T_ROB1", "MT_CELL", "nSpeedOverride", "40");
+                Cell.WriteRapid("T_ROB1", "MT_CELL", "nSpeedOverride", "40");
                 ViewRobotStation view = SignalTests.OpenRobotStation(cell.Start());
                 SignalTests.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
                 VariableListView list = ListOf(Cell.Field<VariablePanel>(view, "_panVariables1"), "Speed override");
@@ -98,7 +98,7 @@ namespace TpsViewSYMERIA.Tests
                 SignalTests.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
                 VariableListView list = ListOf(Cell.Field<VariablePanel>(view, "_panVariables1"), "Spindle load [%]");
                 MenuItem update = Cell.Field<MenuItem>(view, "mnuSetData");
-                SignalTests.WriteRapid("T_ROB1", "MT_CELL", "nSpindleLoad", "80");
+                Cell.WriteRapid("T_ROB1", "MT_CELL", "nSpindleLoad", "80");
                 Cell.Pump();
                 Assert.Equal("35", Row(list, "Spindle load [%]").SubItems[1].Text);
 
