@@ -48,6 +48,15 @@ namespace TpsViewSYMERIA.Tests
         /// <summary>The system folder of this test's controller.</summary>
         public string Folder { get; private set; }
 
+        /// <summary>Changes a file of this test's copy of the cell (a path in the system folder) before the controller reads it.</summary>
+        public void Edit(string file, string from, string to)
+        {
+            string path = Path.Combine(Folder, file);
+            string text = File.ReadAllText(path);
+            Assert.Contains(from, text);
+            File.WriteAllText(path, text.Replace(from, to));
+        }
+
         /// <summary>
         /// Runs a test on the user interface thread over a fresh copy of the demo cell.
         /// </summary>

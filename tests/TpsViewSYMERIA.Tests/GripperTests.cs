@@ -269,8 +269,7 @@ namespace TpsViewSYMERIA.Tests
                     }
                     break;
                 case "NoGripperGrant":
-                    string settings = Path.Combine(cell.Folder, "simulation.txt");
-                    File.WriteAllLines(settings, File.ReadAllLines(settings).Where(l => l != "Grant = SYMERIA_GRIPPER"));
+                    cell.Edit("simulation.txt", "Grant = SYMERIA_GRIPPER\n", "");
                     break;
                 case "NoProgramPointer":
                     using (Controller controller = new Controller())

@@ -56,7 +56,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                DropGrant(cell, "SYMERIA_PROJECT_MANAGER");
+                cell.Edit("simulation.txt", "Grant = SYMERIA_PROJECT_MANAGER\n", "");
                 ViewMainPage page = cell.Start();
                 Assert.False(Cell.Field<Control>(page, "btnProjectManager").Enabled);
                 Assert.True(Cell.Field<Control>(page, "btnProduction").Enabled);
@@ -104,7 +104,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                DropGrant(cell, "WriteConfiguration");
+                cell.Edit("simulation.txt", "Grant = WriteConfiguration\n", "");
                 ViewMainPage page = cell.Start();
                 Assert.Empty(Cell.Field<MenuItem>(page, "mnuSettings").MenuItems);
             });
@@ -152,8 +152,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                string module = Path.Combine(cell.Folder, "RAPID/T_ROB1/MainModule.mod");
-                File.WriteAllText(module, File.ReadAllText(module).Replace("\"rCalibTool\",\"\"", "\"rNoSuchRoutine\",\"\""));
+                cell.Edit("RAPID/T_ROB1/MainModule.mod", "\"rCalibTool\",\"\"", "\"rNoSuchRoutine\",\"\"");
                 ViewMainPage page = cell.Start();
                 ViewErrorLog view = Cell.Field<ViewErrorLog>(page, "_frmErroLog");
                 Assert.NotNull(view);
@@ -210,12 +209,6 @@ namespace TpsViewSYMERIA.Tests
         }
 
         #endregion
-
-        private static void DropGrant(Cell cell, string grant)
-        {
-            string settings = Path.Combine(cell.Folder, "simulation.txt");
-            File.WriteAllText(settings, File.ReadAllText(settings).Replace("Grant = " + grant + "\n", string.Empty));
-        }
 
         private static string DialogSetting(string attribute)
         {

@@ -212,8 +212,8 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                Edit(cell, "simulation.txt", "Grant = SYMERIA_MENU_USERLEV", grant);
-                Edit(cell, "RAPID/T_ROB1/MainModule.mod", "\"rCalibTool\",\"\",255,FALSE,0,3,0]", "\"rCalibTool\",\"\",255,FALSE,0,3," + minUserLevel + "]");
+                cell.Edit("simulation.txt", "Grant = SYMERIA_MENU_USERLEV", grant);
+                cell.Edit("RAPID/T_ROB1/MainModule.mod", "\"rCalibTool\",\"\",255,FALSE,0,3,0]", "\"rCalibTool\",\"\",255,FALSE,0,3," + minUserLevel + "]");
                 TpsCtrlMenuDataPanel panel = Panel(OpenSetupMenu(cell), 0);
 
                 Assert.Equal(listed, Texts(panel).Contains("  Calibrate tool"));
@@ -235,7 +235,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                Edit(cell, "RAPID/" + task + "/MainModule.mod", from, to);
+                cell.Edit("RAPID/" + task + "/MainModule.mod", from, to);
                 cell.Start();
                 RapidKernel kernel = RapidKernel.GetInstance();
 
@@ -249,7 +249,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                Edit(cell, "RAPID/T_ROB2/MainModule.mod", "\"rPurge\",\"\"", "\"rPurge\",\"T_ROB1:T_ROB2\"");
+                cell.Edit("RAPID/T_ROB2/MainModule.mod", "\"rPurge\",\"\"", "\"rPurge\",\"T_ROB1:T_ROB2\"");
                 cell.Start();
 
                 Assert.DoesNotContain(RapidKernel.GetInstance().RapidTasks[1].ServiceMenuDataList, m => m.ProcName == "rPurge");
@@ -347,15 +347,6 @@ namespace TpsViewSYMERIA.Tests
             MenuItem item = Cell.Field<MenuItem>(view, menuItem);
             Assert.True(item.Enabled, menuItem + " is disabled");
             Cell.Click(item);
-        }
-
-        /// <summary>Changes a file of the cell before the controller reads it.</summary>
-        private static void Edit(Cell cell, string file, string from, string to)
-        {
-            string path = Path.Combine(cell.Folder, file);
-            string text = File.ReadAllText(path);
-            Assert.Contains(from, text);
-            File.WriteAllText(path, text.Replace(from, to));
         }
 
         #endregion

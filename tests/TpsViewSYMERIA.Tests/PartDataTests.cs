@@ -62,8 +62,9 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                SignalTests.InsertRapid(cell, "T_ROB1", "MainModule.mod", "    PERS menudata mnChangeJaws :=",
-                    "    PERS partdata pdNut := [\"Nut\",\"rNut\",\"\",FALSE,7,5,0,-1,[-1,-1,-1,-1,-1,-1,-1,-1],\"\",[1,[0,0,1],[1,0,0,0],0,0,0],\"\"];");
+                cell.Edit("RAPID/T_ROB1/MainModule.mod", "    PERS menudata mnChangeJaws :=",
+                    "    PERS partdata pdNut := [\"Nut\",\"rNut\",\"\",FALSE,7,5,0,-1,[-1,-1,-1,-1,-1,-1,-1,-1],\"\",[1,[0,0,1],[1,0,0,0],0,0,0],\"\"];\n" +
+                    "    PERS menudata mnChangeJaws :=");
                 ViewPartData view = OpenPartData(cell.Start(), 0);
                 string before = Cell.Rapid("T_ROB1", "MT_BASE", "MT_pdManualPart");
                 SelectRow(view, "Nut");
@@ -143,8 +144,9 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                SignalTests.InsertRapid(cell, "T_ROB1", "MainModule.mod", "    PERS menudata mnChangeJaws :=",
-                    "    PERS partdata pdBolt := [\"Bolt\"," + routineTasksCode + ",5,0,-1,[-1,-1,-1,-1,-1,-1,-1,-1],\"\",[1,[0,0,1],[1,0,0,0],0,0,0],\"\"];");
+                cell.Edit("RAPID/T_ROB1/MainModule.mod", "    PERS menudata mnChangeJaws :=",
+                    "    PERS partdata pdBolt := [\"Bolt\"," + routineTasksCode + ",5,0,-1,[-1,-1,-1,-1,-1,-1,-1,-1],\"\",[1,[0,0,1],[1,0,0,0],0,0,0],\"\"];\n" +
+                    "    PERS menudata mnChangeJaws :=");
                 cell.Start();
 
                 PartData bolt = RapidKernel.GetInstance().RapidTasks[0].PartDataList.First(p => p.Description == "Bolt");

@@ -160,8 +160,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                string proc = Path.Combine(cell.Folder, "SYSPAR/PROC.cfg");
-                File.WriteAllText(proc, File.ReadAllText(proc).Replace("-ProjectFolder \"\"", "-ProjectFolder \"Projects\""));
+                cell.Edit("SYSPAR/PROC.cfg", "-ProjectFolder \"\"", "-ProjectFolder \"Projects\"");
                 string configured = Path.Combine(cell.Folder, "HOME/Projects");
                 Directory.CreateDirectory(configured);
                 OnPendant(() => RapidKernel.GetInstance());
@@ -258,8 +257,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                string file = ProjectPath(cell, "Cell2/Cell2.mtp");
-                File.WriteAllText(file, File.ReadAllText(file).Replace("<Title>Cell2</Title>", "<Title>Bolts</Title>"));
+                cell.Edit("HOME/SYMERIA/Projects/Cell2/Cell2.mtp", "<Title>Cell2</Title>", "<Title>Bolts</Title>");
                 ViewProjectManager pm = Open(cell.Start());
                 Assert.Equal(new[] { "Project title 'Bolts' differs from its folder 'Cell2'. The title 'Cell2' is used." }, Cell.Boxes);
                 Assert.Equal("Cell2", ((XmlProjectFile)Rows(pm).Single(r => r.Text == "Cell2").Tag).Title);
@@ -345,8 +343,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                string file = ProjectPath(cell, "Cell1/Cell1.mtp");
-                File.WriteAllText(file, File.ReadAllText(file).Replace("<Module>MT_PART_T1.mod</Module>", ""));
+                cell.Edit("HOME/SYMERIA/Projects/Cell1/Cell1.mtp", "<Module>MT_PART_T1.mod</Module>", "");
                 ViewProjectManager pm = Open(cell.Start());
                 Tap(pm, "mnuSaveProject");
                 Cell.Answer("Yes");
@@ -585,8 +582,7 @@ namespace TpsViewSYMERIA.Tests
 
         private static void SetProjectInfo(Cell cell, string value)
         {
-            string file = Path.Combine(cell.Folder, "RAPID/T_ROB1/MainModule.mod");
-            File.WriteAllText(file, File.ReadAllText(file).Replace("[\"Cell1\",\"Demo machine tending cell\",\"1.0\",\"2024-01-15\"]", value));
+            cell.Edit("RAPID/T_ROB1/MainModule.mod", "[\"Cell1\",\"Demo machine tending cell\",\"1.0\",\"2024-01-15\"]", value);
         }
 
         /// <summary>

@@ -31,15 +31,6 @@ namespace TpsViewSYMERIA.Tests
             return stations;
         }
 
-        /// <summary>Changes the demo cell's text before the start, as a value RAPID left behind.</summary>
-        internal static void Preset(Cell cell, string file, string text, string replacement)
-        {
-            string path = Path.Combine(cell.Folder, file);
-            string content = File.ReadAllText(path);
-            Assert.Contains(text, content);
-            File.WriteAllText(path, content.Replace(text, replacement));
-        }
-
         private static ViewRobotStation OpenRobotStation(Cell cell)
         {
             return Cell.Field<ViewRobotStation>(OpenTile(cell, 0), "_frmRobotData");
@@ -175,7 +166,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                Preset(cell, "RAPID/T_ROB1/MT_BASE.sys", "MT_nPreSelectedCycleGUI := 0", "MT_nPreSelectedCycleGUI := 2");
+                cell.Edit("RAPID/T_ROB1/MT_BASE.sys", "MT_nPreSelectedCycleGUI := 0", "MT_nPreSelectedCycleGUI := 2");
                 ComboBox combo = Cell.Field<ComboBox>(OpenRobotStation(cell), "cbxPreSelectedCycle");
                 Assert.Equal(2, combo.SelectedIndex);
 
@@ -207,7 +198,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                Preset(cell, "RAPID/T_ROB1/MT_BASE.sys", "TASK PERS bool MT_bTestMode", "TASK CONST bool MT_bTestMode");
+                cell.Edit("RAPID/T_ROB1/MT_BASE.sys", "TASK PERS bool MT_bTestMode", "TASK CONST bool MT_bTestMode");
                 CheckBox check = Cell.Field<CheckBox>(OpenRobotStation(cell), "chkTestMode");
 
                 Cell.Click(check);
@@ -223,7 +214,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                Preset(cell, "RAPID/T_ROB1/MT_BASE.sys", "MT_bGhostModeActive := FALSE", "MT_bGhostModeActive := TRUE");
+                cell.Edit("RAPID/T_ROB1/MT_BASE.sys", "MT_bGhostModeActive := FALSE", "MT_bGhostModeActive := TRUE");
                 CheckBox check = Cell.Field<CheckBox>(OpenRobotStation(cell), "chkGhostModeRequest");
 
                 Cell.Click(check);
@@ -241,7 +232,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                Preset(cell, "RAPID/T_ROB1/MT_BASE.sys", "MT_LogSection := 0", "MT_LogSection := " + before);
+                cell.Edit("RAPID/T_ROB1/MT_BASE.sys", "MT_LogSection := 0", "MT_LogSection := " + before);
                 ViewRobotStation view = OpenRobotStation(cell);
 
                 Cell.Field<ComboBox>(view, "cbxLogging").SelectedIndex = after;

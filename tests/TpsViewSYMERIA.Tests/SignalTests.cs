@@ -131,11 +131,12 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                InsertRapid(cell, "T_ROB1", "MT_CELL.mod", "    PERS grpdata grJaws :=",
-                    "    PERS signalpage spEmpty := [\"Empty\",0,\"\",\"\",\"\",\"\",\"\",\"\"];",
-                    "    PERS signalpage spDoors := [\"Doors\",2,\"diST1_DoorClosed\",\"\",\"\",\"\",\"\",\"\"];",
-                    "    PERS signalpage spBoth := [\"Both\",2,\"diST2_DoorClosed\",\"\",\"\",\"\",\"\",\"\"];",
-                    "    PERS signalpage spLast := [\"Last\",9,\"diST2_Ready\",\"\",\"\",\"\",\"\",\"\"];");
+                cell.Edit("RAPID/T_ROB1/MT_CELL.mod", "    PERS grpdata grJaws :=",
+                    "    PERS signalpage spEmpty := [\"Empty\",0,\"\",\"\",\"\",\"\",\"\",\"\"];\n" +
+                    "    PERS signalpage spDoors := [\"Doors\",2,\"diST1_DoorClosed\",\"\",\"\",\"\",\"\",\"\"];\n" +
+                    "    PERS signalpage spBoth := [\"Both\",2,\"diST2_DoorClosed\",\"\",\"\",\"\",\"\",\"\"];\n" +
+                    "    PERS signalpage spLast := [\"Last\",9,\"diST2_Ready\",\"\",\"\",\"\",\"\",\"\"];\n" +
+                    "    PERS grpdata grJaws :=");
                 cell.Start();
 
                 Collection<SignalPage> pages = RapidKernel.GetInstance().RapidTasks[0].SignalPages;
@@ -238,15 +239,6 @@ namespace TpsViewSYMERIA.Tests
             Cell.Click(editor);
             editor.Text = text;
             Cell.Call(editor, "EndEdit", true);
-        }
-
-        /// <summary>Inserts declarations into a module of the cell's copy before the line starting with <paramref name="before"/>.</summary>
-        internal static void InsertRapid(Cell cell, string task, string module, string before, params string[] lines)
-        {
-            string file = Path.Combine(cell.Folder, "RAPID", task, module);
-            string text = File.ReadAllText(file);
-            Assert.Contains(before, text);
-            File.WriteAllText(file, text.Replace(before, string.Join("\n", lines) + "\n" + before));
         }
 
         #endregion

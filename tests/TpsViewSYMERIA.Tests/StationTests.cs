@@ -51,7 +51,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                RobotStationTests.Preset(cell, "RAPID/T_ROB1/MT_BASE.sys", "MT_bTestMode := FALSE", "MT_bTestMode := " + testMode);
+                cell.Edit("RAPID/T_ROB1/MT_BASE.sys", "MT_bTestMode := FALSE", "MT_bTestMode := " + testMode);
                 ViewStationData view = Cell.Field<ViewStationData>(RobotStationTests.OpenTile(cell, tile), "_frmViewStationData");
 
                 Assert.Equal(checkBox, Cell.Field<CheckBox>(view, "chkStationEnabled").Visible);

@@ -139,10 +139,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                string settings = Path.Combine(cell.Folder, "simulation.txt");
-                File.WriteAllLines(settings, File.ReadAllLines(settings)
-                    .Where(l => writeLevel != null || l != "Grant = SYMERIA_VAR_WRITE")
-                    .Select(l => l == "Grant = SYMERIA_VAR_WRITE" ? l + writeLevel : l));
+                cell.Edit("simulation.txt", "Grant = SYMERIA_VAR_WRITE\n", writeLevel == null ? "" : "Grant = SYMERIA_VAR_WRITE" + writeLevel + "\n");
                 Simulation.SetOperatingMode(mode);
 
                 using (VariableListViewItem item = new VariableListViewItem(Record("[\"Speed\",\"nSpeedOverride\",\"\",\"\",10,100," + flags + "]"), 50, 36))
