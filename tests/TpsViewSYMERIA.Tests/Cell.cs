@@ -6,6 +6,7 @@
  * stand-in's list of open message boxes.
  */
 using System;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -19,7 +20,11 @@ using DRAVEVIO.Robotics.Tps.Taf;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using Xunit;
 
+using ListView = DRAVEVIO.Robotics.Tps.Windows.Forms.ListView;
+using ListViewItem = DRAVEVIO.Robotics.Tps.Windows.Forms.ListViewItem;
 using MenuItem = DRAVEVIO.Robotics.Tps.Windows.Forms.MenuItem;
+using TabControl = DRAVEVIO.Robotics.Tps.Windows.Forms.TabControl;
+using TabPage = DRAVEVIO.Robotics.Tps.Windows.Forms.TabPage;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -84,13 +89,13 @@ namespace TpsViewSYMERIA.Tests
         }
 
         /// <summary>
-        /// Starts the plug-in as the pendant does: the start page is shown, installed and
-        /// activated, and its start-up timer has run.
+        /// Starts the plug-in as the pendant does: the start page is shown, installed (with the
+        /// given launch services, if any) and activated, and its start-up timer has run.
         /// </summary>
-        public ViewMainPage Start()
+        public ViewMainPage Start(ITpsViewLaunchServices launcher = null)
         {
             ViewMainPage page = Show(new ViewMainPage());
-            ((ITpsViewSetup)page).Install(null, null);
+            ((ITpsViewSetup)page).Install(launcher, null);
             ((ITpsViewActivation)page).Activate();
             Pump(500);
             return page;
@@ -171,6 +176,78 @@ namespace TpsViewSYMERIA.Tests
                 }
             }
             throw new MissingMethodException(owner.GetType().Name, method);
+        }
+
+        /// <summary>Taps an enabled menu item of a view, given by its field name.</summary>
+        public static void Tap(object view, string menuItem)
+        {
+            MenuItem item = Field<MenuItem>(view, menuItem);
+            Assert.True(item.Enabled, menuItem + " is disabled");
+            Click(item);
+        }
+
+        /// <summary>Selects the row with that text in a list of a view, given by its field name.</summary>
+        public static void Select(object view, string list, string text)
+        {
+            ListView rows = Field<ListView>(view, list);
+            rows.SelectedIndex = rows.Items.Cast<ListViewItem>().First(i => i.Text == text).Index;
+            Pump();
+        }
+
+        /// <summary>Selects the tab with that text and returns its tab page.</summary>
+        public static TabPage SelectTab(TabControl tabs, string text)
+        {
+            TabPage page = tabs.TabPages.Cast<TabPage>().First(t => t.Text == text);
+            tabs.SelectedTab = page;
+            Pump();
+            return page;
+        }
+
+        /// <summary>Types a value into an editor as the operator does and accepts it.</summary>
+        public static void Type(DataEditor editor, string text)
+        {
+            Click(editor);
+            editor.Text = text;
+            Call(editor, "EndEdit", true);
+        }
+
+        /// <summary>Opens production from the main page's Production button.</summary>
+        public static ViewProduction OpenProduction(ViewMainPage page)
+        {
+            Click(Field<Control>(page, "btnProduction"));
+            return Field<ViewProduction>(page, "_frmProduction");
+        }
+
+        /// <summary>The panel of a task tab in production (0 = first tab).</summary>
+        public static TpsCtrlTaskViewPanel TaskPanel(ViewProduction production, int tab)
+        {
+            return Field<TpsCtrlTaskViewPanel[]>(Field<TpsCtrlTaskView>(production, "_tpsTaskView"), "_panTaskViewPanelArray")[tab];
+        }
+
+        /// <summary>The operation menu of a task tab in production (0 = first tab).</summary>
+        public static CtrlOperationMenu OperationMenu(ViewProduction production, int tab)
+        {
+            return Field<CtrlOperationMenu>(TaskPanel(production, tab), "_panStartMenu");
+        }
+
+        /// <summary>Opens production and taps a tile of the first task's station view: 0 robot, 1 lathe, 2 mill.</summary>
+        public static TpsCtrlStationView OpenTile(ViewMainPage page, int tile)
+        {
+            TpsCtrlStationView stations = Field<TpsCtrlStationView>(TaskPanel(OpenProduction(page), 0), "_panTpsCtrlStationView");
+            Click(Field<Collection<TpsCtrlStationPanel>>(stations, "_liPanels")[tile]);
+            return stations;
+        }
+
+        /// <summary>Opens the robot view by tapping the robot tile in production.</summary>
+        public static ViewRobotStation OpenRobotStation(ViewMainPage page)
+        {
+            return Field<ViewRobotStation>(OpenTile(page, 0), "_frmRobotData");
+        }
+
+        /// <summary>Opens a station's view by tapping its tile in production: 1 lathe, 2 mill.</summary>
+        public static ViewStationData OpenStation(ViewMainPage page, int tile)
+        {
+            return Field<ViewStationData>(OpenTile(page, tile), "_frmViewStationData");
         }
 
         /// <summary>

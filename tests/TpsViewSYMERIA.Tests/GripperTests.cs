@@ -24,7 +24,7 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 ViewGripper view = OpenGripper(cell);
-                Select(view, "lsvGripData", "Jaws");
+                Cell.Select(view, "lsvGripData", "Jaws");
 
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuCloseSignal"));
 
@@ -107,7 +107,7 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 ViewGripper view = OpenGripper(cell);
-                Select(view, "lsvGripData", actuator);
+                Cell.Select(view, "lsvGripData", actuator);
 
                 for (int i = 0; i < times; i++)
                 {
@@ -125,7 +125,7 @@ namespace TpsViewSYMERIA.Tests
             {
                 Cell.WriteRapid("T_ROB1", "MT_CELL", "grJaws", "[\"Jaws\",-1,TRUE,0.5,FALSE,FALSE,[\"doGrip1Close\",0.2,\"doGrip1Open\",0,\"Close\",\"Open\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"],[\"\",\"\",\"\"]]");
                 ViewGripper view = OpenGripper(cell);
-                Select(view, "lsvGripData", "Jaws");
+                Cell.Select(view, "lsvGripData", "Jaws");
 
                 Cell.Call(view, "GripDataCloseValve");
                 Assert.Equal(1, Cell.Signal("doGrip1Close"));
@@ -145,7 +145,7 @@ namespace TpsViewSYMERIA.Tests
             {
                 Apply(cell, condition);
                 ViewGripper view = OpenGripper(cell);
-                Select(view, "lsvGripData", "Jaws");
+                Cell.Select(view, "lsvGripData", "Jaws");
 
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuOpenSignal"));
 
@@ -244,9 +244,7 @@ namespace TpsViewSYMERIA.Tests
 
         private static ViewGripper OpenGripper(Cell cell)
         {
-            ViewMainPage page = cell.Start();
-            Cell.Click(Cell.Field<object>(page, "btnProduction"));
-            ViewProduction production = Cell.Field<ViewProduction>(page, "_frmProduction");
+            ViewProduction production = Cell.OpenProduction(cell.Start());
             Cell.Click(Cell.Field<MenuItem>(production, "mnuGripper"));
             return Cell.Field<ViewGripper>(production, "_frmGripperView");
         }
@@ -280,13 +278,6 @@ namespace TpsViewSYMERIA.Tests
                     }
                     break;
             }
-        }
-
-        private static void Select(ViewGripper view, string list, string text)
-        {
-            ListView listView = Cell.Field<ListView>(view, list);
-            listView.SelectedIndex = listView.Items.Cast<ListViewItem>().ToList().FindIndex(i => i.Text == text);
-            Cell.Pump();
         }
 
         private static string Items(ViewGripper view, string list)

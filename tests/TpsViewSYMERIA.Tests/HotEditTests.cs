@@ -25,7 +25,7 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 ViewHotEdit view = OpenHotEdit(cell);
-                Select(view, "Pick shaft");
+                Cell.Select(view, "lsvHotEdit", "Pick shaft");
 
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuHotEdit"));
 
@@ -114,7 +114,7 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 ViewHotEdit view = OpenHotEdit(cell);
-                Select(view, "Load lathe");
+                Cell.Select(view, "lsvHotEdit", "Load lathe");
 
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuHotEdit"));
 
@@ -133,7 +133,7 @@ namespace TpsViewSYMERIA.Tests
                 Cell.WriteRapid("T_ROB1", "MT_CELL", "heLathe_T1", "[[\"Unload lathe\",\"\",\"MT_PART_T1\",\"rUnload\",\"pLathe_T1\",\"\",\"\"]]");
 
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuRefresh"));
-                Select(view, "Unload lathe");
+                Cell.Select(view, "lsvHotEdit", "Unload lathe");
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuHotEdit"));
 
                 Assert.Equal(string.Format(GRM.GetString("TXT_DLG_HOTEDIT_NO_SEL_MATCH"), "Unload lathe"), Cell.Answer("OK"));
@@ -176,17 +176,9 @@ namespace TpsViewSYMERIA.Tests
 
         private static ViewHotEdit OpenHotEdit(Cell cell)
         {
-            ViewMainPage page = cell.Start();
-            Cell.Click(Cell.Field<object>(page, "btnProduction"));
-            ViewProduction production = Cell.Field<ViewProduction>(page, "_frmProduction");
+            ViewProduction production = Cell.OpenProduction(cell.Start());
             Cell.Click(Cell.Field<MenuItem>(production, "mnuHotEdit"));
             return Cell.Field<ViewHotEdit>(production, "_frmHotEdit");
-        }
-
-        private static void Select(ViewHotEdit view, string description)
-        {
-            ListView list = Cell.Field<ListView>(view, "lsvHotEdit");
-            list.SelectedIndex = list.Items.Cast<ListViewItem>().ToList().FindIndex(i => i.Text == description);
         }
 
         /// <summary>The selection file as "module/routine: targets", one line per routine.</summary>

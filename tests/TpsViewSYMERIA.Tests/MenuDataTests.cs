@@ -31,7 +31,7 @@ namespace TpsViewSYMERIA.Tests
                 Simulation.SetOperatingMode(ControllerOperatingMode.ManualReducedSpeed);
                 ViewMenuData view = OpenServiceMenu(cell);
                 Select(Panel(view, 0), "Change jaws");
-                Tap(view, "mnuRunRoutine");
+                Cell.Tap(view, "mnuRunRoutine");
 
                 Assert.Equal(JawsRecord, Cell.Rapid("T_ROB1", "MT_BASE", "MT_mnRunMenuData"));
                 Assert.Equal(ExecutionStatus.Running, Cell.RapidStatus);
@@ -46,7 +46,7 @@ namespace TpsViewSYMERIA.Tests
                 Simulation.SetOperatingMode(ControllerOperatingMode.ManualReducedSpeed);
                 ViewMenuData view = OpenServiceMenu(cell);
                 Select(Panel(view, 0), "Move to service position");
-                Tap(view, "mnuRunRoutine");
+                Cell.Tap(view, "mnuRunRoutine");
 
                 Assert.Equal("\"rToService\"", Cell.Rapid("T_ROB1", "MT_BASE", "MT_stServiceRoutine"));
                 Assert.Equal(ExecutionType.Forward, Cell.Task("T_ROB1").ExecutionType);
@@ -61,8 +61,8 @@ namespace TpsViewSYMERIA.Tests
                 Simulation.SetOperatingMode(ControllerOperatingMode.ManualReducedSpeed);
                 ViewMenuData view = OpenServiceMenu(cell);
                 Select(Panel(view, 0), "Move to service position");
-                Tap(view, "mnuRunRoutine");
-                Tap(view, "mnuCancelRoutine");
+                Cell.Tap(view, "mnuRunRoutine");
+                Cell.Tap(view, "mnuCancelRoutine");
 
                 Assert.Equal(ExecutionType.Cycle, Cell.Task("T_ROB1").ExecutionType);
             });
@@ -76,13 +76,13 @@ namespace TpsViewSYMERIA.Tests
                 Simulation.SetOperatingMode(ControllerOperatingMode.ManualReducedSpeed);
                 ViewMenuData view = OpenServiceMenu(cell);
                 Select(Panel(view, 0), "Change jaws");
-                Tap(view, "mnuRunRoutine");
+                Cell.Tap(view, "mnuRunRoutine");
                 using (Controller controller = new Controller())
                 {
                     controller.Rapid.Stop();
                 }
                 Cell.Pump();
-                Tap(view, "mnuPPtoMain");
+                Cell.Tap(view, "mnuPPtoMain");
                 Assert.Contains("T_ROB1", Cell.Answer("Yes"));
 
                 Assert.Equal(EmptyRecord, Cell.Rapid("T_ROB1", "MT_BASE", "MT_mnRunMenuData"));
@@ -104,7 +104,7 @@ namespace TpsViewSYMERIA.Tests
                 Simulation.SetOperatingMode(ControllerOperatingMode.ManualReducedSpeed);
                 ViewMenuData view = OpenSetupMenu(cell);
                 Select(Panel(view, 0), entry);
-                Tap(view, "mnuRunRoutine");
+                Cell.Tap(view, "mnuRunRoutine");
 
                 Assert.Equal(routine1, Cell.Rapid("T_ROB1", "MT_BASE", "MT_stSetupRoutine"));
                 Assert.Equal(routine2, Cell.Rapid("T_ROB2", "MT_BASE", "MT_stSetupRoutine"));
@@ -120,7 +120,7 @@ namespace TpsViewSYMERIA.Tests
                 ViewMenuData view = OpenSetupMenu(cell);
                 Cell.WriteRapid("T_ROB1", "MainModule", "mnCalibTool", "[\"Calibrate TCP\",\"Robot\",\"\",\"rCalibTool\",\"\",255,FALSE,0,3,0]");
                 Cell.Pump();
-                Tap(view, "mnuRefresh");
+                Cell.Tap(view, "mnuRefresh");
 
                 Assert.Contains("  Calibrate TCP", Texts(Panel(view, 0)));
             });
@@ -309,8 +309,7 @@ namespace TpsViewSYMERIA.Tests
         {
             ViewMainPage page = cell.Start();
             RapidKernel.GetInstance().RapidTasks[0].CellOperationMode = CellModeType.Service;
-            Cell.Click(Cell.Field<Button>(page, "btnProduction"));
-            ViewProduction production = Cell.Field<ViewProduction>(page, "_frmProduction");
+            ViewProduction production = Cell.OpenProduction(page);
             Cell.Click(Cell.Field<MenuItem>(production, "mnuService"));
             return Cell.Field<ViewMenuData>(production, "_frmMenuDataView");
         }
@@ -340,13 +339,6 @@ namespace TpsViewSYMERIA.Tests
             Assert.True(index >= 0, entry + " is not listed");
             Cell.Field<ListView>(panel, "_lsvMenuData").SelectedIndex = index;
             Cell.Pump();
-        }
-
-        private static void Tap(ViewMenuData view, string menuItem)
-        {
-            MenuItem item = Cell.Field<MenuItem>(view, menuItem);
-            Assert.True(item.Enabled, menuItem + " is disabled");
-            Cell.Click(item);
         }
 
         #endregion

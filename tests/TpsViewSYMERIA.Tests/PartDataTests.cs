@@ -198,8 +198,7 @@ namespace TpsViewSYMERIA.Tests
         /// <summary>Opens the part data view from production's functions menu, on the task given by its index.</summary>
         private static ViewPartData OpenPartData(ViewMainPage page, int task)
         {
-            Cell.Click(Cell.Field<object>(page, "btnProduction"));
-            ViewProduction production = Cell.Field<ViewProduction>(page, "_frmProduction");
+            ViewProduction production = Cell.OpenProduction(page);
             Cell.Click(Cell.Field<MenuItem>(production, "mnuPartData"));
             ViewPartData view = Cell.Field<ViewPartData>(production, "_frmPartData");
             if (task > 0)

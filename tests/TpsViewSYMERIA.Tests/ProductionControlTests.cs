@@ -30,7 +30,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                CtrlOperationMenu menu = OperationMenu(OpenProduction(cell.Start()), 0);
+                CtrlOperationMenu menu = Cell.OperationMenu(Cell.OpenProduction(cell.Start()), 0);
 
                 Tap(Cell.Field<CtrlMenuItem>(menu, "_mniHomeRun"));
 
@@ -45,9 +45,9 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewProduction production = OpenProduction(cell.Start());
+                ViewProduction production = Cell.OpenProduction(cell.Start());
 
-                Tap(Cell.Field<CtrlMenuItem2>(OperationMenu(production, 0), "_mniChangeOpMode"));
+                Tap(Cell.Field<CtrlMenuItem2>(Cell.OperationMenu(production, 0), "_mniChangeOpMode"));
 
                 Assert.Equal("1", Cell.Rapid("T_ROB1", "MT_BASE", "MT_nCellOpMode"));
                 Assert.Equal(1f, Cell.Signal("goT_ROB1_OpMode"));
@@ -66,7 +66,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewProduction production = OpenProduction(cell.Start());
+                ViewProduction production = Cell.OpenProduction(cell.Start());
                 Cell.WriteRapid("T_ROB1", "MT_BASE", "MT_nCycleStatus", "22");
                 Cell.WriteRapid("T_ROB2", "MT_BASE", "MT_nCycleStatus", "22");
                 Cell.Pump();
@@ -86,7 +86,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewProduction production = OpenProduction(cell.Start());
+                ViewProduction production = Cell.OpenProduction(cell.Start());
                 Simulation.SetControllerState(state);
                 Cell.Pump();
 
@@ -101,7 +101,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                CtrlOperationMenu menu = OperationMenu(OpenProduction(cell.Start()), 0);
+                CtrlOperationMenu menu = Cell.OperationMenu(Cell.OpenProduction(cell.Start()), 0);
                 CtrlMenuItem warmUp = Cell.Field<CtrlListMenu>(menu, "_mnuCtrlStart").DynamicMenuList.Items
                     .Cast<CtrlMenuItem>().Single(item => item.Text == "Warm-up");
 
@@ -121,7 +121,7 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 LaunchRecorder launcher = new LaunchRecorder();
-                ViewProduction production = OpenProduction(Start(cell, launcher));
+                ViewProduction production = Cell.OpenProduction(cell.Start(launcher));
                 TpsMenuItem applications = Cell.Field<TpsMenuItem>(production, "mnuApplications");
                 Assert.Equal("Backup and restore", applications.MenuItems[1].Text);
 
@@ -137,7 +137,7 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 ViewMainPage page = cell.Start();
-                ViewProduction production = OpenProduction(page);
+                ViewProduction production = Cell.OpenProduction(page);
 
                 Cell.Click(Cell.Field<TpsMenuItem>(production, "mnuBack"));
                 Cell.Answer("Yes");
@@ -197,7 +197,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                CtrlOperationMenu menu = OperationMenu(OpenProduction(cell.Start()), 0);
+                CtrlOperationMenu menu = Cell.OperationMenu(Cell.OpenProduction(cell.Start()), 0);
                 Tap(Cell.Field<CtrlMenuItem>(menu, "_mniHomeRun"));
 
                 Cell.Click(Cell.Field<Control>(Cell.Field<CycleStartMessageBox>(menu, "_frmCycleStartMessageBox"), "cmdCancel"));
@@ -306,29 +306,6 @@ namespace TpsViewSYMERIA.Tests
         #endregion
 
         #region Helpers
-
-        /// <summary>Starts the plug-in as the pendant does, with launch services.</summary>
-        private static ViewMainPage Start(Cell cell, ITpsViewLaunchServices launcher)
-        {
-            ViewMainPage page = cell.Show(new ViewMainPage());
-            ((ITpsViewSetup)page).Install(launcher, null);
-            ((ITpsViewActivation)page).Activate();
-            Cell.Pump(500);
-            return page;
-        }
-
-        private static ViewProduction OpenProduction(ViewMainPage page)
-        {
-            Cell.Click(Cell.Field<Control>(page, "btnProduction"));
-            return Cell.Field<ViewProduction>(page, "_frmProduction");
-        }
-
-        /// <summary>The operation menu of a task panel (0 = first tab).</summary>
-        private static CtrlOperationMenu OperationMenu(ViewProduction production, int tab)
-        {
-            TpsCtrlTaskView taskView = Cell.Field<TpsCtrlTaskView>(production, "_tpsTaskView");
-            return Cell.Field<CtrlOperationMenu>(Cell.Field<TpsCtrlTaskViewPanel[]>(taskView, "_panTaskViewPanelArray")[tab], "_panStartMenu");
-        }
 
         /// <summary>Taps a row of a pendant list as the operator does.</summary>
         private static void Tap(TpsListViewItem item)

@@ -32,7 +32,7 @@ namespace TpsViewSYMERIA.Tests
                 Assert.Equal(new[] { "Cell1", "Cell2" }, Rows(pm).Select(r => r.Text));
                 Assert.Equal(new[] { 1, 0 }, Rows(pm).Select(r => r.ImageIndex));
                 Assert.Equal("Project manager [Cell1]", pm.Text);
-                Select(pm, "Cell2");
+                Cell.Select(pm, "lsvProjectList", "Cell2");
                 Assert.Equal("Bolt production without stations", Cell.Field<TextBox>(pm, "txtProjectDetails").Text);
                 Assert.True(Cell.Field<MenuItem>(pm, "mnuLoad").Enabled);
             });
@@ -45,8 +45,8 @@ namespace TpsViewSYMERIA.Tests
             {
                 ViewMainPage page = cell.Start();
                 ViewProjectManager pm = Open(page);
-                Select(pm, "Cell2");
-                Tap(pm, "mnuLoad");
+                Cell.Select(pm, "lsvProjectList", "Cell2");
+                Cell.Tap(pm, "mnuLoad");
                 Assert.Equal("Save project Cell1 first?", Cell.Answer("No"));
                 Assert.Equal("Load project Cell2?", Cell.Answer("Yes"));
                 Assert.Equal("Project Cell2 is loaded.", Cell.Boxes.Last());
@@ -54,7 +54,7 @@ namespace TpsViewSYMERIA.Tests
                 Assert.StartsWith("[\"Bolt\"", Cell.Rapid("T_ROB1", "MainModule", "pdBolt"));
                 Assert.StartsWith("[\"Cell2\"", Cell.Rapid("T_ROB1", "MainModule", "MT_piProject"));
                 Assert.EndsWith("Cell2/IMAGES", DRAVEVIO.Robotics.Helper.GRM.ImageLibPath);
-                Tap(pm, "mnuBack");
+                Cell.Tap(pm, "mnuBack");
                 Assert.Contains("Cell2", page.Text);
                 Assert.Null(Cell.Field<object>(page, "_frmErroLog"));
             });
@@ -67,15 +67,15 @@ namespace TpsViewSYMERIA.Tests
             {
                 ViewMainPage page = cell.Start();
                 ViewProjectManager pm = Open(page);
-                Tap(pm, "mnuUnload");
+                Cell.Tap(pm, "mnuUnload");
                 Assert.Equal("Save project Cell1 before it is unloaded?", Cell.Answer("No"));
                 Assert.Equal("Project Cell1 is unloaded.", Cell.Boxes.Last());
                 Assert.Equal(new[] { "MT_BASE", "MT_GRIP_BASE" }, Modules("T_ROB1"));
                 Assert.Equal(new[] { "MT_BASE", "MT_GRIP_BASE" }, Modules("T_ROB2"));
-                Tap(pm, "mnuBack");
+                Cell.Tap(pm, "mnuBack");
                 pm = Open(page);
                 Assert.Equal("Project manager [undefined]", pm.Text);
-                Select(pm, "Cell1");
+                Cell.Select(pm, "lsvProjectList", "Cell1");
                 Assert.True(Cell.Field<MenuItem>(pm, "mnuLoad").Enabled);
             });
         }
@@ -91,7 +91,7 @@ namespace TpsViewSYMERIA.Tests
                 {
                     data.Value = new Num(200);
                 }
-                Tap(pm, "mnuSaveProject");
+                Cell.Tap(pm, "mnuSaveProject");
                 Cell.Answer("Yes");
                 Assert.Equal("Project Cell1 is saved.", Cell.Boxes.Last());
                 Assert.Contains("PERS num nPartCount := 200;", File.ReadAllText(ProjectPath(cell, "Cell1/RAPID/T_ROB1/MT_CELL.mod")));
@@ -106,7 +106,7 @@ namespace TpsViewSYMERIA.Tests
                 ViewProjectManager pm = Open(cell.Start());
                 ViewProjectSaveAs saveAs = OpenSaveAs(pm);
                 Cell.Field<DataEditor>(saveAs, "dteTitle").Text = "Cell3";
-                Tap(saveAs, "mnuOK");
+                Cell.Tap(saveAs, "mnuOK");
                 Assert.Equal("Project is saved as Cell3.", Cell.Boxes.Last());
                 Assert.Equal("Cell3", new XmlProjectFile(ProjectPath(cell, "Cell3/Cell3.mtp")).Title);
                 Assert.True(File.Exists(ProjectPath(cell, "Cell3/RAPID/T_ROB2/MT_CELL.mod")));
@@ -125,7 +125,7 @@ namespace TpsViewSYMERIA.Tests
                 Directory.CreateDirectory(usb);
                 Directory.Move(ProjectPath(cell, "Cell2"), Path.Combine(usb, "Cell2"));
                 ViewProjectManager pm = Open(cell.Start());
-                Tap(pm, "mnuImport");
+                Cell.Tap(pm, "mnuImport");
                 Choose(Cell.Field<GTPUOpenFileDialog>(pm, "_gtpuImportProject"), usb + "/Cell2", "Cell2.mtp");
                 Assert.Equal("Project Cell2 is imported.", Cell.Boxes.Last());
                 Assert.True(File.Exists(ProjectPath(cell, "Cell2/Cell2.mtp")));
@@ -143,8 +143,8 @@ namespace TpsViewSYMERIA.Tests
                 string usb = Path.Combine(cell.Folder, "USB");
                 Directory.CreateDirectory(usb);
                 ViewProjectManager pm = Open(cell.Start());
-                Select(pm, "Cell2");
-                Tap(pm, "mnuExport");
+                Cell.Select(pm, "lsvProjectList", "Cell2");
+                Cell.Tap(pm, "mnuExport");
                 Choose(Cell.Field<GTPUFolderBrowserDialog>(pm, "_gtpuExportProject"), usb, null);
                 Assert.Equal("Project Cell2 is exported.", Cell.Boxes.Last());
                 Assert.Equal("Cell2", new XmlProjectFile(Path.Combine(usb, "Cell2/Cell2.mtp")).Title);
@@ -242,7 +242,7 @@ namespace TpsViewSYMERIA.Tests
                 Assert.Equal(1, unknown.ImageIndex);
                 Assert.False(((XmlProjectFile)unknown.Tag).Valid);
                 Assert.False(Cell.Field<MenuItem>(pm, "mnuSaveProject").Enabled);
-                Tap(OpenSaveAs(pm), "mnuOK");
+                Cell.Tap(OpenSaveAs(pm), "mnuOK");
                 Assert.Equal("Project is saved as Cell9.", Cell.Boxes.Last());
                 XmlProjectFile saved = new XmlProjectFile(ProjectPath(cell, "Cell9/Cell9.mtp"));
                 Assert.Equal(new[] { "MainModule.mod", "MT_CELL.mod", "MT_PART_T1.mod" }, saved.RapidModules[0].ModuleNames);
@@ -286,8 +286,8 @@ namespace TpsViewSYMERIA.Tests
                 ViewProjectManager pm = Open(cell.Start());
                 Assert.Equal(new[] { "A program is loaded that belongs to no known project." }, Cell.Boxes);
                 Assert.Equal(new[] { 0, 0 }, Rows(pm).Select(r => r.ImageIndex));
-                Select(pm, "Cell2");
-                Tap(pm, "mnuLoad");
+                Cell.Select(pm, "lsvProjectList", "Cell2");
+                Cell.Tap(pm, "mnuLoad");
                 Assert.Equal("Modules of an unknown project are loaded. Load project Cell2 anyway?", Cell.Boxes.Last());
             });
         }
@@ -308,12 +308,12 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 ViewProjectManager pm = Open(cell.Start());
-                Select(pm, "Cell2");
+                Cell.Select(pm, "lsvProjectList", "Cell2");
                 using (Controller controller = new Controller())
                 {
                     controller.Rapid.Start();
                 }
-                Tap(pm, menuItem);
+                Cell.Tap(pm, menuItem);
                 Assert.Equal(new[] { "Stop the program first." }, Cell.Boxes);
                 Assert.Null(Cell.Field<ViewProjectSaveAs>(pm, "_frmSaveProjectAs"));
                 Assert.Null(Cell.Field<GTPUOpenFileDialog>(pm, "_gtpuImportProject").Parent);
@@ -328,8 +328,8 @@ namespace TpsViewSYMERIA.Tests
             {
                 File.Delete(ProjectPath(cell, "Cell2/RAPID/T_ROB2/MainModule.mod"));
                 ViewProjectManager pm = Open(cell.Start());
-                Select(pm, "Cell2");
-                Tap(pm, "mnuLoad");
+                Cell.Select(pm, "lsvProjectList", "Cell2");
+                Cell.Tap(pm, "mnuLoad");
                 Cell.Answer("No");
                 Cell.Answer("Yes");
                 Assert.Contains("Modules \"MainModule.mod\" of project Cell2 were not found.", Cell.Boxes);
@@ -345,7 +345,7 @@ namespace TpsViewSYMERIA.Tests
             {
                 cell.Edit("HOME/SYMERIA/Projects/Cell1/Cell1.mtp", "<Module>MT_PART_T1.mod</Module>", "");
                 ViewProjectManager pm = Open(cell.Start());
-                Tap(pm, "mnuSaveProject");
+                Cell.Tap(pm, "mnuSaveProject");
                 Cell.Answer("Yes");
                 Assert.Contains("Modules not saved: MT_PART_T1", Cell.Boxes);
             });
@@ -364,7 +364,7 @@ namespace TpsViewSYMERIA.Tests
             {
                 ViewProjectSaveAs saveAs = OpenSaveAs(Open(cell.Start()));
                 Cell.Field<DataEditor>(saveAs, "dteTitle").Text = title;
-                Tap(saveAs, "mnuOK");
+                Cell.Tap(saveAs, "mnuOK");
                 Assert.Equal(message, Cell.Boxes.Last());
                 Assert.NotNull(saveAs.Parent);
                 Assert.NotEqual(DialogResult.OK, saveAs.DialogResult);
@@ -429,7 +429,7 @@ namespace TpsViewSYMERIA.Tests
                 Assert.True(delete.Enabled);
                 Cell.Click(delete);
                 Cell.Field<DataEditor>(saveAs, "dteTitle").Text = "Cell3";
-                Tap(saveAs, "mnuOK");
+                Cell.Tap(saveAs, "mnuOK");
                 Assert.Contains("Modules not saved: MT_PART_T1", Cell.Boxes);
                 XmlProjectFile saved = new XmlProjectFile(ProjectPath(cell, "Cell3/Cell3.mtp"));
                 Assert.Equal(new[] { "MainModule.mod", "MT_CELL.mod" }, saved.RapidModules[0].ModuleNames);
@@ -445,7 +445,7 @@ namespace TpsViewSYMERIA.Tests
                 ViewProjectManager pm = Open(cell.Start());
                 ViewProjectSaveAs saveAs = OpenSaveAs(pm);
                 Cell.Field<DataEditor>(saveAs, "dteTitle").Text = "Cell2";
-                Tap(saveAs, "mnuOK");
+                Cell.Tap(saveAs, "mnuOK");
                 Assert.Equal("Project Cell2 already exists.", Cell.Boxes.Last());
                 Assert.NotNull(saveAs.Parent);
                 Assert.Equal("Bolt production without stations", new XmlProjectFile(ProjectPath(cell, "Cell2/Cell2.mtp")).Details);
@@ -473,7 +473,7 @@ namespace TpsViewSYMERIA.Tests
                 File.WriteAllText(Path.Combine(source, "Up.mtp"), mtp.Replace("<Title>Cell2</Title>", "<Title>../Cell5</Title>"));
                 File.WriteAllText(Path.Combine(source, "Pack.mtp"), mtp.Replace("<Title>Cell2</Title>", "<Title>Cell5</Title>").Replace("<PackandGo></PackandGo>", "<PackandGo>a/b</PackandGo>"));
                 ViewProjectManager pm = Open(cell.Start());
-                Tap(pm, "mnuImport");
+                Cell.Tap(pm, "mnuImport");
                 GTPUOpenFileDialog dialog = Cell.Field<GTPUOpenFileDialog>(pm, "_gtpuImportProject");
                 dialog.FileName = Path.Combine(cell.Folder, file).Replace('\\', '/');
                 dialog.Finish(DialogResult.OK);
@@ -507,8 +507,8 @@ namespace TpsViewSYMERIA.Tests
             {
                 Directory.CreateDirectory(Path.Combine(cell.Folder, "USB/Cell2"));
                 ViewProjectManager pm = Open(cell.Start());
-                Select(pm, "Cell2");
-                Tap(pm, "mnuExport");
+                Cell.Select(pm, "lsvProjectList", "Cell2");
+                Cell.Tap(pm, "mnuExport");
                 GTPUFolderBrowserDialog dialog = Cell.Field<GTPUFolderBrowserDialog>(pm, "_gtpuExportProject");
                 string path = Path.Combine(cell.Folder, folder);
                 dialog.SelectedPath = path;
@@ -534,23 +534,13 @@ namespace TpsViewSYMERIA.Tests
 
         private static ViewProjectSaveAs OpenSaveAs(ViewProjectManager pm)
         {
-            Tap(pm, "mnuSaveProjectAs");
+            Cell.Tap(pm, "mnuSaveProjectAs");
             return Cell.Field<ViewProjectSaveAs>(pm, "_frmSaveProjectAs");
-        }
-
-        private static void Tap(object view, string menuItem)
-        {
-            Cell.Click(Cell.Field<MenuItem>(view, menuItem));
         }
 
         private static ListViewItem[] Rows(ViewProjectManager pm)
         {
             return Cell.Field<ListView>(pm, "lsvProjectList").Items.Cast<ListViewItem>().ToArray();
-        }
-
-        private static void Select(ViewProjectManager pm, string row)
-        {
-            Cell.Field<ListView>(pm, "lsvProjectList").SelectedIndex = Array.FindIndex(Rows(pm), r => r.Text == row);
         }
 
         /// <summary>Browses the dialog to the folder, taps the entry (if any) and OK.</summary>

@@ -18,23 +18,6 @@ namespace TpsViewSYMERIA.Tests
 {
     public class RobotStationTests
     {
-        /// <summary>Opens production and taps a tile of the first task: 0 robot, 1 lathe, 2 mill.</summary>
-        internal static TpsCtrlStationView OpenTile(Cell cell, int tile)
-        {
-            ViewMainPage page = cell.Start();
-            Cell.Click(Cell.Field<Control>(page, "btnProduction"));
-            ViewProduction production = Cell.Field<ViewProduction>(page, "_frmProduction");
-            TpsCtrlTaskView taskView = Cell.Field<TpsCtrlTaskView>(production, "_tpsTaskView");
-            TpsCtrlTaskViewPanel panel = Cell.Field<TpsCtrlTaskViewPanel[]>(taskView, "_panTaskViewPanelArray")[0];
-            TpsCtrlStationView stations = Cell.Field<TpsCtrlStationView>(panel, "_panTpsCtrlStationView");
-            Cell.Click(Cell.Field<Collection<TpsCtrlStationPanel>>(stations, "_liPanels")[tile]);
-            return stations;
-        }
-
-        private static ViewRobotStation OpenRobotStation(Cell cell)
-        {
-            return Cell.Field<ViewRobotStation>(OpenTile(cell, 0), "_frmRobotData");
-        }
 
         private static string Rob1(string name)
         {
@@ -46,7 +29,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewRobotStation view = OpenRobotStation(cell);
+                ViewRobotStation view = Cell.OpenRobotStation(cell.Start());
                 Control button = Cell.Field<Control>(view, "btnResetCycle");
                 Assert.True(button.Visible);
 
@@ -68,7 +51,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewRobotStation view = OpenRobotStation(cell);
+                ViewRobotStation view = Cell.OpenRobotStation(cell.Start());
 
                 Cell.Field<ComboBox>(view, "cbxPreSelectedCycle").SelectedIndex = 2;
                 Assert.Equal("Preselect cycle 'Warm-up'?", Cell.Answer("Yes"));
@@ -84,7 +67,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                TpsCtrlStationView stations = OpenTile(cell, 0);
+                TpsCtrlStationView stations = Cell.OpenTile(cell.Start(), 0);
                 CheckBox check = Cell.Field<CheckBox>(Cell.Field<ViewRobotStation>(stations, "_frmRobotData"), "chkTestMode");
 
                 Cell.Click(check);
@@ -101,7 +84,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewRobotStation view = OpenRobotStation(cell);
+                ViewRobotStation view = Cell.OpenRobotStation(cell.Start());
                 CheckBox check = Cell.Field<CheckBox>(view, "chkGhostModeRequest");
 
                 Cell.Click(check);
@@ -120,7 +103,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewRobotStation view = OpenRobotStation(cell);
+                ViewRobotStation view = Cell.OpenRobotStation(cell.Start());
 
                 Cell.Field<ComboBox>(view, "cbxLogging").SelectedIndex = 3;
 
@@ -134,7 +117,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                Cell.Click(Cell.Field<Control>(OpenRobotStation(cell), "btnResetCycle"));
+                Cell.Click(Cell.Field<Control>(Cell.OpenRobotStation(cell.Start()), "btnResetCycle"));
                 Cell.Answer("All robots");
 
                 Assert.Equal("Set the program pointers of all tasks to main?", Cell.Answer("Yes"));
@@ -149,7 +132,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ListView list = Cell.Field<ListView>(OpenRobotStation(cell), "lsvCycleList");
+                ListView list = Cell.Field<ListView>(Cell.OpenRobotStation(cell.Start()), "lsvCycleList");
 
                 Cell.WriteRapid("T_ROB1", "MT_BASE", "MT_InternalCycleList", "[[\"Production\",\"4\",1,0,0,0,0,12]," +
                     "[\"Warm-up\",\"1\",2,1,3,0,1,2],[\"Measure part\",\"2\",3,2,1,0,0,0],[\"Clean chuck\",\"5\",4,3,1,10,0,4],[\"\",\"\",0,0,0,0,0,0]]");
@@ -167,7 +150,7 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 cell.Edit("RAPID/T_ROB1/MT_BASE.sys", "MT_nPreSelectedCycleGUI := 0", "MT_nPreSelectedCycleGUI := 2");
-                ComboBox combo = Cell.Field<ComboBox>(OpenRobotStation(cell), "cbxPreSelectedCycle");
+                ComboBox combo = Cell.Field<ComboBox>(Cell.OpenRobotStation(cell.Start()), "cbxPreSelectedCycle");
                 Assert.Equal(2, combo.SelectedIndex);
 
                 combo.SelectedIndex = 0;
@@ -182,7 +165,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ComboBox combo = Cell.Field<ComboBox>(OpenRobotStation(cell), "cbxPreSelectedCycle");
+                ComboBox combo = Cell.Field<ComboBox>(Cell.OpenRobotStation(cell.Start()), "cbxPreSelectedCycle");
 
                 combo.SelectedIndex = 1;
                 Cell.Answer("No");
@@ -199,7 +182,7 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 cell.Edit("RAPID/T_ROB1/MT_BASE.sys", "TASK PERS bool MT_bTestMode", "TASK CONST bool MT_bTestMode");
-                CheckBox check = Cell.Field<CheckBox>(OpenRobotStation(cell), "chkTestMode");
+                CheckBox check = Cell.Field<CheckBox>(Cell.OpenRobotStation(cell.Start()), "chkTestMode");
 
                 Cell.Click(check);
                 Cell.Answer("Yes");
@@ -215,7 +198,7 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 cell.Edit("RAPID/T_ROB1/MT_BASE.sys", "MT_bGhostModeActive := FALSE", "MT_bGhostModeActive := TRUE");
-                CheckBox check = Cell.Field<CheckBox>(OpenRobotStation(cell), "chkGhostModeRequest");
+                CheckBox check = Cell.Field<CheckBox>(Cell.OpenRobotStation(cell.Start()), "chkGhostModeRequest");
 
                 Cell.Click(check);
 
@@ -233,7 +216,7 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 cell.Edit("RAPID/T_ROB1/MT_BASE.sys", "MT_LogSection := 0", "MT_LogSection := " + before);
-                ViewRobotStation view = OpenRobotStation(cell);
+                ViewRobotStation view = Cell.OpenRobotStation(cell.Start());
 
                 Cell.Field<ComboBox>(view, "cbxLogging").SelectedIndex = after;
 

@@ -24,7 +24,7 @@ namespace TpsViewSYMERIA.Tests
             {
                 ViewGeneralSignal view = OpenSignalView(cell.Start());
                 SignalPanel panel = SelectTab(view, "Cell");
-                Select(panel, "lsvOutputs", "doT_ROB1_GoHome");
+                Cell.Select(panel, "lsvOutputs", "doT_ROB1_GoHome");
 
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuSetSignal"));
                 Assert.Equal(1, Cell.Signal("doT_ROB1_GoHome"));
@@ -40,13 +40,14 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 ViewGeneralSignal view = OpenSignalView(cell.Start());
-                ListView outputs = Cell.Field<ListView>(SelectTab(view, "Cell"), "lsvOutputs");
-                Select(outputs, "aoST1_Feed");
+                SignalPanel panel = SelectTab(view, "Cell");
+                Cell.Select(panel, "lsvOutputs", "aoST1_Feed");
+                ListView outputs = Cell.Field<ListView>(panel, "lsvOutputs");
 
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuSetSignal"));
                 NumEditor editor = Cell.Field<NumEditor>(outputs, "_numSignalValueEditor");
                 Assert.Equal(100m, editor.Maximum);
-                Type(editor, "75");
+                Cell.Type(editor, "75");
 
                 Assert.Equal(75, Cell.Signal("aoST1_Feed"));
             });
@@ -91,9 +92,9 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewRobotStation view = OpenRobotStation(cell.Start());
-                SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Signals");
-                Select(Cell.Field<SignalPanel>(view, "_panSignals"), "lsvOutputs", "doT_ROB1_GoHome");
+                ViewRobotStation view = Cell.OpenRobotStation(cell.Start());
+                Cell.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Signals");
+                Cell.Select(Cell.Field<SignalPanel>(view, "_panSignals"), "lsvOutputs", "doT_ROB1_GoHome");
 
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuSetData"));
                 Assert.Equal(1, Cell.Signal("doT_ROB1_GoHome"));
@@ -108,10 +109,10 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewStationData view = OpenStation(cell.Start(), "ST1");
-                SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Signals");
+                ViewStationData view = Cell.OpenStation(cell.Start(), 1);
+                Cell.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Signals");
                 MenuItem set = Cell.Field<MenuItem>(view, "mnuSetData");
-                Select(Cell.Field<SignalPanel>(view, "_panSignals"), "lsvOutputs", "doST1_OpenDoor");
+                Cell.Select(Cell.Field<SignalPanel>(view, "_panSignals"), "lsvOutputs", "doST1_OpenDoor");
                 Assert.False(set.Enabled);
 
                 Simulation.SetOperatingMode(ControllerOperatingMode.ManualReducedSpeed);
@@ -179,66 +180,14 @@ namespace TpsViewSYMERIA.Tests
             return Cell.Field<ViewGeneralSignal>(page, "_frmSignalView");
         }
 
-        /// <summary>Opens production and taps the given tile of the first task's station view.</summary>
-        internal static TpsCtrlStationView OpenStationView(ViewMainPage page)
-        {
-            Cell.Click(Cell.Field<object>(page, "btnProduction"));
-            TpsCtrlTaskView tasks = Cell.Field<TpsCtrlTaskView>(Cell.Field<ViewProduction>(page, "_frmProduction"), "_tpsTaskView");
-            return Cell.Field<TpsCtrlStationView>(Cell.Field<TpsCtrlTaskViewPanel[]>(tasks, "_panTaskViewPanelArray")[0], "_panTpsCtrlStationView");
-        }
-
-        /// <summary>Opens the robot view by tapping the robot tile in production.</summary>
-        internal static ViewRobotStation OpenRobotStation(ViewMainPage page)
-        {
-            TpsCtrlStationView stations = OpenStationView(page);
-            Cell.Click(Cell.Field<Collection<TpsCtrlStationPanel>>(stations, "_liPanels")[0]);
-            return Cell.Field<ViewRobotStation>(stations, "_frmRobotData");
-        }
-
-        /// <summary>Opens a station's view by tapping its tile in production.</summary>
-        internal static ViewStationData OpenStation(ViewMainPage page, string station)
-        {
-            TpsCtrlStationView stations = OpenStationView(page);
-            Cell.Click(Cell.Field<Collection<TpsCtrlStationPanel>>(stations, "_liPanels").First(p => p.StationClass != null && p.StationClass.Data.Name == station));
-            return Cell.Field<ViewStationData>(stations, "_frmViewStationData");
-        }
-
-        /// <summary>Selects the tab with that text and returns its tab page.</summary>
-        internal static TabPage SelectTab(TabControl tabs, string text)
-        {
-            TabPage page = tabs.TabPages.Cast<TabPage>().First(t => t.Text == text);
-            tabs.SelectedTab = page;
-            Cell.Pump();
-            return page;
-        }
-
         private static SignalPanel SelectTab(ViewGeneralSignal view, string text)
         {
-            return (SignalPanel)SelectTab(Cell.Field<TabControl>(view, "tabControl"), text).Tag;
-        }
-
-        private static void Select(SignalPanel panel, string list, string signal)
-        {
-            Select(Cell.Field<ListView>(panel, list), signal);
-        }
-
-        private static void Select(ListView list, string signal)
-        {
-            list.SelectedIndex = list.Items.Cast<ListViewItem>().First(i => i.Text == signal).Index;
-            Cell.Pump();
+            return (SignalPanel)Cell.SelectTab(Cell.Field<TabControl>(view, "tabControl"), text).Tag;
         }
 
         private static string[] Rows(SignalPanel panel, string list)
         {
             return Cell.Field<ListView>(panel, list).Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
-        }
-
-        /// <summary>Types a value into an editor as the operator does and accepts it.</summary>
-        internal static void Type(DataEditor editor, string text)
-        {
-            Cell.Click(editor);
-            editor.Text = text;
-            Cell.Call(editor, "EndEdit", true);
         }
 
         #endregion

@@ -31,7 +31,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewStationData view = Cell.Field<ViewStationData>(RobotStationTests.OpenTile(cell, 1), "_frmViewStationData");
+                ViewStationData view = Cell.OpenStation(cell.Start(), 1);
                 CheckBox check = Cell.Field<CheckBox>(view, "chkStationEnabled");
                 Assert.True(check.Visible);
 
@@ -52,7 +52,7 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 cell.Edit("RAPID/T_ROB1/MT_BASE.sys", "MT_bTestMode := FALSE", "MT_bTestMode := " + testMode);
-                ViewStationData view = Cell.Field<ViewStationData>(RobotStationTests.OpenTile(cell, tile), "_frmViewStationData");
+                ViewStationData view = Cell.OpenStation(cell.Start(), tile);
 
                 Assert.Equal(checkBox, Cell.Field<CheckBox>(view, "chkStationEnabled").Visible);
                 Assert.Equal(!checkBox, Cell.Field<Led>(view, "ledStationEnabled").Visible);
@@ -64,7 +64,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                TpsCtrlStationView stations = RobotStationTests.OpenTile(cell, 2);
+                TpsCtrlStationView stations = Cell.OpenTile(cell.Start(), 2);
                 ViewStationData view = Cell.Field<ViewStationData>(stations, "_frmViewStationData");
                 Led led = Cell.Field<Led>(view, "ledStationEnabled");
                 Cell.Pump(1500);

@@ -25,14 +25,14 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewRobotStation view = SignalTests.OpenRobotStation(cell.Start());
-                SignalTests.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
+                ViewRobotStation view = Cell.OpenRobotStation(cell.Start());
+                Cell.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
                 VariableListView list = ListOf(Cell.Field<VariablePanel>(view, "_panVariables1"), "Speed override");
 
                 TapValue(list, "Speed override");
                 NumEditor editor = Cell.Field<NumEditor>(list, "_numEditor");
                 Assert.Equal(10m, editor.Minimum);
-                SignalTests.Type(editor, "55");
+                Cell.Type(editor, "55");
 
                 Assert.Equal("55", Cell.Rapid("T_ROB1", "MT_CELL", "nSpeedOverride"));
                 Assert.Equal("55", Row(list, "Speed override").SubItems[1].Text);
@@ -45,8 +45,8 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 Cell.WriteRapid("T_ROB1", "MT_CELL", "nSpeedOverride", "40");
-                ViewRobotStation view = SignalTests.OpenRobotStation(cell.Start());
-                SignalTests.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
+                ViewRobotStation view = Cell.OpenRobotStation(cell.Start());
+                Cell.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
                 VariableListView list = ListOf(Cell.Field<VariablePanel>(view, "_panVariables1"), "Speed override");
 
                 Cell.Click(Row(list, "Speed override").ResetButton);
@@ -61,8 +61,8 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewStationData view = SignalTests.OpenStation(cell.Start(), "ST1");
-                SignalTests.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
+                ViewStationData view = Cell.OpenStation(cell.Start(), 1);
+                Cell.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
                 VariableListView list = ListOf(Cell.Field<VariablePanel>(view, "_panVariables1"), "Coolant on");
 
                 Cell.Click(Row(list, "Coolant on").CheckBox);
@@ -76,14 +76,14 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewStationData view = SignalTests.OpenStation(cell.Start(), "ST1");
-                SignalTests.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
+                ViewStationData view = Cell.OpenStation(cell.Start(), 1);
+                Cell.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
                 VariableListView list = ListOf(Cell.Field<VariablePanel>(view, "_panVariables1"), "NC program");
                 Simulation.SetOperatingMode(ControllerOperatingMode.ManualReducedSpeed);
                 Cell.Pump(200);
 
                 TapValue(list, "NC program");
-                SignalTests.Type(Cell.Field<DataEditor>(list, "_txtEditor"), "O2002");
+                Cell.Type(Cell.Field<DataEditor>(list, "_txtEditor"), "O2002");
 
                 Assert.Equal("\"O2002\"", Cell.Rapid("T_ROB1", "MT_CELL", "stNcProgram"));
             });
@@ -94,8 +94,8 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewStationData view = SignalTests.OpenStation(cell.Start(), "ST1");
-                SignalTests.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
+                ViewStationData view = Cell.OpenStation(cell.Start(), 1);
+                Cell.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
                 VariableListView list = ListOf(Cell.Field<VariablePanel>(view, "_panVariables1"), "Spindle load [%]");
                 MenuItem update = Cell.Field<MenuItem>(view, "mnuSetData");
                 Cell.WriteRapid("T_ROB1", "MT_CELL", "nSpindleLoad", "80");
