@@ -4,7 +4,6 @@
  * grpdata, grppart and grpseq records are read, the valve commands (toggle, pulse, set), the
  * checks that refuse an actuator command or a sequence run, and the tool-code filter.
  */
-using System.IO;
 using System.Linq;
 using System.Threading;
 

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Controllers.EventLogDomain;
-using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Helper;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using Xunit;

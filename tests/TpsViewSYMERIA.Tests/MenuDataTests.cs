@@ -5,7 +5,6 @@
  * bit mask, the user-level filter, the cross-task checks of shared menu entries, and the menudata
  * record itself.
  */
-using System.IO;
 using System.Linq;
 
 using DRAVEVIO.Robotics.Controllers;

@@ -4,11 +4,8 @@
  * rest on: the reset for all robots, the counter column, deselecting, a refused preselection, a
  * refused test-mode write, ghost mode already active and the logging notices.
  */
-using System.Collections.ObjectModel;
 using System.Drawing;
-using System.IO;
 using System.Windows.Forms;
-using DRAVEVIO.Robotics.Controllers;
 using Xunit;
 
 using Led = DRAVEVIO.Robotics.Tps.Windows.Forms.Led;
@@ -18,7 +15,6 @@ namespace TpsViewSYMERIA.Tests
 {
     public class RobotStationTests
     {
-
         private static string Rob1(string name)
         {
             return Cell.Rapid("T_ROB1", "MT_BASE", name);

@@ -5,7 +5,6 @@
  * pendant write an output.
  */
 using System.Collections.ObjectModel;
-using System.IO;
 using System.Linq;
 using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;

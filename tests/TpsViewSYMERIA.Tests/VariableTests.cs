@@ -4,7 +4,6 @@
  * values; the rules beneath them: how a stationvariable record is read and when a row may be
  * edited or reset (grant, record, user level, change in Auto, operating mode).
  */
-using System.IO;
 using System.Linq;
 using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
