@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Controllers.EventLogDomain;
-using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Helper;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using Xunit;
@@ -45,7 +44,8 @@ namespace TpsViewSYMERIA.Tests
             {
                 cell.Start();
                 Assert.Equal("3", Cell.Rapid("T_ROB2", "MT_BASE", "MT_nGUIRunning"));
-                WriteRapid("T_ROB2", "MT_BASE", "MT_nGUIRunning", new Num(1));
+                Cell.WriteRapid("T_ROB2", "MT_BASE", "MT_nGUIRunning", "1");
+                Cell.Pump();
                 Assert.Equal("2", Cell.Rapid("T_ROB2", "MT_BASE", "MT_nGUIRunning"));
             });
         }
@@ -55,7 +55,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                DropGrant(cell, "SYMERIA_PROJECT_MANAGER");
+                cell.Edit("simulation.txt", "Grant = SYMERIA_PROJECT_MANAGER\n", "");
                 ViewMainPage page = cell.Start();
                 Assert.False(Cell.Field<Control>(page, "btnProjectManager").Enabled);
                 Assert.True(Cell.Field<Control>(page, "btnProduction").Enabled);
@@ -103,7 +103,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                DropGrant(cell, "WriteConfiguration");
+                cell.Edit("simulation.txt", "Grant = WriteConfiguration\n", "");
                 ViewMainPage page = cell.Start();
                 Assert.Empty(Cell.Field<MenuItem>(page, "mnuSettings").MenuItems);
             });
@@ -151,8 +151,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                string module = Path.Combine(cell.Folder, "RAPID/T_ROB1/MainModule.mod");
-                File.WriteAllText(module, File.ReadAllText(module).Replace("\"rCalibTool\",\"\"", "\"rNoSuchRoutine\",\"\""));
+                cell.Edit("RAPID/T_ROB1/MainModule.mod", "\"rCalibTool\",\"\"", "\"rNoSuchRoutine\",\"\"");
                 ViewMainPage page = cell.Start();
                 ViewErrorLog view = Cell.Field<ViewErrorLog>(page, "_frmErroLog");
                 Assert.NotNull(view);
@@ -210,12 +209,6 @@ namespace TpsViewSYMERIA.Tests
 
         #endregion
 
-        private static void DropGrant(Cell cell, string grant)
-        {
-            string settings = Path.Combine(cell.Folder, "simulation.txt");
-            File.WriteAllText(settings, File.ReadAllText(settings).Replace("Grant = " + grant + "\n", string.Empty));
-        }
-
         private static string DialogSetting(string attribute)
         {
             using (Controller controller = new Controller())
@@ -223,16 +216,6 @@ namespace TpsViewSYMERIA.Tests
             {
                 return configuration.Read("PROC", "MT_GUI_SETTINGS", "T_ROB1", attribute);
             }
-        }
-
-        private static void WriteRapid(string task, string module, string name, IRapidData value)
-        {
-            using (Controller controller = new Controller())
-            using (RapidData data = controller.Rapid.GetRapidData(new[] { task, module, name }))
-            {
-                data.Value = value;
-            }
-            Cell.Pump();
         }
     }
 }

@@ -5,7 +5,6 @@
  * bit mask, the user-level filter, the cross-task checks of shared menu entries, and the menudata
  * record itself.
  */
-using System.IO;
 using System.Linq;
 
 using DRAVEVIO.Robotics.Controllers;
@@ -31,10 +30,10 @@ namespace TpsViewSYMERIA.Tests
                 Simulation.SetOperatingMode(ControllerOperatingMode.ManualReducedSpeed);
                 ViewMenuData view = OpenServiceMenu(cell);
                 Select(Panel(view, 0), "Change jaws");
-                Tap(view, "mnuRunRoutine");
+                Cell.Tap(view, "mnuRunRoutine");
 
                 Assert.Equal(JawsRecord, Cell.Rapid("T_ROB1", "MT_BASE", "MT_mnRunMenuData"));
-                Assert.Equal(ExecutionStatus.Running, Status());
+                Assert.Equal(ExecutionStatus.Running, Cell.RapidStatus);
             });
         }
 
@@ -46,10 +45,10 @@ namespace TpsViewSYMERIA.Tests
                 Simulation.SetOperatingMode(ControllerOperatingMode.ManualReducedSpeed);
                 ViewMenuData view = OpenServiceMenu(cell);
                 Select(Panel(view, 0), "Move to service position");
-                Tap(view, "mnuRunRoutine");
+                Cell.Tap(view, "mnuRunRoutine");
 
                 Assert.Equal("\"rToService\"", Cell.Rapid("T_ROB1", "MT_BASE", "MT_stServiceRoutine"));
-                Assert.Equal(ExecutionType.Forward, TaskType("T_ROB1"));
+                Assert.Equal(ExecutionType.Forward, Cell.Task("T_ROB1").ExecutionType);
             });
         }
 
@@ -61,10 +60,10 @@ namespace TpsViewSYMERIA.Tests
                 Simulation.SetOperatingMode(ControllerOperatingMode.ManualReducedSpeed);
                 ViewMenuData view = OpenServiceMenu(cell);
                 Select(Panel(view, 0), "Move to service position");
-                Tap(view, "mnuRunRoutine");
-                Tap(view, "mnuCancelRoutine");
+                Cell.Tap(view, "mnuRunRoutine");
+                Cell.Tap(view, "mnuCancelRoutine");
 
-                Assert.Equal(ExecutionType.Cycle, TaskType("T_ROB1"));
+                Assert.Equal(ExecutionType.Cycle, Cell.Task("T_ROB1").ExecutionType);
             });
         }
 
@@ -76,20 +75,17 @@ namespace TpsViewSYMERIA.Tests
                 Simulation.SetOperatingMode(ControllerOperatingMode.ManualReducedSpeed);
                 ViewMenuData view = OpenServiceMenu(cell);
                 Select(Panel(view, 0), "Change jaws");
-                Tap(view, "mnuRunRoutine");
+                Cell.Tap(view, "mnuRunRoutine");
                 using (Controller controller = new Controller())
                 {
                     controller.Rapid.Stop();
                 }
                 Cell.Pump();
-                Tap(view, "mnuPPtoMain");
+                Cell.Tap(view, "mnuPPtoMain");
                 Assert.Contains("T_ROB1", Cell.Answer("Yes"));
 
                 Assert.Equal(EmptyRecord, Cell.Rapid("T_ROB1", "MT_BASE", "MT_mnRunMenuData"));
-                using (Controller controller = new Controller())
-                {
-                    Assert.Equal(ExecutionState.Ready, controller.Rapid.GetTask("T_ROB1").ExecutionState);
-                }
+                Assert.Equal(ExecutionState.Ready, Cell.Task("T_ROB1").ExecutionState);
             });
         }
 
@@ -107,11 +103,11 @@ namespace TpsViewSYMERIA.Tests
                 Simulation.SetOperatingMode(ControllerOperatingMode.ManualReducedSpeed);
                 ViewMenuData view = OpenSetupMenu(cell);
                 Select(Panel(view, 0), entry);
-                Tap(view, "mnuRunRoutine");
+                Cell.Tap(view, "mnuRunRoutine");
 
                 Assert.Equal(routine1, Cell.Rapid("T_ROB1", "MT_BASE", "MT_stSetupRoutine"));
                 Assert.Equal(routine2, Cell.Rapid("T_ROB2", "MT_BASE", "MT_stSetupRoutine"));
-                Assert.Equal(ExecutionStatus.Running, Status());
+                Assert.Equal(ExecutionStatus.Running, Cell.RapidStatus);
             });
         }
 
@@ -121,8 +117,9 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 ViewMenuData view = OpenSetupMenu(cell);
-                WriteRapid("T_ROB1", "MainModule", "mnCalibTool", "[\"Calibrate TCP\",\"Robot\",\"\",\"rCalibTool\",\"\",255,FALSE,0,3,0]");
-                Tap(view, "mnuRefresh");
+                Cell.WriteRapid("T_ROB1", "MainModule", "mnCalibTool", "[\"Calibrate TCP\",\"Robot\",\"\",\"rCalibTool\",\"\",255,FALSE,0,3,0]");
+                Cell.Pump();
+                Cell.Tap(view, "mnuRefresh");
 
                 Assert.Contains("  Calibrate TCP", Texts(Panel(view, 0)));
             });
@@ -158,7 +155,7 @@ namespace TpsViewSYMERIA.Tests
                         case "ProgramRunning": controller.Rapid.Start(); break;
                         case "RoutineCalled": controller.Rapid.GetTask("T_ROB1").CallRoutine("rChangeJaws"); break;
                         case "ProductionMode": RapidKernel.GetInstance().RapidTasks[0].CellOperationMode = CellModeType.Production; break;
-                        case "EntryActivated": WriteRapid("T_ROB1", "MT_BASE", "MT_mnRunMenuData", JawsRecord); break;
+                        case "EntryActivated": Cell.WriteRapid("T_ROB1", "MT_BASE", "MT_mnRunMenuData", JawsRecord); break;
                         case "Auto": Simulation.SetOperatingMode(ControllerOperatingMode.Auto); break;
                     }
                 }
@@ -214,8 +211,8 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                Edit(cell, "simulation.txt", "Grant = SYMERIA_MENU_USERLEV", grant);
-                Edit(cell, "RAPID/T_ROB1/MainModule.mod", "\"rCalibTool\",\"\",255,FALSE,0,3,0]", "\"rCalibTool\",\"\",255,FALSE,0,3," + minUserLevel + "]");
+                cell.Edit("simulation.txt", "Grant = SYMERIA_MENU_USERLEV", grant);
+                cell.Edit("RAPID/T_ROB1/MainModule.mod", "\"rCalibTool\",\"\",255,FALSE,0,3,0]", "\"rCalibTool\",\"\",255,FALSE,0,3," + minUserLevel + "]");
                 TpsCtrlMenuDataPanel panel = Panel(OpenSetupMenu(cell), 0);
 
                 Assert.Equal(listed, Texts(panel).Contains("  Calibrate tool"));
@@ -237,7 +234,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                Edit(cell, "RAPID/" + task + "/MainModule.mod", from, to);
+                cell.Edit("RAPID/" + task + "/MainModule.mod", from, to);
                 cell.Start();
                 RapidKernel kernel = RapidKernel.GetInstance();
 
@@ -251,7 +248,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                Edit(cell, "RAPID/T_ROB2/MainModule.mod", "\"rPurge\",\"\"", "\"rPurge\",\"T_ROB1:T_ROB2\"");
+                cell.Edit("RAPID/T_ROB2/MainModule.mod", "\"rPurge\",\"\"", "\"rPurge\",\"T_ROB1:T_ROB2\"");
                 cell.Start();
 
                 Assert.DoesNotContain(RapidKernel.GetInstance().RapidTasks[1].ServiceMenuDataList, m => m.ProcName == "rPurge");
@@ -311,8 +308,7 @@ namespace TpsViewSYMERIA.Tests
         {
             ViewMainPage page = cell.Start();
             RapidKernel.GetInstance().RapidTasks[0].CellOperationMode = CellModeType.Service;
-            Cell.Click(Cell.Field<Button>(page, "btnProduction"));
-            ViewProduction production = Cell.Field<ViewProduction>(page, "_frmProduction");
+            ViewProduction production = Cell.OpenProduction(page);
             Cell.Click(Cell.Field<MenuItem>(production, "mnuService"));
             return Cell.Field<ViewMenuData>(production, "_frmMenuDataView");
         }
@@ -342,51 +338,6 @@ namespace TpsViewSYMERIA.Tests
             Assert.True(index >= 0, entry + " is not listed");
             Cell.Field<ListView>(panel, "_lsvMenuData").SelectedIndex = index;
             Cell.Pump();
-        }
-
-        private static void Tap(ViewMenuData view, string menuItem)
-        {
-            MenuItem item = Cell.Field<MenuItem>(view, menuItem);
-            Assert.True(item.Enabled, menuItem + " is disabled");
-            Cell.Click(item);
-        }
-
-        /// <summary>Writes a RAPID value as RAPID itself would.</summary>
-        private static void WriteRapid(string task, string module, string name, string text)
-        {
-            using (Controller controller = new Controller())
-            using (RapidData data = controller.Rapid.GetRapidData(new[] { task, module, name }))
-            {
-                IRapidData value = data.Value;
-                value.FillFromString(text);
-                data.Value = value;
-            }
-            Cell.Pump();
-        }
-
-        /// <summary>Changes a file of the cell before the controller reads it.</summary>
-        private static void Edit(Cell cell, string file, string from, string to)
-        {
-            string path = Path.Combine(cell.Folder, file);
-            string text = File.ReadAllText(path);
-            Assert.Contains(from, text);
-            File.WriteAllText(path, text.Replace(from, to));
-        }
-
-        private static ExecutionStatus Status()
-        {
-            using (Controller controller = new Controller())
-            {
-                return controller.Rapid.ExecutionStatus;
-            }
-        }
-
-        private static ExecutionType TaskType(string task)
-        {
-            using (Controller controller = new Controller())
-            {
-                return controller.Rapid.GetTask(task).ExecutionType;
-            }
         }
 
         #endregion

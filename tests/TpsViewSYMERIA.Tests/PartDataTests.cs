@@ -62,8 +62,9 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                SignalTests.InsertRapid(cell, "T_ROB1", "MainModule.mod", "    PERS menudata mnChangeJaws :=",
-                    "    PERS partdata pdNut := [\"Nut\",\"rNut\",\"\",FALSE,7,5,0,-1,[-1,-1,-1,-1,-1,-1,-1,-1],\"\",[1,[0,0,1],[1,0,0,0],0,0,0],\"\"];");
+                cell.Edit("RAPID/T_ROB1/MainModule.mod", "    PERS menudata mnChangeJaws :=",
+                    "    PERS partdata pdNut := [\"Nut\",\"rNut\",\"\",FALSE,7,5,0,-1,[-1,-1,-1,-1,-1,-1,-1,-1],\"\",[1,[0,0,1],[1,0,0,0],0,0,0],\"\"];\n" +
+                    "    PERS menudata mnChangeJaws :=");
                 ViewPartData view = OpenPartData(cell.Start(), 0);
                 string before = Cell.Rapid("T_ROB1", "MT_BASE", "MT_pdManualPart");
                 SelectRow(view, "Nut");
@@ -96,7 +97,7 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 ViewPartData view = OpenPartData(cell.Start(), 0);
-                SignalTests.WriteRapid("T_ROB1", "MainModule", "pdFlange",
+                Cell.WriteRapid("T_ROB1", "MainModule", "pdFlange",
                     "[\"Flange DN50\",\"rFlange\",\"\",FALSE,2,2,0,1,[4,7,-1,-1,-1,-1,-1,-1],\"flange.png\",[1.2,[0,0,20],[1,0,0,0],0,0,0],\"\"]");
 
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuRefresh"));
@@ -143,8 +144,9 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                SignalTests.InsertRapid(cell, "T_ROB1", "MainModule.mod", "    PERS menudata mnChangeJaws :=",
-                    "    PERS partdata pdBolt := [\"Bolt\"," + routineTasksCode + ",5,0,-1,[-1,-1,-1,-1,-1,-1,-1,-1],\"\",[1,[0,0,1],[1,0,0,0],0,0,0],\"\"];");
+                cell.Edit("RAPID/T_ROB1/MainModule.mod", "    PERS menudata mnChangeJaws :=",
+                    "    PERS partdata pdBolt := [\"Bolt\"," + routineTasksCode + ",5,0,-1,[-1,-1,-1,-1,-1,-1,-1,-1],\"\",[1,[0,0,1],[1,0,0,0],0,0,0],\"\"];\n" +
+                    "    PERS menudata mnChangeJaws :=");
                 cell.Start();
 
                 PartData bolt = RapidKernel.GetInstance().RapidTasks[0].PartDataList.First(p => p.Description == "Bolt");
@@ -196,8 +198,7 @@ namespace TpsViewSYMERIA.Tests
         /// <summary>Opens the part data view from production's functions menu, on the task given by its index.</summary>
         private static ViewPartData OpenPartData(ViewMainPage page, int task)
         {
-            Cell.Click(Cell.Field<object>(page, "btnProduction"));
-            ViewProduction production = Cell.Field<ViewProduction>(page, "_frmProduction");
+            ViewProduction production = Cell.OpenProduction(page);
             Cell.Click(Cell.Field<MenuItem>(production, "mnuPartData"));
             ViewPartData view = Cell.Field<ViewPartData>(production, "_frmPartData");
             if (task > 0)

@@ -30,12 +30,12 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                CtrlOperationMenu menu = OperationMenu(OpenProduction(cell.Start()), 0);
+                CtrlOperationMenu menu = Cell.OperationMenu(Cell.OpenProduction(cell.Start()), 0);
 
                 Tap(Cell.Field<CtrlMenuItem>(menu, "_mniHomeRun"));
 
-                Assert.Equal(1f, Signal("doT_ROB1_GoHome"));
-                Assert.Equal(1f, Signal("doT_ROB2_GoHome"));
+                Assert.Equal(1f, Cell.Signal("doT_ROB1_GoHome"));
+                Assert.Equal(1f, Cell.Signal("doT_ROB2_GoHome"));
                 Assert.NotNull(Cell.Field<CycleStartMessageBox>(menu, "_frmCycleStartMessageBox"));
             });
         }
@@ -45,12 +45,12 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewProduction production = OpenProduction(cell.Start());
+                ViewProduction production = Cell.OpenProduction(cell.Start());
 
-                Tap(Cell.Field<CtrlMenuItem2>(OperationMenu(production, 0), "_mniChangeOpMode"));
+                Tap(Cell.Field<CtrlMenuItem2>(Cell.OperationMenu(production, 0), "_mniChangeOpMode"));
 
                 Assert.Equal("1", Cell.Rapid("T_ROB1", "MT_BASE", "MT_nCellOpMode"));
-                Assert.Equal(1f, Signal("goT_ROB1_OpMode"));
+                Assert.Equal(1f, Cell.Signal("goT_ROB1_OpMode"));
                 Assert.True(Cell.Field<TpsMenuItem>(production, "mnuService").Enabled);
             });
         }
@@ -66,9 +66,10 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewProduction production = OpenProduction(cell.Start());
-                WriteRapid("T_ROB1", "MT_BASE", "MT_nCycleStatus", 22);
-                WriteRapid("T_ROB2", "MT_BASE", "MT_nCycleStatus", 22);
+                ViewProduction production = Cell.OpenProduction(cell.Start());
+                Cell.WriteRapid("T_ROB1", "MT_BASE", "MT_nCycleStatus", "22");
+                Cell.WriteRapid("T_ROB2", "MT_BASE", "MT_nCycleStatus", "22");
+                Cell.Pump();
 
                 Cell.Click(Cell.Field<TpsMenuItem>(production, menuItem));
                 Cell.Answer("Yes");
@@ -85,13 +86,13 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewProduction production = OpenProduction(cell.Start());
+                ViewProduction production = Cell.OpenProduction(cell.Start());
                 Simulation.SetControllerState(state);
                 Cell.Pump();
 
                 Cell.Click(Cell.Field<TpsMenuItem>(production, "mnuMotorsOn"));
 
-                Assert.Equal(1f, Signal(output));
+                Assert.Equal(1f, Cell.Signal(output));
             });
         }
 
@@ -100,7 +101,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                CtrlOperationMenu menu = OperationMenu(OpenProduction(cell.Start()), 0);
+                CtrlOperationMenu menu = Cell.OperationMenu(Cell.OpenProduction(cell.Start()), 0);
                 CtrlMenuItem warmUp = Cell.Field<CtrlListMenu>(menu, "_mnuCtrlStart").DynamicMenuList.Items
                     .Cast<CtrlMenuItem>().Single(item => item.Text == "Warm-up");
 
@@ -120,7 +121,7 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 LaunchRecorder launcher = new LaunchRecorder();
-                ViewProduction production = OpenProduction(Start(cell, launcher));
+                ViewProduction production = Cell.OpenProduction(cell.Start(launcher));
                 TpsMenuItem applications = Cell.Field<TpsMenuItem>(production, "mnuApplications");
                 Assert.Equal("Backup and restore", applications.MenuItems[1].Text);
 
@@ -136,7 +137,7 @@ namespace TpsViewSYMERIA.Tests
             Cell.Run(cell =>
             {
                 ViewMainPage page = cell.Start();
-                ViewProduction production = OpenProduction(page);
+                ViewProduction production = Cell.OpenProduction(page);
 
                 Cell.Click(Cell.Field<TpsMenuItem>(production, "mnuBack"));
                 Cell.Answer("Yes");
@@ -185,8 +186,8 @@ namespace TpsViewSYMERIA.Tests
 
                 RapidKernel.GetInstance().RapidTasks[0].RemoteCtrl.ExecuteHomerun();
 
-                Assert.Equal(1f, Signal("doT_ROB1_GoHome"));
-                Assert.Equal(0f, Signal("doT_ROB2_GoHome"));
+                Assert.Equal(1f, Cell.Signal("doT_ROB1_GoHome"));
+                Assert.Equal(0f, Cell.Signal("doT_ROB2_GoHome"));
                 Assert.True(RapidKernel.GetInstance().AllTasksRunning);
             });
         }
@@ -196,13 +197,13 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                CtrlOperationMenu menu = OperationMenu(OpenProduction(cell.Start()), 0);
+                CtrlOperationMenu menu = Cell.OperationMenu(Cell.OpenProduction(cell.Start()), 0);
                 Tap(Cell.Field<CtrlMenuItem>(menu, "_mniHomeRun"));
 
                 Cell.Click(Cell.Field<Control>(Cell.Field<CycleStartMessageBox>(menu, "_frmCycleStartMessageBox"), "cmdCancel"));
 
-                Assert.Equal(0f, Signal("doT_ROB1_GoHome"));
-                Assert.Equal(0f, Signal("doT_ROB2_GoHome"));
+                Assert.Equal(0f, Cell.Signal("doT_ROB1_GoHome"));
+                Assert.Equal(0f, Cell.Signal("doT_ROB2_GoHome"));
             });
         }
 
@@ -242,7 +243,7 @@ namespace TpsViewSYMERIA.Tests
                 RapidKernel.GetInstance().RapidTasks[0].SetRemoteCellOperationMode(request);
 
                 Assert.Equal(mode, Cell.Rapid("T_ROB1", "MT_BASE", "MT_nCellOpMode"));
-                Assert.Equal(acknowledge, Signal("goT_ROB1_OpMode"));
+                Assert.Equal(acknowledge, Cell.Signal("goT_ROB1_OpMode"));
             });
         }
 
@@ -306,55 +307,12 @@ namespace TpsViewSYMERIA.Tests
 
         #region Helpers
 
-        /// <summary>Starts the plug-in as the pendant does, with launch services.</summary>
-        private static ViewMainPage Start(Cell cell, ITpsViewLaunchServices launcher)
-        {
-            ViewMainPage page = cell.Show(new ViewMainPage());
-            ((ITpsViewSetup)page).Install(launcher, null);
-            ((ITpsViewActivation)page).Activate();
-            Cell.Pump(500);
-            return page;
-        }
-
-        private static ViewProduction OpenProduction(ViewMainPage page)
-        {
-            Cell.Click(Cell.Field<Control>(page, "btnProduction"));
-            return Cell.Field<ViewProduction>(page, "_frmProduction");
-        }
-
-        /// <summary>The operation menu of a task panel (0 = first tab).</summary>
-        private static CtrlOperationMenu OperationMenu(ViewProduction production, int tab)
-        {
-            TpsCtrlTaskView taskView = Cell.Field<TpsCtrlTaskView>(production, "_tpsTaskView");
-            return Cell.Field<CtrlOperationMenu>(Cell.Field<TpsCtrlTaskViewPanel[]>(taskView, "_panTaskViewPanelArray")[tab], "_panStartMenu");
-        }
-
         /// <summary>Taps a row of a pendant list as the operator does.</summary>
         private static void Tap(TpsListViewItem item)
         {
             System.Drawing.Rectangle bounds = item.Bounds;
             typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item.ListView,
                 new object[] { new MouseEventArgs(MouseButtons.Left, 1, bounds.X + 2, bounds.Y + bounds.Height / 2, 0) });
-            Cell.Pump();
-        }
-
-        private static float Signal(string name)
-        {
-            using (Controller controller = new Controller())
-            using (DRAVEVIO.Robotics.Controllers.IOSystemDomain.Signal signal = controller.IOSystem.GetSignal(name))
-            {
-                return signal.Value;
-            }
-        }
-
-        /// <summary>Writes a RAPID number as the robot program would.</summary>
-        private static void WriteRapid(string task, string module, string name, double value)
-        {
-            using (Controller controller = new Controller())
-            using (var data = controller.Rapid.GetRapidData(new[] { task, module, name }))
-            {
-                data.Value = new DRAVEVIO.Robotics.Controllers.RapidDomain.Num(value);
-            }
             Cell.Pump();
         }
 

@@ -4,11 +4,8 @@
  * rest on: the reset for all robots, the counter column, deselecting, a refused preselection, a
  * refused test-mode write, ghost mode already active and the logging notices.
  */
-using System.Collections.ObjectModel;
 using System.Drawing;
-using System.IO;
 using System.Windows.Forms;
-using DRAVEVIO.Robotics.Controllers;
 using Xunit;
 
 using Led = DRAVEVIO.Robotics.Tps.Windows.Forms.Led;
@@ -18,46 +15,6 @@ namespace TpsViewSYMERIA.Tests
 {
     public class RobotStationTests
     {
-        /// <summary>Opens production and taps a tile of the first task: 0 robot, 1 lathe, 2 mill.</summary>
-        internal static TpsCtrlStationView OpenTile(Cell cell, int tile)
-        {
-            ViewMainPage page = cell.Start();
-            Cell.Click(Cell.Field<Control>(page, "btnProduction"));
-            ViewProduction production = Cell.Field<ViewProduction>(page, "_frmProduction");
-            TpsCtrlTaskView taskView = Cell.Field<TpsCtrlTaskView>(production, "_tpsTaskView");
-            TpsCtrlTaskViewPanel panel = Cell.Field<TpsCtrlTaskViewPanel[]>(taskView, "_panTaskViewPanelArray")[0];
-            TpsCtrlStationView stations = Cell.Field<TpsCtrlStationView>(panel, "_panTpsCtrlStationView");
-            Cell.Click(Cell.Field<Collection<TpsCtrlStationPanel>>(stations, "_liPanels")[tile]);
-            return stations;
-        }
-
-        /// <summary>Changes the demo cell's text before the start, as a value RAPID left behind.</summary>
-        internal static void Preset(Cell cell, string file, string text, string replacement)
-        {
-            string path = Path.Combine(cell.Folder, file);
-            string content = File.ReadAllText(path);
-            Assert.Contains(text, content);
-            File.WriteAllText(path, content.Replace(text, replacement));
-        }
-
-        /// <summary>Writes a RAPID value as the robot program would.</summary>
-        internal static void RapidWrites(string task, string module, string name, string value)
-        {
-            using (Controller controller = new Controller())
-            using (var data = controller.Rapid.GetRapidData(new[] { task, module, name }))
-            {
-                var rapidValue = data.Value;
-                rapidValue.FillFromString(value);
-                data.Value = rapidValue;
-            }
-            Cell.Pump(1500);
-        }
-
-        private static ViewRobotStation OpenRobotStation(Cell cell)
-        {
-            return Cell.Field<ViewRobotStation>(OpenTile(cell, 0), "_frmRobotData");
-        }
-
         private static string Rob1(string name)
         {
             return Cell.Rapid("T_ROB1", "MT_BASE", name);
@@ -68,7 +25,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewRobotStation view = OpenRobotStation(cell);
+                ViewRobotStation view = Cell.OpenRobotStation(cell.Start());
                 Control button = Cell.Field<Control>(view, "btnResetCycle");
                 Assert.True(button.Visible);
 
@@ -79,7 +36,8 @@ namespace TpsViewSYMERIA.Tests
                 Assert.Equal("TRUE", Rob1("MT_bResetCycCnt"));
                 Assert.Equal("FALSE", Cell.Rapid("T_ROB2", "MT_BASE", "MT_bResetCycCnt"));
                 Assert.False(button.Enabled);
-                RapidWrites("T_ROB1", "MT_BASE", "MT_bResetCycCnt", "FALSE");
+                Cell.WriteRapid("T_ROB1", "MT_BASE", "MT_bResetCycCnt", "FALSE");
+                Cell.Pump(1500);
                 Assert.True(button.Enabled);
             });
         }
@@ -89,7 +47,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewRobotStation view = OpenRobotStation(cell);
+                ViewRobotStation view = Cell.OpenRobotStation(cell.Start());
 
                 Cell.Field<ComboBox>(view, "cbxPreSelectedCycle").SelectedIndex = 2;
                 Assert.Equal("Preselect cycle 'Warm-up'?", Cell.Answer("Yes"));
@@ -105,7 +63,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                TpsCtrlStationView stations = OpenTile(cell, 0);
+                TpsCtrlStationView stations = Cell.OpenTile(cell.Start(), 0);
                 CheckBox check = Cell.Field<CheckBox>(Cell.Field<ViewRobotStation>(stations, "_frmRobotData"), "chkTestMode");
 
                 Cell.Click(check);
@@ -122,7 +80,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewRobotStation view = OpenRobotStation(cell);
+                ViewRobotStation view = Cell.OpenRobotStation(cell.Start());
                 CheckBox check = Cell.Field<CheckBox>(view, "chkGhostModeRequest");
 
                 Cell.Click(check);
@@ -130,7 +88,8 @@ namespace TpsViewSYMERIA.Tests
 
                 Assert.Equal("TRUE", Rob1("MT_bGhostModeRequest"));
                 Assert.True(check.Checked);
-                RapidWrites("T_ROB1", "MT_BASE", "MT_bGhostModeActive", "TRUE");
+                Cell.WriteRapid("T_ROB1", "MT_BASE", "MT_bGhostModeActive", "TRUE");
+                Cell.Pump(1500);
                 Assert.Equal(true, Cell.Field<Led>(view, "ledGhostModeActive").Value);
             });
         }
@@ -140,7 +99,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewRobotStation view = OpenRobotStation(cell);
+                ViewRobotStation view = Cell.OpenRobotStation(cell.Start());
 
                 Cell.Field<ComboBox>(view, "cbxLogging").SelectedIndex = 3;
 
@@ -154,7 +113,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                Cell.Click(Cell.Field<Control>(OpenRobotStation(cell), "btnResetCycle"));
+                Cell.Click(Cell.Field<Control>(Cell.OpenRobotStation(cell.Start()), "btnResetCycle"));
                 Cell.Answer("All robots");
 
                 Assert.Equal("Set the program pointers of all tasks to main?", Cell.Answer("Yes"));
@@ -169,10 +128,11 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ListView list = Cell.Field<ListView>(OpenRobotStation(cell), "lsvCycleList");
+                ListView list = Cell.Field<ListView>(Cell.OpenRobotStation(cell.Start()), "lsvCycleList");
 
-                RapidWrites("T_ROB1", "MT_BASE", "MT_InternalCycleList", "[[\"Production\",\"4\",1,0,0,0,0,12]," +
+                Cell.WriteRapid("T_ROB1", "MT_BASE", "MT_InternalCycleList", "[[\"Production\",\"4\",1,0,0,0,0,12]," +
                     "[\"Warm-up\",\"1\",2,1,3,0,1,2],[\"Measure part\",\"2\",3,2,1,0,0,0],[\"Clean chuck\",\"5\",4,3,1,10,0,4],[\"\",\"\",0,0,0,0,0,0]]");
+                Cell.Pump(1500);
 
                 Assert.Equal("", list.Items[0].SubItems[1].Text);
                 Assert.Equal("2", list.Items[1].SubItems[1].Text);
@@ -185,8 +145,8 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                Preset(cell, "RAPID/T_ROB1/MT_BASE.sys", "MT_nPreSelectedCycleGUI := 0", "MT_nPreSelectedCycleGUI := 2");
-                ComboBox combo = Cell.Field<ComboBox>(OpenRobotStation(cell), "cbxPreSelectedCycle");
+                cell.Edit("RAPID/T_ROB1/MT_BASE.sys", "MT_nPreSelectedCycleGUI := 0", "MT_nPreSelectedCycleGUI := 2");
+                ComboBox combo = Cell.Field<ComboBox>(Cell.OpenRobotStation(cell.Start()), "cbxPreSelectedCycle");
                 Assert.Equal(2, combo.SelectedIndex);
 
                 combo.SelectedIndex = 0;
@@ -201,7 +161,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ComboBox combo = Cell.Field<ComboBox>(OpenRobotStation(cell), "cbxPreSelectedCycle");
+                ComboBox combo = Cell.Field<ComboBox>(Cell.OpenRobotStation(cell.Start()), "cbxPreSelectedCycle");
 
                 combo.SelectedIndex = 1;
                 Cell.Answer("No");
@@ -217,8 +177,8 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                Preset(cell, "RAPID/T_ROB1/MT_BASE.sys", "TASK PERS bool MT_bTestMode", "TASK CONST bool MT_bTestMode");
-                CheckBox check = Cell.Field<CheckBox>(OpenRobotStation(cell), "chkTestMode");
+                cell.Edit("RAPID/T_ROB1/MT_BASE.sys", "TASK PERS bool MT_bTestMode", "TASK CONST bool MT_bTestMode");
+                CheckBox check = Cell.Field<CheckBox>(Cell.OpenRobotStation(cell.Start()), "chkTestMode");
 
                 Cell.Click(check);
                 Cell.Answer("Yes");
@@ -233,8 +193,8 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                Preset(cell, "RAPID/T_ROB1/MT_BASE.sys", "MT_bGhostModeActive := FALSE", "MT_bGhostModeActive := TRUE");
-                CheckBox check = Cell.Field<CheckBox>(OpenRobotStation(cell), "chkGhostModeRequest");
+                cell.Edit("RAPID/T_ROB1/MT_BASE.sys", "MT_bGhostModeActive := FALSE", "MT_bGhostModeActive := TRUE");
+                CheckBox check = Cell.Field<CheckBox>(Cell.OpenRobotStation(cell.Start()), "chkGhostModeRequest");
 
                 Cell.Click(check);
 
@@ -251,8 +211,8 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                Preset(cell, "RAPID/T_ROB1/MT_BASE.sys", "MT_LogSection := 0", "MT_LogSection := " + before);
-                ViewRobotStation view = OpenRobotStation(cell);
+                cell.Edit("RAPID/T_ROB1/MT_BASE.sys", "MT_LogSection := 0", "MT_LogSection := " + before);
+                ViewRobotStation view = Cell.OpenRobotStation(cell.Start());
 
                 Cell.Field<ComboBox>(view, "cbxLogging").SelectedIndex = after;
 

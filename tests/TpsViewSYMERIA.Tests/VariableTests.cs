@@ -4,7 +4,6 @@
  * values; the rules beneath them: how a stationvariable record is read and when a row may be
  * edited or reset (grant, record, user level, change in Auto, operating mode).
  */
-using System.IO;
 using System.Linq;
 using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
@@ -25,14 +24,14 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewRobotStation view = SignalTests.OpenRobotStation(cell.Start());
-                SignalTests.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
+                ViewRobotStation view = Cell.OpenRobotStation(cell.Start());
+                Cell.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
                 VariableListView list = ListOf(Cell.Field<VariablePanel>(view, "_panVariables1"), "Speed override");
 
                 TapValue(list, "Speed override");
                 NumEditor editor = Cell.Field<NumEditor>(list, "_numEditor");
                 Assert.Equal(10m, editor.Minimum);
-                SignalTests.Type(editor, "55");
+                Cell.Type(editor, "55");
 
                 Assert.Equal("55", Cell.Rapid("T_ROB1", "MT_CELL", "nSpeedOverride"));
                 Assert.Equal("55", Row(list, "Speed override").SubItems[1].Text);
@@ -44,9 +43,9 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                SignalTests.WriteRapid("T_ROB1", "MT_CELL", "nSpeedOverride", "40");
-                ViewRobotStation view = SignalTests.OpenRobotStation(cell.Start());
-                SignalTests.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
+                Cell.WriteRapid("T_ROB1", "MT_CELL", "nSpeedOverride", "40");
+                ViewRobotStation view = Cell.OpenRobotStation(cell.Start());
+                Cell.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
                 VariableListView list = ListOf(Cell.Field<VariablePanel>(view, "_panVariables1"), "Speed override");
 
                 Cell.Click(Row(list, "Speed override").ResetButton);
@@ -61,8 +60,8 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewStationData view = SignalTests.OpenStation(cell.Start(), "ST1");
-                SignalTests.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
+                ViewStationData view = Cell.OpenStation(cell.Start(), 1);
+                Cell.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
                 VariableListView list = ListOf(Cell.Field<VariablePanel>(view, "_panVariables1"), "Coolant on");
 
                 Cell.Click(Row(list, "Coolant on").CheckBox);
@@ -76,14 +75,14 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewStationData view = SignalTests.OpenStation(cell.Start(), "ST1");
-                SignalTests.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
+                ViewStationData view = Cell.OpenStation(cell.Start(), 1);
+                Cell.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
                 VariableListView list = ListOf(Cell.Field<VariablePanel>(view, "_panVariables1"), "NC program");
                 Simulation.SetOperatingMode(ControllerOperatingMode.ManualReducedSpeed);
                 Cell.Pump(200);
 
                 TapValue(list, "NC program");
-                SignalTests.Type(Cell.Field<DataEditor>(list, "_txtEditor"), "O2002");
+                Cell.Type(Cell.Field<DataEditor>(list, "_txtEditor"), "O2002");
 
                 Assert.Equal("\"O2002\"", Cell.Rapid("T_ROB1", "MT_CELL", "stNcProgram"));
             });
@@ -94,11 +93,11 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                ViewStationData view = SignalTests.OpenStation(cell.Start(), "ST1");
-                SignalTests.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
+                ViewStationData view = Cell.OpenStation(cell.Start(), 1);
+                Cell.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Variables");
                 VariableListView list = ListOf(Cell.Field<VariablePanel>(view, "_panVariables1"), "Spindle load [%]");
                 MenuItem update = Cell.Field<MenuItem>(view, "mnuSetData");
-                SignalTests.WriteRapid("T_ROB1", "MT_CELL", "nSpindleLoad", "80");
+                Cell.WriteRapid("T_ROB1", "MT_CELL", "nSpindleLoad", "80");
                 Cell.Pump();
                 Assert.Equal("35", Row(list, "Spindle load [%]").SubItems[1].Text);
 
@@ -139,10 +138,7 @@ namespace TpsViewSYMERIA.Tests
         {
             Cell.Run(cell =>
             {
-                string settings = Path.Combine(cell.Folder, "simulation.txt");
-                File.WriteAllLines(settings, File.ReadAllLines(settings)
-                    .Where(l => writeLevel != null || l != "Grant = SYMERIA_VAR_WRITE")
-                    .Select(l => l == "Grant = SYMERIA_VAR_WRITE" ? l + writeLevel : l));
+                cell.Edit("simulation.txt", "Grant = SYMERIA_VAR_WRITE\n", writeLevel == null ? "" : "Grant = SYMERIA_VAR_WRITE" + writeLevel + "\n");
                 Simulation.SetOperatingMode(mode);
 
                 using (VariableListViewItem item = new VariableListViewItem(Record("[\"Speed\",\"nSpeedOverride\",\"\",\"\",10,100," + flags + "]"), 50, 36))
