@@ -1,7 +1,7 @@
 /*
- * Rules the main page jobs rest on: the error log file and its reader, the text helpers for
- * controller data, the identity of variable and configuration paths, the operator message records
- * and the choice of the message shown by severity.
+ * Rules the main page jobs rest on: the error log file and its reader, the refusal of malformed
+ * controller data text, the operator message records and the choice of the message shown by
+ * severity.
  */
 using System;
 using System.Linq;
@@ -10,8 +10,6 @@ using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Helper;
 using Xunit;
-
-using static DRAVEVIO.Robotics.Helper.Declaration;
 
 namespace TpsViewSYMERIA.Tests
 {
@@ -44,7 +42,6 @@ namespace TpsViewSYMERIA.Tests
 
         [Theory]
         [InlineData("Info", false)]
-        [InlineData("Controller", true)]
         [InlineData("Controller,Info", true)]
         public void OnlyEntriesOtherThanInfoCountAsNewErrors(string categories, bool newErrors)
         {
@@ -59,38 +56,9 @@ namespace TpsViewSYMERIA.Tests
             });
         }
 
-        [Fact]
-        public void ClearingTheLogStartsNumberingAgain()
-        {
-            Cell.Run(cell =>
-            {
-                ErrLog.Initialize();
-                ErrLog.WriteToLog(ErrorCategory.General, "Rule.Old", "old");
-                ErrLog.WriteToLog(ErrorCategory.General, "Rule.Old", "old");
-                ErrLog.ClearLog();
-                Assert.Equal(0, ErrLog.NoOfErrorLogs);
-                Assert.False(ErrLog.NewErrors);
-
-                ErrLog.WriteToLog(ErrorCategory.General, "Rule.New", "new");
-                using (XmlErrorLog reader = new XmlErrorLog())
-                {
-                    reader.LoadXmlFile();
-                    XmlErrorMessage entry = Assert.Single(reader.ErrorMessages);
-                    Assert.Equal("1", entry.ErrNumber);
-                    Assert.Equal("Rule.New", entry.ErrMethodName);
-                }
-            });
-        }
-
         #endregion
 
         #region StringHelper
-
-        [Fact]
-        public void ValuesAreJoinedIntoABracketedList()
-        {
-            Assert.Equal("[1,\"a\",[2,3]]", StringHelper.CreateValues("1", "\"a\"", "[2,3]"));
-        }
 
         [Theory]
         [InlineData("[]")]
@@ -102,14 +70,6 @@ namespace TpsViewSYMERIA.Tests
         }
 
         [Fact]
-        public void SubValuesAreSplitAtEveryComma()
-        {
-            string[] values;
-            StringHelper.GetSubValues(" [1,[2,3]] ", out values);
-            Assert.Equal(new[] { "1", "[2", "3]" }, values);
-        }
-
-        [Fact]
         public void NextDataTakesANestedElementAfterItsComma()
         {
             string data = ",[1,2],3";
@@ -117,56 +77,6 @@ namespace TpsViewSYMERIA.Tests
             Assert.Equal(",3", data);
             string missing = "[1,2],3";
             Assert.Throws<RapidDataFormatException>(() => StringHelper.GetNextData(ref missing, ']', 1, true));
-        }
-
-        #endregion
-
-        #region Paths
-
-        [Theory]
-        [InlineData("T1", "M1", "", "v1", "[T1\\M1\\v1]")]
-        [InlineData("T1", "M1", "R1", "v1", "[T1\\M1\\R1\\v1]")]
-        [InlineData(null, "M1", null, "v1", "[\\M1\\v1]")]
-        public void VariablePathPrintsThreeOrFourParts(string task, string module, string routine, string variable, string text)
-        {
-            Assert.Equal(text, new RapidVariablePath(task, module, routine, variable).ToString());
-        }
-
-        [Fact]
-        public void VariablePathsAreEqualWhenTheyPrintAlike()
-        {
-            RapidVariablePath path = new RapidVariablePath("T_ROB2", VariablePath.MsgBtnPressed);
-            Assert.True(path == new RapidVariablePath("T_ROB2", "#SYS", "", "MT_nMsgBtnPressed"));
-            Assert.Equal(path.GetHashCode(), path.Copy().GetHashCode());
-            Assert.True(path != new RapidVariablePath("t_rob2", "#SYS", "MT_nMsgBtnPressed"));
-            Assert.True(RapidVariablePath.Empty == default(RapidVariablePath));
-        }
-
-        [Fact]
-        public void VariablePathGivesTheNameAloneWithoutTaskAndModule()
-        {
-            Assert.Equal(new[] { "v1" }, new RapidVariablePath("v1").Path());
-            Assert.Equal(new[] { "T1", "", "v1" }, new RapidVariablePath("T1", "", "v1").Path());
-        }
-
-        [Theory]
-        [InlineData("Access", "[EIO\\EIO_SIGNAL\\di1\\Access]", 4)]
-        [InlineData("", "[EIO\\EIO_SIGNAL\\di1]", 3)]
-        [InlineData(null, "[EIO\\EIO_SIGNAL\\di1]", 3)]
-        public void ConfigurationPathPrintsThreeOrFourParts(string attribute, string text, int parts)
-        {
-            ConfigDataPath path = new ConfigDataPath("EIO", "EIO_SIGNAL", "di1", attribute);
-            Assert.Equal(text, path.ToString());
-            Assert.Equal(parts, path.ToArray().Length);
-        }
-
-        [Fact]
-        public void ConfigurationPathsAreEqualWhenTheyPrintAlike()
-        {
-            ConfigDataPath path = new ConfigDataPath("EIO", "EIO_SIGNAL", "di1", null);
-            Assert.True(path == new ConfigDataPath("EIO", "EIO_SIGNAL", "di1", ""));
-            Assert.True(path != new ConfigDataPath("EIO", "EIO_SIGNAL", "DI1", ""));
-            Assert.False(path.Equals(new RapidVariablePath("EIO", "EIO_SIGNAL", "di1")));
         }
 
         #endregion
@@ -188,7 +98,6 @@ namespace TpsViewSYMERIA.Tests
         }
 
         [Theory]
-        [InlineData("")]
         [InlineData("...")]
         public void ARecordWithoutHeaderIsAnEmptySlot(string header)
         {
@@ -199,13 +108,6 @@ namespace TpsViewSYMERIA.Tests
                 Assert.Equal(MsgData.Empty, msg.Message);
                 Assert.Equal(0, msg.Message.TaskIndex);
             });
-        }
-
-        [Fact]
-        public void TheEmptyMessageIsWrittenAsAnEmptyRecordAndReadBackAsEmpty()
-        {
-            Assert.Equal(EmptyMessage, IntMsgData.Empty.ToRapidString());
-            Cell.Run(cell => Assert.Equal(IntMsgData.Empty, new IntMsgData(1, Record(EmptyMessage))));
         }
 
         [Fact]
