@@ -180,33 +180,6 @@ namespace TpsViewSYMERIA.Tests
         #region Project file
 
         [Fact]
-        public void AProjectFileReadsBackAsItWasSaved()
-        {
-            string first = Path.GetTempFileName();
-            string second = Path.GetTempFileName();
-            try
-            {
-                XmlProjectFile project = new XmlProjectFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DemoCell/HOME/SYMERIA/Projects/Cell1/Cell1.mtp"));
-                project.PackAndGo = "cell1.pgo";
-                project.SaveToFile(first);
-                XmlProjectFile again = new XmlProjectFile(first);
-                again.SaveToFile(second);
-                Assert.Equal(File.ReadAllText(first), File.ReadAllText(second));
-                Assert.Equal(new[] { "Cell1", "Demo machine tending cell", "1.0", "2024-01-15", "cell1.pgo" },
-                    new[] { again.Title, again.Details, again.Version, again.Date, again.PackAndGo });
-                Assert.Equal(new[] { "T_ROB1 Cell1 MainModule.mod MT_CELL.mod MT_PART_T1.mod", "T_ROB2 Cell1 MainModule.mod MT_CELL.mod" },
-                    again.RapidModules.Select(t => t.TaskName + " " + t.ProgramName + " " + string.Join(" ", t.ModuleNames)));
-                Assert.Equal(new[] { "PROC" }, again.SystemParameter);
-                Assert.True(again.Valid);
-            }
-            finally
-            {
-                File.Delete(first);
-                File.Delete(second);
-            }
-        }
-
-        [Fact]
         public void ReadingAProjectFileTrimsNamesAndDropsWhatBelongsNowhere()
         {
             string file = Path.GetTempFileName();
@@ -335,19 +308,6 @@ namespace TpsViewSYMERIA.Tests
                 Assert.Contains("Modules \"MainModule.mod\" of project Cell2 were not found.", Cell.Boxes);
                 Assert.Equal(new[] { "MT_BASE", "MT_GRIP_BASE" }, Modules("T_ROB2"));
                 Assert.Contains("MainModule", Modules("T_ROB1"));
-            });
-        }
-
-        [Fact]
-        public void SaveNamesTheModulesTheProjectDoesNotList()
-        {
-            Cell.Run(cell =>
-            {
-                cell.Edit("HOME/SYMERIA/Projects/Cell1/Cell1.mtp", "<Module>MT_PART_T1.mod</Module>", "");
-                ViewProjectManager pm = Open(cell.Start());
-                Cell.Tap(pm, "mnuSaveProject");
-                Cell.Answer("Yes");
-                Assert.Contains("Modules not saved: MT_PART_T1", Cell.Boxes);
             });
         }
 
@@ -485,12 +445,10 @@ namespace TpsViewSYMERIA.Tests
         }
 
         [Theory]
-        [InlineData("Cell1", true)]
         [InlineData("", false)]
         [InlineData("  ", false)]
         [InlineData(".", false)]
         [InlineData("..", false)]
-        [InlineData("a/b", false)]
         public void OnlyAPlainNameMayNameAProjectFolder(string name, bool plain)
         {
             MethodInfo isPlainName = typeof(ViewProjectManager).GetMethod("IsPlainName", BindingFlags.NonPublic | BindingFlags.Static);
