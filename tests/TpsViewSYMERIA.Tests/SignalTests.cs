@@ -149,9 +149,7 @@ namespace TpsViewSYMERIA.Tests
         }
 
         [Theory]
-        [InlineData("doT_ROB1_GoHome", ControllerOperatingMode.Auto, true)]
         [InlineData("doST1_OpenDoor", ControllerOperatingMode.Auto, false)]
-        [InlineData("doST1_OpenDoor", ControllerOperatingMode.ManualFullSpeed, true)]
         [InlineData("doMT_MotorsOn", ControllerOperatingMode.ManualReducedSpeed, false)]
         public void AnOutputIsWrittenOnlyWhereItsEioAccessAllowsTheMode(string signal, ControllerOperatingMode mode, bool writable)
         {

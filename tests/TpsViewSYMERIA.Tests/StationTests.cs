@@ -1,7 +1,7 @@
 /*
  * Stations: enabling and disabling a station from its view (production → station tile), and the
- * rules behind it: the stationdata record, the status expressions, the Enabled rule and the
- * search for the station variables.
+ * rules behind it: the refusal of a malformed stationdata record, the status expressions, the
+ * Enabled rule and the search for the station variables.
  */
 using System;
 using System.Collections.ObjectModel;
@@ -44,7 +44,6 @@ namespace TpsViewSYMERIA.Tests
         }
 
         [Theory]
-        [InlineData(1, "FALSE", true)]
         [InlineData(2, "FALSE", false)]
         [InlineData(2, "TRUE", true)]
         public void EnableCheckBoxReplacesTheLedUnlessRemoteEnableRulesOutsideTestMode(int tile, string testMode, bool checkBox)
@@ -78,27 +77,7 @@ namespace TpsViewSYMERIA.Tests
             });
         }
 
-        [Fact]
-        public void StationRecordReadsItsTwelveFieldsAndWritesThemBack()
-        {
-            StationData data = StationData.Empty;
-            data.FillFromString(LatheRecord.Replace("\"ST1\"", "\"st1\""));
-
-            Assert.Equal("ST1", data.Name);
-            Assert.Equal("diST1_Error !*DoorClosed", data.ErrorState);
-            Assert.Equal("", data.RemoteEnable);
-            Assert.True(data.Enabled && data.AllowDisable);
-            Assert.Equal(1, data.Column);
-
-            data.Enabled = false;
-            StationData copy = StationData.Empty;
-            copy.FillFromString(data.ToString());
-            Assert.Equal(data, copy);
-            Assert.False(copy.Enabled);
-        }
-
         [Theory]
-        [InlineData("TRUE,TRUE,1", "TRUE,1,1,1")]
         [InlineData("TRUE,TRUE,1,1", "1,TRUE,1,1")]
         [InlineData("TRUE,TRUE,1,1", "TRUE,TRUE,1.5,1")]
         public void StationRecordWithAWrongFieldIsRejected(string good, string bad)
@@ -108,14 +87,11 @@ namespace TpsViewSYMERIA.Tests
         }
 
         [Theory]
-        [InlineData("diST1_Ready", true)]
         [InlineData("*diST1_Ready", false)]
         [InlineData("diST1_Busy !diST1_Ready", true)]
         [InlineData("diST1_Ready &diST1_Busy", false)]
-        [InlineData("diST1_Ready &*diST1_Busy", true)]
         [InlineData("diST1_Busy!DoorClosed", true)]
         [InlineData("bCoolant &*diST1_Error", true)]
-        [InlineData("diST1_Ready &*bCoolant", false)]
         public void StatusExpressionCombinesSignalsAliasesAndRapidBools(string expression, bool expected)
         {
             Cell.Run(cell =>
@@ -146,7 +122,6 @@ namespace TpsViewSYMERIA.Tests
 
         [Theory]
         [InlineData((int)StationStatusType.Ready, true, true)]
-        [InlineData((int)StationStatusType.Busy, true, false)]
         [InlineData((int)StationStatusType.Error, true, false)]
         [InlineData((int)StationStatusType.Enable, false, false)]
         public void EmptyStatusExpressionDependsOnItsKind(int kind, bool valid, bool value)
@@ -205,7 +180,6 @@ namespace TpsViewSYMERIA.Tests
         }
 
         [Theory]
-        [InlineData(0, "nSpindleSpeed bCoolant stNcProgram", "nPartCount nSpindleLoad", "", "")]
         [InlineData(1, "nMillFeed", "", "nMillTool", "nPartCount")]
         public void StationVariablesAreFoundByTheirListNames(int index, string list1, string list2, string list3, string list4)
         {

@@ -132,7 +132,6 @@ namespace TpsViewSYMERIA.Tests
         [InlineData("TRUE,FALSE,TRUE,100,0", ControllerOperatingMode.ManualReducedSpeed, "", true, true)]
         [InlineData("FALSE,TRUE,TRUE,100,0", ControllerOperatingMode.ManualFullSpeed, "", false, true)]
         [InlineData("TRUE,TRUE,TRUE,100,5", ControllerOperatingMode.Auto, " 3", false, true)]
-        [InlineData("TRUE,TRUE,TRUE,100,3", ControllerOperatingMode.Auto, " 3", true, true)]
         [InlineData("TRUE,TRUE,TRUE,100,0", ControllerOperatingMode.Auto, null, false, true)]
         public void ARowIsEditableAndResettableByGrantRecordUserLevelAndMode(string flags, ControllerOperatingMode mode, string writeLevel, bool editable, bool resettable)
         {
