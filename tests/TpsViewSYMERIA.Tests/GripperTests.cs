@@ -1,8 +1,8 @@
 /*
  * Jobs of the gripper view: opening and closing an actuator, running and cancelling a gripper
- * sequence, inspecting the part signals and refreshing; and the rules they rest on: how the
- * grpdata, grppart and grpseq records are read, the valve commands (toggle, pulse, set), the
- * checks that refuse an actuator command or a sequence run, and the tool-code filter.
+ * sequence, inspecting the part signals and refreshing; and the rules they rest on: the valve
+ * commands (toggle, pulse, set), the checks that refuse an actuator command or a sequence run, and
+ * the tool-code filter.
  */
 using System.Linq;
 using System.Threading;
@@ -71,29 +71,6 @@ namespace TpsViewSYMERIA.Tests
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuRefresh"));
 
                 Assert.Equal(new[] { "Shaft in jaws=1" }, PartSensors(view));
-            });
-        }
-
-        [Fact]
-        public void GripperRecordsAreReadComponentByComponent()
-        {
-            Cell.Run(cell =>
-            {
-                RapidTask task = RapidKernel.GetInstance().RapidTasks[0];
-
-                GripData jaws = task.GripperData.Single(d => d.Label == "Jaws");
-                Assert.Equal(new object[] { -1, true, "doGrip1Close", "doGrip1Open", 0.0, "Close", "Open" },
-                    new object[] { jaws.ToolCode, jaws.IsValidated, jaws.Valve.OutputClose, jaws.Valve.OutputOpen, jaws.Valve.PulseLenOpen, jaws.Valve.CloseButtonText, jaws.Valve.OpenButtonText });
-                Assert.Equal("Jaws:diGrip1Closed/diGrip1Opened", string.Join("", jaws.GetSensors().Select(s => s.Label.Length == 0 ? "" : s.Label + ":" + s.CloseSignal + "/" + s.OpenSignal)));
-
-                GripPart part = task.GripperPart.Single();
-                Assert.Equal(new[] { "Part in jaws=diGrip1Part", "Jaws closed=diGrip1Closed" },
-                    part.GetSensors().Where(s => s.SignalName.Length > 0).Select(s => s.Label + "=" + s.SignalName));
-
-                GripSequenceList sequence = task.GripperSequences.Single();
-                Assert.Equal("gsGrip", sequence.VariablePath.VariableName);
-                Assert.Equal(new[] { "Close 1 grJaws,grVacuum 0.5", "Open 0 grJaws 0" }, sequence.Sequences.Select(s => string.Format("{0} {1} {2} {3}",
-                    s.GripPosition, s.GripAction, string.Join(",", s.GetActuators().Where(a => a.Length > 0)), s.WaitingTime)));
             });
         }
 

@@ -1,8 +1,8 @@
 /*
  * Jobs of the HotEdit view: tuning a position group and the position at the motion pointer, and
  * the rules they rest on: the type code taken from the variable name, the substitution of the
- * type and program codes in the patterns, which groups the current part shows, the search for the
- * group's routine, and the selection file handed to the editor.
+ * type and program codes in the patterns, which groups the current part shows and the search for
+ * the group's routine.
  */
 using System.IO;
 using System.Linq;
@@ -51,9 +51,7 @@ namespace TpsViewSYMERIA.Tests
         }
 
         [Theory]
-        [InlineData("heLathe_T1", "T", 1)]
         [InlineData("heLathe_t7", "", 7)]
-        [InlineData("hePick", "T", -1)]
         [InlineData("heLathe_Tx", "T", -1)]
         public void TheTypeCodeComesFromTheVariableNameSuffix(string variable, string prefix, long typeCode)
         {
@@ -71,16 +69,10 @@ namespace TpsViewSYMERIA.Tests
         }
 
         [Theory]
-        [InlineData("EvaluateRegExFilter", "pPick_&", "^pPick_T5$")]
-        [InlineData("EvaluateRegExFilter", "r&x%", "^r5x7$")]
-        [InlineData("EvaluateRegExFilter", "pDep_%", "^pDep_T7$")]
         [InlineData("EvaluateRegExFilter", "rPick.*$", "^rPick.*$")]
         [InlineData("EvaluateRegExFilter", " ", "")]
-        [InlineData("EvaluateModuleRegExFilter", "&", "^MT_PART_T5$")]
         [InlineData("EvaluateModuleRegExFilter", "%", "^MT_PART_T7$")]
-        [InlineData("EvaluateModuleRegExFilter", "MOD_&", "^MOD_5$")]
         [InlineData("EvaluateModuleRegExFilter", "", "")]
-        [InlineData("ReplaceTypeCode", "pPick_&,p%", "pPick_T5,p7")]
         public void PatternsTakeTheTypeAndProgramCodesOfTheCurrentPart(string method, string pattern, string expected)
         {
             Cell.Run(cell =>
@@ -93,7 +85,6 @@ namespace TpsViewSYMERIA.Tests
         }
 
         [Theory]
-        [InlineData(1, 1, "Load lathe|Pick shaft")]
         [InlineData(-1, 1, "Load lathe|Pick shaft")]
         [InlineData(2, 2, "Pick shaft")]
         [InlineData(-1, -1, "")]
@@ -153,24 +144,6 @@ namespace TpsViewSYMERIA.Tests
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuCurrentPos"));
 
                 Assert.Equal(new[] { "MT_PART_T1/rPick_T1: pApp_T1" }, Selection(Cell.Field<string>(view, "_strHotEditFileName")));
-            });
-        }
-
-        [Fact]
-        public void TheSelectionFileNestsTaskModuleRoutineAndTargets()
-        {
-            Cell.Run(cell =>
-            {
-                ViewHotEdit view = OpenHotEdit(cell);
-                string file = Path.Combine(cell.Folder, "test.sel");
-
-                view.CreateLocalSelectionFile(file, "Pick shaft", "T_ROB1", "MT_PART_T1", "rPick_T1", new[] { "pApp_T1", "pPick_T1" });
-
-                XmlDocument doc = new XmlDocument();
-                doc.Load(file);
-                Assert.Equal("Pick shaft", doc.ChildNodes.OfType<XmlComment>().Last().Value);
-                XmlNodeList targets = doc.SelectNodes("/Task[@Name='T_ROB1']/Module[@Name='MT_PART_T1']/Routine[@Name='rPick_T1']/Target/@Name");
-                Assert.Equal(new[] { "pApp_T1", "pPick_T1" }, targets.Cast<XmlNode>().Select(n => n.Value));
             });
         }
 

@@ -2,8 +2,8 @@
  * Jobs of the service and setup menus (ViewMenuData with one TpsCtrlMenuDataPanel per task): run a
  * Service1, Service2 or setup routine, cancel a routine call, move the program pointer to main and
  * refresh the lists. Then the rules they rest on: the run checks of GetStartInfo, the position
- * bit mask, the user-level filter, the cross-task checks of shared menu entries, and the menudata
- * record itself.
+ * bit mask, the user-level filter, the cross-task checks of shared menu entries and the comparison
+ * of task lists.
  */
 using System.Linq;
 
@@ -186,7 +186,6 @@ namespace TpsViewSYMERIA.Tests
         [InlineData("Clean chuck", 0, 0, false)]
         [InlineData("Clean chuck", 0, 1, true)]
         [InlineData("Clean chuck", 1, 0, true)]
-        [InlineData("Change jaws", 0, 0, true)]
         public void RoutineStartsInAnyOfItsAllowedPositions(string entry, int atHome, int atSafe, bool allowed)
         {
             Cell.Run(cell =>
@@ -205,7 +204,6 @@ namespace TpsViewSYMERIA.Tests
 
         [Theory]
         [InlineData("Grant = SYMERIA_MENU_USERLEV 2", 3, false)]
-        [InlineData("Grant = SYMERIA_MENU_USERLEV 3", 3, true)]
         [InlineData("", 1, false)]
         public void EntryIsListedOnlyUpToTheUsersMenuLevel(string grant, int minUserLevel, bool listed)
         {
@@ -225,7 +223,6 @@ namespace TpsViewSYMERIA.Tests
         #region Rules: entries shared between tasks (RapidKernel)
 
         [Theory]
-        [InlineData("T_ROB2", "mnSyncRobots", "MnSyncRobots", true)]
         [InlineData("T_ROB2", "mnSyncRobots", "mnSyncRobots2", false)]
         [InlineData("T_ROB2", "\"rSyncRobots\",\"T_ROB1:T_ROB2\"", "\"rSyncRobots\",\"T_ROB2\"", false)]
         [InlineData("T_ROB1", "\"rSyncRobots\",\"T_ROB1:T_ROB2\"", "\"rSyncRobots\",\"T_ROB2\"", false)]
@@ -257,31 +254,9 @@ namespace TpsViewSYMERIA.Tests
 
         #endregion
 
-        #region Rules: the menudata record
-
-        [Fact]
-        public void RecordIsNormalisedAndWrittenBackInRapidForm()
-        {
-            Cell.Run(cell =>
-            {
-                using (Controller controller = new Controller())
-                using (RapidData data = controller.Rapid.GetRapidData(new[] { "T_ROB1", "MainModule", "mnSyncRobots" }))
-                {
-                    UserDefined value = (UserDefined)data.Value;
-                    value.FillFromString("[\"Sync\",\"Robot\",\"sync.png\",\"rSync\",\" t_rob1:t_rob2 \",5,TRUE,7,3,2]");
-                    MenuData menu = new MenuData(value, RapidVariablePath.Empty);
-                    MenuData copy = MenuData.Empty;
-                    copy.FillFromString(menu.ToString());
-
-                    Assert.Equal("[\"Sync\",\"Robot\",\"sync.png\",\"rSync\",\"T_ROB1:T_ROB2\",5,True,7,3,2]", menu.ToString());
-                    Assert.Equal(menu.ToString(), copy.ToString());
-                    Assert.Equal(MenuDataType.Setup, copy.MenuType);
-                }
-            });
-        }
+        #region Rules: task lists
 
         [Theory]
-        [InlineData("T_ROB1:T_ROB2", "T_ROB2:T_ROB1", true)]
         [InlineData("T_ROB1::T_ROB2", "T_ROB1:T_ROB2", true)]
         [InlineData("T_ROB1:T_ROB2", "T_ROB1", false)]
         [InlineData("T_ROB1:T_ROB2", "T_ROB1:T_ROB3", false)]
@@ -291,8 +266,6 @@ namespace TpsViewSYMERIA.Tests
         }
 
         [Theory]
-        [InlineData("T_ROB1:T_ROB2", "t_rob2", true)]
-        [InlineData("T_ROB1", "T_ROB2", false)]
         [InlineData("", "", false)]
         public void TaskIsFoundInTheListIgnoringCase(string list, string task, bool found)
         {

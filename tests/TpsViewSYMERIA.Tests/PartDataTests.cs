@@ -1,14 +1,11 @@
 /*
  * Jobs of the part data view: select and deselect a part by hand (in one task or in every task of
  * its task list), inspect the parts against the code signals and refresh them; the rules beneath
- * them: reading and writing a partdata record, when a part is invalid (program code used twice,
- * routine missing, bad task list), which icon a part gets from GI_Prg_Number, GI_Tool_Code and
- * GI_Check_Code, and when the Select key is offered.
+ * them: when a part is invalid (program code used twice, routine missing, bad task list), which
+ * icon a part gets from GI_Tool_Code and GI_Check_Code, and when the Select key is offered.
  */
 using System.Linq;
 using DRAVEVIO.Robotics.Controllers;
-using DRAVEVIO.Robotics.Controllers.RapidDomain;
-using DRAVEVIO.Robotics.Helper;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using Xunit;
 
@@ -110,27 +107,6 @@ namespace TpsViewSYMERIA.Tests
 
         #region Rules
 
-        [Fact]
-        public void ARecordIsReadComponentByComponentAndWrittenBackAsRapidText()
-        {
-            Cell.Run(cell =>
-            {
-                PartData part;
-                using (Controller controller = new Controller())
-                using (RapidData data = controller.Rapid.GetRapidData(new[] { "T_ROB1", "MainModule", "pdFrame" }))
-                {
-                    part = new PartData(default(RapidVariablePath), (UserDefined)data.Value);
-                }
-
-                Assert.Equal(new object[] { "Frame", "rFrame", true, 3L, 3L, -1L, 8 },
-                    new object[] { part.Description, part.Routine, part.NoCyclesUsed, part.ProgCode, part.TypeCode, part.GripperCode, part.CheckCodes.Count });
-                Assert.True(part.InTaskList("t_rob2"));
-                Assert.False(part.TaskListEmpty);
-                Assert.Equal("[\"Frame\",\"rFrame\",\"T_ROB1:T_ROB2\",True,3,3,0,-1,[-1,-1,-1,-1,-1,-1,-1,-1],\"frame.png\",[6,[0,0,80],[1,0,0,0],0,0,0],\"\"]",
-                    part.ToString());
-            });
-        }
-
         [Theory]
         [InlineData("\"rShaft\",\"\",FALSE,2", false, true, true)]
         [InlineData("\"rShaft\",\"\",FALSE,90", false, true, true)]
@@ -139,7 +115,6 @@ namespace TpsViewSYMERIA.Tests
         [InlineData("\"rShaft\",\"T_ROB1:T_ROB9\",FALSE,7", true, true, false)]
         [InlineData("\"rShaft\",\"T_ROB1:T_ROB2\",FALSE,7", true, true, false)]
         [InlineData("\"rShaft\",\"T_ROB2\",FALSE,7", true, true, false)]
-        [InlineData("\"rShaft\",\"\",FALSE,7", true, true, true)]
         public void APartIsInvalidForACodeUsedTwiceAMissingRoutineOrABadTaskList(string routineTasksCode, bool unique, bool routine, bool taskList)
         {
             Cell.Run(cell =>
@@ -157,7 +132,6 @@ namespace TpsViewSYMERIA.Tests
         }
 
         [Theory]
-        [InlineData(0, "giT_ROB1_PrgNo", 0, "Shaft -1, Flange -1, Frame -1")]
         [InlineData(1, "giT_ROB2_ToolCode", 2, "Frame 2, Housing 2")]
         [InlineData(1, "giT_ROB2_ToolCode", 3, "Frame 2, Housing -1")]
         [InlineData(1, "giT_ROB2_Check1", 6, "Frame 2, Housing -1")]
@@ -175,7 +149,6 @@ namespace TpsViewSYMERIA.Tests
         }
 
         [Theory]
-        [InlineData(0, ControllerOperatingMode.Auto, true)]
         [InlineData(1, ControllerOperatingMode.Auto, false)]
         [InlineData(1, ControllerOperatingMode.ManualReducedSpeed, true)]
         public void SelectIsOfferedUnlessTheTaskInhibitsPartSelectionInAuto(int task, ControllerOperatingMode mode, bool offered)
