@@ -1,7 +1,7 @@
 /*
  * Rules the main page jobs rest on: the error log file and its reader, the refusal of malformed
- * controller data text, the operator message records and the choice of the message shown by
- * severity.
+ * controller data text, the identity of variable and configuration paths, the operator message
+ * records and the choice of the message shown by severity.
  */
 using System;
 using System.Linq;
@@ -77,6 +77,32 @@ namespace TpsViewSYMERIA.Tests
             Assert.Equal(",3", data);
             string missing = "[1,2],3";
             Assert.Throws<RapidDataFormatException>(() => StringHelper.GetNextData(ref missing, ']', 1, true));
+        }
+
+        #endregion
+
+        #region Paths
+
+        [Fact]
+        public void VariablePathsPrintThreeOrFourPartsAndCompareByTheirText()
+        {
+            RapidVariablePath path = new RapidVariablePath("T_ROB2", Declaration.VariablePath.MsgBtnPressed);
+            Assert.Equal("[T_ROB2\\#SYS\\MT_nMsgBtnPressed]", path.ToString());
+            Assert.Equal("[T1\\M1\\R1\\v1]", new RapidVariablePath("T1", "M1", "R1", "v1").ToString());
+            Assert.True(path == new RapidVariablePath("T_ROB2", "#SYS", "", "MT_nMsgBtnPressed"));
+            Assert.True(path != new RapidVariablePath("t_rob2", "#SYS", "MT_nMsgBtnPressed"));
+            Assert.Equal(new[] { "v1" }, new RapidVariablePath("v1").Path());
+            Assert.Equal(new[] { "T1", "", "v1" }, new RapidVariablePath("T1", "", "v1").Path());
+        }
+
+        [Fact]
+        public void ConfigurationPathsLeaveOutAnEmptyAttributeAndCompareByTheirText()
+        {
+            ConfigDataPath path = new ConfigDataPath("EIO", "EIO_SIGNAL", "di1", null);
+            Assert.Equal("[EIO\\EIO_SIGNAL\\di1]", path.ToString());
+            Assert.Equal(4, new ConfigDataPath("EIO", "EIO_SIGNAL", "di1", "Access").ToArray().Length);
+            Assert.True(path == new ConfigDataPath("EIO", "EIO_SIGNAL", "di1", ""));
+            Assert.True(path != new ConfigDataPath("EIO", "EIO_SIGNAL", "DI1", ""));
         }
 
         #endregion
