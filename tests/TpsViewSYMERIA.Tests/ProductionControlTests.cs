@@ -16,6 +16,7 @@ using DRAVEVIO.Robotics.Tps.Taf;
 using Xunit;
 
 using NumEditor = DRAVEVIO.Robotics.Tps.Windows.Forms.NumEditor;
+using TabControl = DRAVEVIO.Robotics.Tps.Windows.Forms.TabControl;
 using TpsListViewItem = DRAVEVIO.Robotics.Tps.Windows.Forms.ListViewItem;
 using TpsMenuItem = DRAVEVIO.Robotics.Tps.Windows.Forms.MenuItem;
 
@@ -144,6 +145,24 @@ namespace TpsViewSYMERIA.Tests
 
                 Assert.Null(Cell.Field<ViewProduction>(page, "_frmProduction"));
                 Assert.True(production.IsDisposed);
+            });
+        }
+
+        [Fact]
+        public void BackFromTheSecondTaskTabLogsNoError()
+        {
+            Cell.Run(cell =>
+            {
+                ViewMainPage page = cell.Start();
+                ViewProduction production = Cell.OpenProduction(page);
+                Cell.SelectTab(Cell.Field<TabControl>(Cell.Field<TpsCtrlTaskView>(production, "_tpsTaskView"), "_tabControl"), "Unloader");
+
+                Cell.Click(Cell.Field<TpsMenuItem>(production, "mnuBack"));
+                Cell.Answer("Yes");
+
+                Assert.Null(Cell.Field<ViewProduction>(page, "_frmProduction"));
+                Assert.Null(Cell.Field<ViewErrorLog>(page, "_frmErroLog"));
+                Assert.False(ErrLog.NewErrors);
             });
         }
 

@@ -505,6 +505,13 @@ namespace TpsViewSYMERIA
                 try
                 {
                     #region release resources
+                    // Removing the selected page changes the selection, so the tab handler is
+                    // detached before the pages and panels are torn down.
+                    if (_tabControl != null)
+                    {
+                        _tabControl.SelectedIndexChanged -= _tabControl_SelectedIndexChanged;
+                    }
+
                     // Tab pages are disposed before the panels are released, and each slot is set
                     // to null. Setting the arrays to null makes a repeated Dispose skip these
                     // loops.
