@@ -122,6 +122,25 @@ namespace TpsViewSYMERIA.Tests
             });
         }
 
+        [Fact]
+        public void WithoutTheWriteSignalsGrantTheStationViewWritesNoOutput()
+        {
+            Cell.Run(cell =>
+            {
+                cell.Edit("simulation.txt", "Grant = SYMERIA_WRITE_SIGNALS\n", "");
+                ViewStationData view = Cell.OpenStation(cell.Start(), 1);
+                Cell.SelectTab(Cell.Field<TabControl>(view, "tabControl1"), "Signals");
+                MenuItem set = Cell.Field<MenuItem>(view, "mnuSetData");
+                Cell.Select(Cell.Field<SignalPanel>(view, "_panSignals"), "lsvOutputs", "doST1_OpenDoor");
+                Simulation.SetOperatingMode(ControllerOperatingMode.ManualReducedSpeed);
+                Cell.Pump(200);
+
+                Assert.False(set.Enabled);
+                Cell.Click(set);
+                Assert.Equal(0, Cell.Signal("doST1_OpenDoor"));
+            });
+        }
+
         #endregion
 
         #region Rules

@@ -748,11 +748,11 @@ namespace TpsViewSYMERIA
         else
         if (tabControl1.TabPages[tabControl1.SelectedIndex] == tabSignals)
         {
-          // The enabled state follows SignalChangeable alone; the WriteSignals grant only decides
-          // whether the labels are shown. Set reads TXT_MENU_123 when the panel needs its signal
+          // Both are enabled and labelled only when the WriteSignals grant holds and the panel
+          // reports SignalChangeable. Set reads TXT_MENU_123 when the panel needs its signal
           // editor, and TXT_MENU_SET otherwise.
-          mnuSetData.Enabled = _panSignals.SignalChangeable;
-          mnuResetData.Enabled = _panSignals.SignalChangeable;
+          mnuSetData.Enabled = _bUAS_WriteSignals && _panSignals.SignalChangeable;
+          mnuResetData.Enabled = _bUAS_WriteSignals && _panSignals.SignalChangeable;
 
           if (_bUAS_WriteSignals && _panSignals.SignalChangeable)
           {

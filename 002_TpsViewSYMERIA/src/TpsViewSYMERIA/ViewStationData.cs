@@ -445,8 +445,8 @@ namespace TpsViewSYMERIA
         /// <summary>
         /// Sets Set and Reset to match the selected tab. On the status tab both are disabled and
         /// blank. On a variables tab only Set can be enabled, and only while the panel reports
-        /// ManualUpdateRequired. On the signals tab, SignalChangeable alone decides whether both
-        /// are enabled, while the WriteSignals grant decides whether they get captions.
+        /// ManualUpdateRequired. On the signals tab both are enabled and get captions only when
+        /// the WriteSignals grant holds and the panel reports SignalChangeable.
         /// </summary>
         private void UpdateMenuButtons()
         {
@@ -477,8 +477,8 @@ namespace TpsViewSYMERIA
                 }
                 else if (tabControl1.TabPages[tabControl1.SelectedIndex] == tabSignals)
                 {
-                    mnuSetData.Enabled = _panSignals.SignalChangeable;
-                    mnuResetData.Enabled = _panSignals.SignalChangeable;
+                    mnuSetData.Enabled = _bUAS_WriteSignals && _panSignals.SignalChangeable;
+                    mnuResetData.Enabled = _bUAS_WriteSignals && _panSignals.SignalChangeable;
                     // check on user authorization: signal writing is allowed?
                     if (_bUAS_WriteSignals && _panSignals.SignalChangeable)
                     {
