@@ -398,17 +398,25 @@ namespace TpsViewSYMERIA.Tests
         }
 
         [Fact]
-        public void SaveAsRefusesTheTitleOfAnExistingProject()
+        public void SaveAsRefusesTheTitleOfAnExistingProjectAndLeavesTheLoadedOneAsItWas()
         {
             Cell.Run(cell =>
             {
+                Func<string[]> cell2 = () => Directory.GetFiles(ProjectPath(cell, "Cell2"), "*", SearchOption.AllDirectories).OrderBy(f => f).Select(f => f + File.ReadAllText(f)).ToArray();
+                string[] cell2Before = cell2();
                 ViewProjectManager pm = Open(cell.Start());
                 ViewProjectSaveAs saveAs = OpenSaveAs(pm);
                 Cell.Field<DataEditor>(saveAs, "dteTitle").Text = "Cell2";
                 Cell.Tap(saveAs, "mnuOK");
-                Assert.Equal("Project Cell2 already exists.", Cell.Boxes.Last());
+                Assert.Equal("Project Cell2 already exists.", Cell.Answer("OK"));
                 Assert.NotNull(saveAs.Parent);
-                Assert.Equal("Bolt production without stations", new XmlProjectFile(ProjectPath(cell, "Cell2/Cell2.mtp")).Details);
+
+                Cell.Field<DataEditor>(saveAs, "dteTitle").Text = "Cell3_A";
+                Cell.Tap(saveAs, "mnuOK");
+
+                Assert.True(File.Exists(ProjectPath(cell, "Cell3_A/IMAGES/shaft.png")));
+                Assert.False(File.Exists(ProjectPath(cell, "Cell3_A/IMAGES/bolt.png")));
+                Assert.Equal(cell2Before, cell2());
             });
         }
 

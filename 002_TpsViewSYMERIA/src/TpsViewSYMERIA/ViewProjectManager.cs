@@ -571,10 +571,13 @@ class ViewProjectManager : TpsForm
                         // The target must not exist. The form is shown again so the operator can
                         // pick another name. Returning here skips the disposal below, so that
                         // reopened form stays alive and its next close runs this handler again.
+                        // ProjectFile wrote the refused title into the loaded project, which gets
+                        // its own title back.
                         if (DirectoryExists(strToPath) == true)
                         {
                             _frmSaveProjectAs.ShowMe(this);
                             GTPUMessageBox.Show(this, null, String.Format(CultureInfo.InvariantCulture, GRM.GetString("TXT_PM_DLG_SAVEAS_PRJ_EXISTS"), p.Title), GRM.GetString("TXT_PM_MNU_SAVE_AS"), MessageBoxIcon.Exclamation, MessageBoxButtons.OK);
+                            _xmlLoadedProject.Title = strOldTitle;
                             return;
                         }
                         // CreateDirectory swallows some failures, so the folder is checked again
