@@ -444,7 +444,10 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
             }
             if (_view != WF.View.Details || _columns.Count == 0)
             {
-                WF.TextRenderer.DrawText(g, item.Text, font, new Rectangle(x, row.Top, Math.Max(0, row.Right - x), row.Height), fore,
+                // The first cell's colour is the row's own text colour, in every view.
+                Color first = item.SubItems[0].ForeColor;
+                WF.TextRenderer.DrawText(g, item.Text, font, new Rectangle(x, row.Top, Math.Max(0, row.Right - x), row.Height),
+                    !item.Enabled || selected || first.IsEmpty ? fore : first,
                     WF.TextFormatFlags.VerticalCenter | WF.TextFormatFlags.EndEllipsis | WF.TextFormatFlags.SingleLine);
                 return;
             }
