@@ -17,6 +17,7 @@ MODULE MainModule
     PERS menudata mnSyncRobots := ["Synchronise robots","Robot","","rSyncRobots","T_ROB1:T_ROB2",255,FALSE,0,3,0];
 
     PROC main()
+        MoveJ pApp_T1, v1000, z50, tool0;
         ! Runs what the pendant asked for: a setup routine, a service entry or the next cycle.
         IF MT_stSetupRoutine <> "" THEN
             IF MT_stSetupRoutine <> "-BLOCK-" %MT_stSetupRoutine%;
