@@ -1,6 +1,7 @@
 // Stand-in for the robot controller itself: the simulated controller's one shared state, read at
 // first use from a system folder (SYSPAR/*.cfg, RAPID/<task>/*.mod|*.sys, simulation.txt, the
-// HOME, SYSTEM and TEMP folders), and the public Simulation entry through which the start
+// HOME, SYSTEM and TEMP folders), the tasks starting at main in the execution state simulation.txt
+// gives (Ready where it gives none), and the public Simulation entry through which the start
 // program and tests choose the folder and act as a field device or operator would.
 
 using System;
@@ -94,6 +95,8 @@ namespace DRAVEVIO.Robotics.Controllers
         internal ControllerOperatingMode OperatingMode = ControllerOperatingMode.Auto;
         internal ControllerState State = ControllerState.MotorsOff;
         internal ExecutionStatus ExecutionStatus = ExecutionStatus.Stopped;
+        /// <summary>Execution state the tasks start in, with the program pointer at main (Ready, Stopped or Running).</summary>
+        internal ExecutionState Execution = ExecutionState.Ready;
         internal bool BackupInProgress;
 
         /// <summary>The state, read from Simulation.SystemFolder at first use.</summary>
@@ -164,6 +167,7 @@ namespace DRAVEVIO.Robotics.Controllers
                     case "OPERATINGMODE": OperatingMode = (ControllerOperatingMode)Enum.Parse(typeof(ControllerOperatingMode), value, true); break;
                     case "STATE": State = (ControllerState)Enum.Parse(typeof(ControllerState), value, true); break;
                     case "USER": User = value; break;
+                    case "EXECUTION": Execution = (ExecutionState)Enum.Parse(typeof(ExecutionState), value, true); break;
                     case "GRANT": Grants[words[0]] = words.Length > 1 ? words[1].Trim() : "255"; break;
                     case "OPTION": Options.Add(value); break;
                     case "ADDITIONALOPTION":
@@ -222,10 +226,22 @@ namespace DRAVEVIO.Robotics.Controllers
                 }
                 Tasks.Add(task);
             }
+            if (Execution != ExecutionState.Ready && Execution != ExecutionState.Stopped && Execution != ExecutionState.Running)
+            {
+                throw new GeneralException("simulation.txt: Execution is Ready, Stopped or Running (now " + Execution + ").");
+            }
+            if (Execution == ExecutionState.Running && State != ControllerState.MotorsOn)
+            {
+                throw new GeneralException("simulation.txt: Execution = Running needs State = MotorsOn.");
+            }
             foreach (TaskModel task in Tasks)
             {
                 task.CompleteValues();
-                task.SetPointer(task.MainRoutine, ExecutionState.Ready);
+                task.SetPointer(task.MainRoutine, Execution);
+            }
+            if (Execution == ExecutionState.Running && Tasks.Exists(t => t.State == ExecutionState.Running))
+            {
+                ExecutionStatus = ExecutionStatus.Running;
             }
         }
 
