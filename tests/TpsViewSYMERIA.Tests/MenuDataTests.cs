@@ -276,9 +276,16 @@ namespace TpsViewSYMERIA.Tests
 
         #region Helpers
 
-        /// <summary>Main page -> Production -> Functions -> Service, with the loader in service mode.</summary>
+        /// <summary>
+        /// Main page -> Production -> Functions -> Service, with the program pointers set to main
+        /// (the demo cell's tasks start stopped, not ready) and the loader in service mode.
+        /// </summary>
         private static ViewMenuData OpenServiceMenu(Cell cell)
         {
+            using (Controller controller = new Controller())
+            {
+                controller.Rapid.ResetProgramPointer();
+            }
             ViewMainPage page = cell.Start();
             RapidKernel.GetInstance().RapidTasks[0].CellOperationMode = CellModeType.Service;
             ViewProduction production = Cell.OpenProduction(page);
