@@ -1,10 +1,10 @@
 /*
  * Stand-in for the pendant framework's message box. GTPUMessageBox.Show lays a box with the text,
- * caption, icon and buttons over the owner's top-level window (the active window when there is no
- * owner) and returns at once; pressing a button takes the box away and calls the callback with
- * MessageBoxEventArgs (DialogResult, the state passed to Show, the button's text). The open boxes
- * are listed in OpenBoxes and announced by Opened, so that a test can press a button without a
- * click on the screen.
+ * caption, icon and buttons over the owner's top-level window, less its padding (the active window
+ * when there is no owner) and returns at once; pressing a button takes the box away and calls the
+ * callback with MessageBoxEventArgs (DialogResult, the state passed to Show, the button's text).
+ * The open boxes are listed in OpenBoxes and announced by Opened, so that a test can press a button
+ * without a click on the screen.
  */
 using System;
 using System.Collections.Generic;
@@ -270,7 +270,8 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
         }
 
         /// <summary>
-        /// Lays the box, sized to its text, in the middle of the area and brings it to the front.
+        /// Lays the box, sized to its text, in the middle of the area (less its padding) and brings it
+        /// to the front.
         /// </summary>
         internal void LayOver(WF.Control area)
         {
@@ -278,10 +279,11 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
             {
                 return;
             }
-            int width = Math.Min(480, area.ClientSize.Width - 20);
+            Rectangle screen = TpsForm.ScreenOf(area);
+            int width = Math.Min(480, screen.Width - 20);
             Size text = WF.TextRenderer.MeasureText(Message, TpsFont.Font12, new Size(width - 80, 0), WF.TextFormatFlags.WordBreak);
-            int height = Math.Min(area.ClientSize.Height - 20, CaptionHeight + Math.Max(text.Height, 40) + 30 + 50);
-            Bounds = new Rectangle((area.ClientSize.Width - width) / 2, (area.ClientSize.Height - height) / 2, width, height);
+            int height = Math.Min(screen.Height - 20, CaptionHeight + Math.Max(text.Height, 40) + 30 + 50);
+            Bounds = new Rectangle(screen.X + (screen.Width - width) / 2, screen.Y + (screen.Height - height) / 2, width, height);
             int buttonWidth = Math.Min(120, (width - 20) / Buttons.Count - 6);
             int x = width - 10 - Buttons.Count * (buttonWidth + 6);
             foreach (string caption in Buttons)

@@ -1,9 +1,10 @@
 /*
  * Stand-in for the pendant framework's view classes TpsForm and TpsControl, over
  * System.Windows.Forms.UserControl. A TpsForm is shown with ShowMe(owner), which lays it over the
- * owner's top-level area (a title strip above it when the title bar is visible, its MainMenu as a
- * bar of buttons along its bottom) and brings it to the front; CloseMe takes it away and raises
- * Closed. A form with FormAppearance keeps its own size, is centred and draws its own title bar.
+ * owner's top-level area less its padding (a title strip above it when the title bar is visible,
+ * its MainMenu as a bar of buttons along its bottom) and brings it to the front; CloseMe takes it
+ * away and raises Closed. A form with FormAppearance keeps its own size, is centred and draws its
+ * own title bar.
  */
 using System;
 using System.Drawing;
@@ -171,12 +172,22 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
         }
 
         /// <summary>
-        /// Places the form (and its title strip) into the given container, over its whole client
+        /// The part of a container that forms and message boxes are laid over: its client area
+        /// less its padding (where the start program keeps the pendant's start key).
+        /// </summary>
+        internal static Rectangle ScreenOf(Control area)
+        {
+            Rectangle r = area.ClientRectangle;
+            return new Rectangle(r.X + area.Padding.Left, r.Y + area.Padding.Top, r.Width - area.Padding.Horizontal, r.Height - area.Padding.Vertical);
+        }
+
+        /// <summary>
+        /// Places the form (and its title strip) into the given container, over its whole screen
         /// area, or centred for a dialog-like form, and brings both to the front.
         /// </summary>
         internal void LayInto(Control area)
         {
-            Rectangle r = area.ClientRectangle;
+            Rectangle r = ScreenOf(area);
             if (Parent != area)
             {
                 area.Controls.Add(this);
@@ -184,7 +195,7 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
             if (_formAppearance)
             {
                 RemoveTitleStrip();
-                Location = new Point(Math.Max(0, (r.Width - Width) / 2), Math.Max(0, (r.Height - Height) / 2));
+                Location = new Point(r.X + Math.Max(0, (r.Width - Width) / 2), r.Y + Math.Max(0, (r.Height - Height) / 2));
             }
             else if (_titleBarVisible)
             {
@@ -192,8 +203,8 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
                 {
                     area.Controls.Add(_titleStrip);
                 }
-                _titleStrip.Bounds = new Rectangle(0, 0, r.Width, TitleHeight);
-                Bounds = new Rectangle(0, TitleHeight, r.Width, r.Height - TitleHeight);
+                _titleStrip.Bounds = new Rectangle(r.X, r.Y, r.Width, TitleHeight);
+                Bounds = new Rectangle(r.X, r.Y + TitleHeight, r.Width, r.Height - TitleHeight);
             }
             else
             {
