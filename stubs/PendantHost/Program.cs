@@ -2,14 +2,17 @@
  * Stand-in for the pendant host program: it does the pendant's part and no more. It points the
  * simulated controller at a system folder (the first argument, or else a scratch copy of the demo
  * cell so that runs leave the tracked files alone), creates the wrapper view the pendant is
- * configured with, installs it with launch services, activates it and shows it in a 640x480
- * window. Closing the window deactivates, uninstalls and disposes the view.
+ * configured with, installs it with launch services, activates it and shows it in a 640x480 area of
+ * its window. Beside that area sits the pendant's hardware start key: a button that starts program
+ * execution on the simulated controller as the key does, or shows the controller's refusal (motors
+ * off, no program pointer). Closing the window deactivates, uninstalls and disposes the view.
  */
 using System;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 
+using DRAVEVIO.Robotics;
 using DRAVEVIO.Robotics.Controllers;
 
 namespace PendantHost
@@ -25,12 +28,21 @@ namespace PendantHost
             using (Form window = new Form())
             {
                 window.Text = "Pendant";
-                window.ClientSize = new Size(640, 480);
+                // The pendant's screen is the 640x480 area; the start key sits in the padding beside it.
+                window.ClientSize = new Size(720, 480);
+                window.Padding = new Padding(0, 0, 80, 0);
                 window.FormBorderStyle = FormBorderStyle.FixedSingle;
 
                 DRAVEVIO.Robotics.SDK.Views.ViewMainPage view = new DRAVEVIO.Robotics.SDK.Views.ViewMainPage();
                 view.Dock = DockStyle.Fill;
                 window.Controls.Add(view);
+
+                Button startKey = new Button();
+                startKey.Text = "Start";
+                startKey.Bounds = new Rectangle(648, 408, 64, 64);
+                startKey.TabStop = false;
+                startKey.Click += delegate { PressStartKey(); };
+                window.Controls.Add(startKey);
 
                 // The pendant installs the view once it is on screen, so that the view can invoke
                 // on its own window while it starts up.
@@ -46,6 +58,24 @@ namespace PendantHost
                     view.Dispose();
                 };
                 Application.Run(window);
+            }
+        }
+
+        /// <summary>
+        /// The pendant's start key: starts program execution, or shows why the controller refuses.
+        /// </summary>
+        private static void PressStartKey()
+        {
+            try
+            {
+                using (Controller controller = new Controller())
+                {
+                    controller.Rapid.Start();
+                }
+            }
+            catch (GeneralException ex)
+            {
+                MessageBox.Show(ex.Message, "Start");
             }
         }
 
