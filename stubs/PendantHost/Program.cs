@@ -38,7 +38,7 @@ namespace PendantHost
                 window.Controls.Add(view);
 
                 Button startKey = new Button();
-                startKey.Text = "Start";
+                startKey.Text = "Start key";
                 startKey.Bounds = new Rectangle(648, 408, 64, 64);
                 startKey.TabStop = false;
                 startKey.Click += delegate { PressStartKey(); };
