@@ -226,14 +226,6 @@ namespace DRAVEVIO.Robotics.Controllers
                 }
                 Tasks.Add(task);
             }
-            if (Execution != ExecutionState.Ready && Execution != ExecutionState.Stopped && Execution != ExecutionState.Running)
-            {
-                throw new GeneralException("simulation.txt: Execution is Ready, Stopped or Running (now " + Execution + ").");
-            }
-            if (Execution == ExecutionState.Running && State != ControllerState.MotorsOn)
-            {
-                throw new GeneralException("simulation.txt: Execution = Running needs State = MotorsOn.");
-            }
             foreach (TaskModel task in Tasks)
             {
                 task.CompleteValues();
