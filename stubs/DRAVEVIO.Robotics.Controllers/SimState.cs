@@ -231,7 +231,7 @@ namespace DRAVEVIO.Robotics.Controllers
                 task.CompleteValues();
                 task.SetPointer(task.MainRoutine, Execution);
             }
-            if (Execution == ExecutionState.Running && Tasks.Exists(t => t.State == ExecutionState.Running))
+            if (Tasks.Exists(t => t.State == ExecutionState.Running))
             {
                 ExecutionStatus = ExecutionStatus.Running;
             }
