@@ -619,6 +619,8 @@ namespace DRAVEVIO.Robotics.Helper
                                 {
                                     // Symbols with any other scope length produce no path and are
                                     // not added to the result.
+                                    arrRapidSymbols[count].Dispose();
+                                    arrRapidSymbols[count] = null;
                                     continue;
                                 }
                                 
@@ -3761,7 +3763,10 @@ namespace DRAVEVIO.Robotics.Helper
             try
             {
                 // Removes the remote file; any failure, including a missing file, returns false.
-                _dravevioCtrl.FileSystem.RemoveFile(path);
+                using (FileSystem ctrlFileSys = _dravevioCtrl.FileSystem)
+                {
+                    ctrlFileSys.RemoveFile(path);
+                }
                 return true;
             }
             catch
@@ -3919,9 +3924,12 @@ namespace DRAVEVIO.Robotics.Helper
             {
                 // An existing folder with the same name is removed first, so the backup never
                 // merges with an older one; a failure here is only logged.
-                _dravevioCtrl.FileSystem.RemoveDirectory(
-                    String.Format(CultureInfo.InvariantCulture,
-                        "{0}/{1}", backupDrive, backupPath));
+                using (FileSystem ctrlFileSys = _dravevioCtrl.FileSystem)
+                {
+                    ctrlFileSys.RemoveDirectory(
+                        String.Format(CultureInfo.InvariantCulture,
+                            "{0}/{1}", backupDrive, backupPath));
+                }
             }
             catch (Exception t)
             {
@@ -4084,12 +4092,13 @@ namespace DRAVEVIO.Robotics.Helper
                 }
 
                 // When no such task existed, the original exception is rethrown. When at least one
-                // was cancelled, the exception is swallowed and the method returns without
-                // resetting again.
+                // was cancelled, the exception is swallowed and the program pointer is reset
+                // again.
                 if (!atLeastOneExtAxCancelled)
                 {
                     throw;
                 }
+                _dravevioCtrl.Rapid.ResetProgramPointer();
             }
             finally
             {
