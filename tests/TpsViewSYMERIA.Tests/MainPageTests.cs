@@ -141,6 +141,10 @@ namespace TpsViewSYMERIA.Tests
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuRefresh"));
                 Assert.Single(list.Items);
                 Assert.Equal("third", Cell.Field<TextBox>(view, "txtMessageText").Text);
+                ErrLog.WriteToLog(ErrorCategory.General, "Cell.Fourth", "speed < 10 & feed > 5");
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuRefresh"));
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuGoLast"));
+                Assert.Equal("speed < 10 & feed > 5", Cell.Field<TextBox>(view, "txtMessageText").Text);
                 Cell.Click(Cell.Field<MenuItem>(view, "mnuBack"));
                 Assert.Null(Cell.Field<ViewErrorLog>(page, "_frmErroLog"));
             });

@@ -13,6 +13,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Text;
 using System.IO;
 using System.Reflection;
+using System.Security;
 using System.Windows.Forms;
 using System.Globalization;
 using DRAVEVIO.Robotics.Controllers;
@@ -329,14 +330,14 @@ namespace DRAVEVIO.Robotics.Helper
                             sw.WriteLine(string.Format(CultureInfo.InvariantCulture,
                                 "      <Time>{0}</Time>", DateTime.Now.ToLongTimeString()));
                             sw.WriteLine(string.Format(CultureInfo.InvariantCulture,
-                                "      <MethodName>{0}</MethodName>", methodName));
+                                "      <MethodName>{0}</MethodName>", SecurityElement.Escape(methodName)));
                             sw.WriteLine(string.Format(CultureInfo.InvariantCulture,
-                                "      <Info>{0}</Info>", text));
+                                "      <Info>{0}</Info>", SecurityElement.Escape(text)));
 
                             if (ex != null)
                             {
                                 sw.WriteLine(string.Format(CultureInfo.InvariantCulture,
-                                    "      <Message1>{0}</Message1>", ex.Message));
+                                    "      <Message1>{0}</Message1>", SecurityElement.Escape(ex.Message)));
 
                                 StringBuilder sbExceptions = new StringBuilder();
                                 // Walks the whole inner-exception chain and adds each inner
@@ -355,7 +356,7 @@ namespace DRAVEVIO.Robotics.Helper
                                 }
 
                                 sw.WriteLine(string.Format(CultureInfo.InvariantCulture,
-                                    "      <Message2>{0}</Message2>", sbExceptions));
+                                    "      <Message2>{0}</Message2>", SecurityElement.Escape(sbExceptions.ToString())));
 
                                 // StackTrace is null for an exception that was never thrown, so it
                                 // becomes empty; every '&' is written as '_', '<' and '>' as '(' and ')'.
