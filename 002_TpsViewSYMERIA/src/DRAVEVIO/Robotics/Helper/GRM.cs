@@ -359,9 +359,9 @@ namespace DRAVEVIO.Robotics.Helper
             System.Runtime.InteropServices.Marshal.Copy(scan0, buffers, 0, bufflength);
             for (int i = 0; i < bufflength; i += 4)
             {
-                byte red = buffers[i], green = buffers[i + 1], blue = buffers[i + 2];
+                byte blue = buffers[i], green = buffers[i + 1], red = buffers[i + 2];
                 // The weights sum to 256, so the result never exceeds 255. Example: bytes 100,
-                // 200, 50 give (7700 + 30200 + 1400) / 256 = 153 after integer division.
+                // 200, 50 (blue, green, red) give (3850 + 30200 + 2800) / 256 = 143 after integer division.
                 byte gray = (byte)((77 * red + 151 * green + 28 * blue) / 256);
                 // The first three bytes of each pixel get the same value; the fourth byte is left
                 // as it was.
@@ -415,7 +415,7 @@ namespace DRAVEVIO.Robotics.Helper
             }
             finally
             {
-
+                attribute.Dispose();
                 attribute = null;
             }
         }
