@@ -395,10 +395,15 @@ namespace DRAVEVIO.Robotics.Helper
             try
             {
                 // Returns false for null or a string that is not present; only the first equal
-                // line is removed, and this path does not set _bModified.
+                // line is removed, and _bModified is set only when a line was removed.
                 if (item != null)
                 {
-                    return _strList.Remove(item);
+                    bool removed = _strList.Remove(item);
+                    if (removed)
+                    {
+                        _bModified = true;
+                    }
+                    return removed;
                 }
             }
             catch (Exception ex)
@@ -589,7 +594,8 @@ namespace DRAVEVIO.Robotics.Helper
             {
                 // Reads the source through its indexer, one line per index up to the source's
                 // Count.
-                for (int i = 0; i < value.Count; i++)
+                int count = value.Count;
+                for (int i = 0; i < count; i++)
                 {
                     _strList.Add(value[i]);
                 }
@@ -638,7 +644,6 @@ namespace DRAVEVIO.Robotics.Helper
                 // Throws when array is null, arrayIndex is negative or the array lacks room for
                 // Count items from arrayIndex on.
                 _strList.CopyTo(array, arrayIndex);
-                _bModified = true;
             }
             catch (Exception ex)
             {
@@ -843,8 +848,9 @@ namespace DRAVEVIO.Robotics.Helper
             {
                 // The old content is dropped first, so afterwards the list holds exactly the lines
                 // of value.
+                List<string> lines = new List<string>(value);
                 _strList.Clear();
-                foreach(string str in value)
+                foreach(string str in lines)
                 {
                     this._strList.Add(str);
                 }
