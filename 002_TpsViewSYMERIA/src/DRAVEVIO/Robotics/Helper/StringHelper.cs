@@ -31,7 +31,7 @@ namespace DRAVEVIO.Robotics.Helper
                 sb.Append(",");
             }
 
-            sb.Remove(sb.Length - 1, 1);
+            if (items.Length > 0) sb.Remove(sb.Length - 1, 1);
 
             sb.Append("]");
 
@@ -62,14 +62,14 @@ namespace DRAVEVIO.Robotics.Helper
         {
 
             // Remove intial quote
-            if (data[0] == '\"')
+            if (data.Length > 0 && data[0] == '\"')
             {
 
                 data = data.Remove(0, 1);
             }
 
             // Remove final quote
-            if (data[data.Length - 1] == '\"')
+            if (data.Length > 0 && data[data.Length - 1] == '\"')
             {
 
                 data = data.Remove(data.Length - 1, 1);
@@ -147,6 +147,15 @@ namespace DRAVEVIO.Robotics.Helper
                 // delimiters; with ']' and 2 on "[[1]]" the hits are at 3 and then 4, and the
                 // whole string is returned.
                 index = data.IndexOf(delimiter, searchIndex);
+
+                if (index == -1)
+                {
+                    // A missing comma means the element runs to the end of data.
+                    if (delimiter != ',')
+                        throw new RapidDataFormatException(string.Format(CultureInfo.InvariantCulture, "The string '{0}' is missing the delimiter '{1}'.", data, delimiter));
+                    index = data.Length;
+                    break;
+                }
 
                 searchIndex = index + 1;
             }
