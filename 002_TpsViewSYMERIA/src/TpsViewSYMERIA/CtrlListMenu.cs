@@ -508,8 +508,8 @@ namespace TpsViewSYMERIA
         /// <param name="item"> name of the item that should be removed from the menu </param>
         public void RemoveMenuItem(CtrlMenuItem item)
             {
-            // Removes the item only from its list, chosen by IsFixMenu. Its info button and the
-            // menu size are left as they are until SetMenuSize runs.
+            // Removes the item from its list, chosen by IsFixMenu, and detaches its info button.
+            // The menu size is left as it is until SetMenuSize runs.
             try
                 {
                 if (item.IsFixMenu)
@@ -519,6 +519,12 @@ namespace TpsViewSYMERIA
                 else
                     {
                     _lsvDynamicMenu.Items.Remove(item);
+                    }
+                if (item.HasButton)
+                    {
+                    item.InfoButton.Visible = false;
+                    item.MenuButtonClick -= new EventHandler(item_MenuButtonClick);
+                    Controls.Remove(item.InfoButton);
                     }
                 }
             catch (Exception ex)
@@ -683,8 +689,8 @@ namespace TpsViewSYMERIA
             bool enableItem)
             {
             // Each non-null image is appended to the dynamic image list, and its new index is the
-            // list count minus one. ClearDynamicMenu does not remove these images, so indices
-            // already held by other items stay valid.
+            // list count minus one. RemoveMenuItem does not remove these images, so indices
+            // already held by other items stay valid; ClearDynamicMenu drops them.
             try
                 {
                 CtrlMenuItem item = new CtrlMenuItem(name, info, hasButton, false, tag);
@@ -828,6 +834,11 @@ namespace TpsViewSYMERIA
 				// The list is emptied only after the loop, because clearing it during the foreach
 				// would change the collection being enumerated.
 				_lsvDynamicMenu.Items.Clear ();
+				// Drops the images appended after the three default icons from InitComponents.
+				while (_lsvDynamicMenu.LargeImageList.Images.Count > 3)
+					{
+					_lsvDynamicMenu.LargeImageList.Images.RemoveAt (3);
+					}
 				// With the dynamic list now empty, SetMenuSize takes the fixed-only branch and
 				// hides the dynamic list.
 				SetMenuSize();
