@@ -264,7 +264,7 @@ namespace TpsViewSYMERIA
 
         public override int GetHashCode()
         {
-            return this.ToString().GetHashCode();
+            return (this._strName == null ? 0 : this._strName.GetHashCode()) ^ ((int)this._ctCycleType * 397) ^ this._iIndex;
         }
 
         public static bool operator ==(CycleData value1, CycleData value2)
