@@ -841,7 +841,7 @@ namespace TpsViewSYMERIA
         {
           if (!object.ReferenceEquals(frm, _frmTpsForm))
           {
-            frm.Closed += FrmTpsFormClosed;
+            frm.Closed -= FrmTpsFormClosed;
             frm.Dispose();
           }
         }
