@@ -191,6 +191,7 @@ namespace TpsViewSYMERIA
                             // closes to this class; a new delegate over the same method removes
                             // the earlier subscription.
                             _applications[0].ApplicationClosed -= new EventHandler<EventArgs>(ApplicationApplicationClosed);
+                            _applications[0].Dispose();
                             _applications.RemoveAt(0);
                         }
                     }
