@@ -279,12 +279,26 @@ namespace TpsViewSYMERIA
                 return false;
 
             GripSequenceList other = (GripSequenceList)obj;
-            return this.ToString() == other.ToString();
+            return object.Equals(_rvpVariable, other._rvpVariable) && SameSequences(_liSequence, other._liSequence);
+        }
+
+        private static bool SameSequences(Collection<GripSequence> first, Collection<GripSequence> second)
+        {
+            if (object.ReferenceEquals(first, second))
+                return true;
+            if (first == null || second == null || first.Count != second.Count)
+                return false;
+            for (int i = 0; i < first.Count; i++)
+            {
+                if (!first[i].Equals(second[i]))
+                    return false;
+            }
+            return true;
         }
 
         public override int GetHashCode()
         {
-            return this.ToString().GetHashCode();
+            return object.ReferenceEquals(_rvpVariable, null) ? 0 : _rvpVariable.GetHashCode();
         }
 
         public static bool operator ==(GripSequenceList value1, GripSequenceList value2)
