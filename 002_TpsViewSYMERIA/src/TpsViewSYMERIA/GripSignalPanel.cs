@@ -468,11 +468,15 @@ namespace TpsViewSYMERIA
                 // runs more than once per change.
                 if (_sigOpen != null)
                 {
+                    _picOpenSensor.SelectedStateValue = (int)_sigOpen.Value;
+                    _picOpenSensor.Invalidate();
                     _sigOpen.Changed += new SignalChangedEventHandler(_sigOpen_Changed);
                 }
 
                 if (_sigClose != null)
                 {
+                    _picCloseSensor.SelectedStateValue = (int)_sigClose.Value;
+                    _picCloseSensor.Invalidate();
                     _sigClose.Changed += new SignalChangedEventHandler(_sigClose_Changed);
                 }
             }
