@@ -491,13 +491,13 @@ namespace TpsViewSYMERIA
                 }
                 else
                 {
-                    // The number starts two characters after the match, past the underscore and
-                    // one character. For example, "pos_T12" finds "_T" at index 3 and converts
+                    // The number starts right after the match, past the underscore and the
+                    // prefix. For example, "pos_T12" finds "_T" at index 3 and converts
                     // "12" to 12, while "pos_Tx" fails to parse and gives -1. An overflow is not
                     // caught here and reaches the outer handler.
                     try
                     {
-                        _lngTypeCode = Convert.ToInt32(path.VariableName.Substring(index + 2), CultureInfo.InvariantCulture);
+                        _lngTypeCode = Convert.ToInt32(path.VariableName.Substring(index + (string.IsNullOrEmpty(typePrefix) ? 2 : typePrefix.Length + 1)), CultureInfo.InvariantCulture);
                     }
                     catch (FormatException)
                     {
