@@ -80,7 +80,7 @@ namespace TpsViewSYMERIA
         {
             // A copy is returned so a caller changing the array cannot make it disagree with
             // _strTaskList.
-            return (string[])_strTaskListArray.Clone();
+            return _strTaskListArray == null ? new string[0] : (string[])_strTaskListArray.Clone();
         }
 
         /// <summary>
@@ -254,8 +254,16 @@ namespace TpsViewSYMERIA
         /// <returns>The hash code.</returns>
         public override int GetHashCode()
         {
-            // The hash is taken from the full ten-field text form.
-            return ToString().GetHashCode();
+            // The hash is taken only from the four string fields that Equals compares.
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + (_strDescription == null ? 0 : _strDescription.GetHashCode());
+                hash = hash * 31 + (_strCategory == null ? 0 : _strCategory.GetHashCode());
+                hash = hash * 31 + (_strImage == null ? 0 : _strImage.GetHashCode());
+                hash = hash * 31 + (_strProcName == null ? 0 : _strProcName.GetHashCode());
+                return hash;
+            }
         }
 
         /// <summary>
@@ -328,9 +336,8 @@ namespace TpsViewSYMERIA
                 {
                     _mdtMenuType = MenuDataType.Service1;
                 }
-                // Read as a byte, so this path only accepts levels 0 to 255; other values throw an
-                // OverflowException, which is wrapped below.
-                _iMinUserLevel = Convert.ToByte(values[9],
+                // Read as an int, the same way as in the constructor.
+                _iMinUserLevel = Convert.ToInt32(values[9],
                     CultureInfo.InvariantCulture);
                 //Set up flag for if tasklist empty or not.
                 _bTaskListEmpty = String.IsNullOrEmpty(_strTaskList);
