@@ -234,7 +234,7 @@ namespace TpsViewSYMERIA
                             if (displayTexts[i].IndexOf(GRM.GetString("TXT_MSG_CONTEXT"), StringComparison.OrdinalIgnoreCase) == -1)
                             {
                                 sb.Append(displayTexts[i]);
-                                if (i < displayTexts.Length)
+                                if (i < displayTexts.Length - 1)
                                 {
                                     sb.Append("\n");
                                 }
