@@ -294,7 +294,7 @@ namespace TpsViewSYMERIA
 
     public override int GetHashCode()
     {
-      return ToString().GetHashCode();
+      return (_strDescription ?? string.Empty).GetHashCode() ^ (_strRoutine ?? string.Empty).GetHashCode() ^ _lngProgCode.GetHashCode() ^ _lngTypeCode.GetHashCode();
     }
     //
     // Operator ==
