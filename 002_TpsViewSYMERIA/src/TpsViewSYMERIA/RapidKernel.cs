@@ -123,7 +123,7 @@ namespace TpsViewSYMERIA
                 {
                     rt.CellOperationModeChanged += new EventHandler(this.tskSource_CellOperationModeChanged);
 
-                    // Each task goes in front of the last task already placed whose tab page index
+                    // Each task goes in front of the first task already placed whose tab page index
                     // is larger, or at the end when none is larger. For example, indexes arriving
                     // as 1, 3, 2 end up as 1, 2, 3.
                     int index = -1;
@@ -132,6 +132,7 @@ namespace TpsViewSYMERIA
                         if (rt.ConfigGuiSettings.TabPageIndex < tskListSortedByPageIndex[j].ConfigGuiSettings.TabPageIndex)
                         {
                             index = j;
+                            break;
                         }
                     }
 
@@ -290,6 +291,7 @@ namespace TpsViewSYMERIA
                             if (!VerifySetupMenuData(testMenu, tsk.TaskName))
                             {
                                 DeleteSetupMenuDataItem(testMenu, tsk.TaskName);
+                                i--;
                             }
                         }
 
@@ -300,6 +302,7 @@ namespace TpsViewSYMERIA
                             if (!VerifyServiceMenuData(testMenu, tsk.TaskName))
                             {
                                 DeleteServiceMenuDataItem(testMenu, tsk.TaskName);
+                                i--;
                             }
                         }
                     }
