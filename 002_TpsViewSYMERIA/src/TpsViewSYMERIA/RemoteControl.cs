@@ -60,6 +60,7 @@ namespace TpsViewSYMERIA
 			_rapTask = task;
 
             string sSignalName = "";
+            Signal fetchedSignal = null;
             
             try
 			{
@@ -72,7 +73,8 @@ namespace TpsViewSYMERIA
 				{
 					// The cast throws if the configured signal is not a group signal, and the
 					// catch below handles it.
-					_giCellOpMode = (GroupSignal)_dravevioCtrl.GetSignal(sSignalName);
+					fetchedSignal = _dravevioCtrl.GetSignal(sSignalName);
+					_giCellOpMode = (GroupSignal)fetchedSignal;
 				}
 			}
 			catch (Exception ex)
@@ -81,6 +83,10 @@ namespace TpsViewSYMERIA
 				{
 					_giCellOpMode.Dispose();
 					_giCellOpMode = null;
+				}
+				else if (fetchedSignal != null)
+				{
+					fetchedSignal.Dispose();
 				}
 				ErrLog.WriteToLog(ErrorCategory.Ignore, "RemoteControl",
 					string.Format(CultureInfo.InvariantCulture,
