@@ -86,9 +86,9 @@ namespace TpsViewSYMERIA
                     }
                     catch (ObjectDisposedException)
                     {
-                        // A disposed subscriber stops delivery to every handler after it in the
-                        // invocation list, not just to itself.
-                        break;
+                        // A disposed subscriber is skipped; the handlers after it in the
+                        // invocation list still run.
+                        continue;
                     }
                     catch (Exception ex)
                     {
