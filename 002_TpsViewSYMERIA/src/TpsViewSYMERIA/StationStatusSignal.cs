@@ -132,7 +132,7 @@ namespace TpsViewSYMERIA
                     {
                         sb.Append(c);
                     }
-                    else if (Char.IsSeparator(c)			// space, tab, line separator etc.
+                    else if (Char.IsWhiteSpace(c)			// space, tab, line separator etc.
                               || (sb.Length > 0 && (c == '!' || c == '&'))   // current Name is ready to be able to read ! and & as start of new name                             
                             )
                     {
