@@ -106,9 +106,12 @@ namespace TpsViewSYMERIA
             {
                 // -9999 is neither -1 nor positive, so unless the signal itself reads -9999 the
                 // icon is removed.
-                _lngTestCode = -9999;
-                SubItems[1].Text = string.Empty;
-                UpDateValue();
+                if (_theSignal != null)
+                {
+                    _lngTestCode = -9999;
+                    SubItems[1].Text = string.Empty;
+                    UpDateValue();
+                }
             }
             catch (Exception ex)
             {
