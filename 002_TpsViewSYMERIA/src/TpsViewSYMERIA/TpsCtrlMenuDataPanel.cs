@@ -1199,9 +1199,11 @@ namespace TpsViewSYMERIA
             if( _rapTask.TaskExecutionType == ExecutionType.Forward )
             {
               UpdateTaskState( TaskState.Running );
-              // Marks the routine as launched, so the execution-state handler sets
-              // RoutineHasStarted when the task reports Running.
-              _bRunServiceRoutine = true;
+              // Marks the routine as started when it was launched through this panel.
+              if( _bRunServiceRoutine )
+              {
+                RoutineHasStarted = true;
+              }
             }
             else
             {
@@ -1515,6 +1517,7 @@ namespace TpsViewSYMERIA
           else if( menu.MenuType == MenuDataType.Service2 && _dravevioCtrl.CtrlOpMode != ControllerOperatingMode.Auto )
           {
             _rapTask.ServiceRoutineName( menu.ProcName );
+            _bRunServiceRoutine = true;
             this._dravevioCtrl.CallRapidRoutine( _rapTask.TaskName, DRAVEVIO.Robotics.Helper.Declaration.Routines.ServiceRoutineShell );
           }
           else if( menu.MenuType == MenuDataType.Setup )
