@@ -428,8 +428,8 @@ namespace TpsViewSYMERIA
         }
 
         /// <summary>
-        /// Text only: the panel height follows the text, 20 px per line after the first, up to 15
-        /// lines. Example: 5 lines give an 80 px text box and a 100 px panel. Above 15 lines the
+        /// Text only: the panel height follows the text, 20 px per line, up to 15
+        /// lines. Example: 5 lines give a 100 px text box and a 120 px panel. Above 15 lines the
         /// text box is 300 px and scrolls.
         /// </summary>
         private void SetupTextWindow(int lineCount)
@@ -445,7 +445,7 @@ namespace TpsViewSYMERIA
                 Size = new Size(419, 320);
                 _txtMessage.Left = 10;
                 _txtMessage.Visible = true;
-                _txtMessage.Height = lineCount > 15 ? 300 : (lineCount - 1) * 20;
+                _txtMessage.Height = lineCount > 15 ? 300 : lineCount * 20;
 
                 Height = _txtMessage.Height + 20;
 
