@@ -90,7 +90,8 @@ namespace TpsViewSYMERIA
 
                 if (_frmDetails != null)
                 {
-                    _frmDetails.Click -= new EventHandler(this.MessageTitlePanel_Click);
+                    _frmDetails.DoubleClick -= new EventHandler(this.MessageTitlePanel_Click);
+                    _frmDetails.PullDownIconChanged -= new EventHandler<PullDownIconEventArgs>(_frmDetails_PullDownIconChanged);
                     _frmDetails.Dispose();
                     _frmDetails = null;
                 }
