@@ -73,7 +73,7 @@ namespace TpsViewSYMERIA
         private bool _bIsDisposed;
         /// <summary>
         /// Size seen by the last OnResize. OnResize skips its work while the control size still
-        /// equals this value.
+        /// equals this value and the buffer exists.
         /// </summary>
         private System.Drawing.Size _szControlSize = new System.Drawing.Size(0, 0);
 
@@ -181,6 +181,11 @@ namespace TpsViewSYMERIA
         {
             try
             {
+                if (_imgFrame != null)
+                {
+                    _imgFrame.Dispose();
+                    _imgFrame = null;
+                }
                 if (_theStation == null || !_bEnabled)
                 {
                     _imgFrame = global::TpsViewSYMERIA.Properties.Resources.frame_normal;
@@ -219,9 +224,9 @@ namespace TpsViewSYMERIA
         protected override void OnResize(EventArgs e)
         {
             base.OnResize(e);
-            // Skips the work when the size has not changed, so repeated resize events keep the
-            // existing buffer and layout.
-            if (_szControlSize == this.Size)
+            // Skips the work when the size has not changed and a buffer exists, so repeated resize
+            // events keep the existing buffer and layout.
+            if (_szControlSize == this.Size && _bmpDoubleBuffer != null)
             {
                 return;
             }
@@ -276,12 +281,12 @@ namespace TpsViewSYMERIA
                     _iOffsetBGY = 2;
                 }
                 // The buffer is the full client width and the square plus a 20 px text strip. It
-                // is only rebuilt when that height changes. In the example it is 60x76.
+                // is only rebuilt when that width or height changes. In the example it is 60x76.
                 if (_bmpDoubleBuffer == null)
                 {
                     _bmpDoubleBuffer = new Bitmap(ClientSize.Width, iSquareSideSize + 20);
                 }
-                else if (_bmpDoubleBuffer.Height != (iSquareSideSize + 20))
+                else if (_bmpDoubleBuffer.Height != (iSquareSideSize + 20) || _bmpDoubleBuffer.Width != ClientSize.Width)
                 {
                     _bmpDoubleBuffer.Dispose();
                     _bmpDoubleBuffer = new Bitmap(ClientSize.Width, iSquareSideSize + 20);
@@ -331,7 +336,7 @@ namespace TpsViewSYMERIA
             finally
             {
                 // Recorded even if layout failed or returned early, so the same size is not
-                // retried until it changes again.
+                // retried until it changes again, unless no buffer was created.
                 _szControlSize = this.Size; 				
             }
         }
@@ -640,6 +645,7 @@ namespace TpsViewSYMERIA
 			{
                 if (_theStation != null)
                 {
+                    _theStation.StationdataChanged -= _station_StationDataChanged;
                     _theStation.StationdataChanged += _station_StationDataChanged;
                 }
             }
