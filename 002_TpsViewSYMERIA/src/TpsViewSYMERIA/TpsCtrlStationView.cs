@@ -465,6 +465,11 @@ namespace TpsViewSYMERIA
                         _frmRobotData = null;
                     }
 
+                    if (_rapTask != null)
+                    {
+                        _rapTask.UpdateControlMenu -= _rapTask_UpdateControlMenu;
+                    }
+
                     // With the task reference dropped, the click handlers skip the timer calls.
                     _rapTask = null;
 
