@@ -791,6 +791,7 @@ namespace TpsViewSYMERIA
     {
       try
       {
+        lock (_objLock)
         if (_timFlashGhost == null)
         {
           _bFlashGhost = true;
@@ -808,6 +809,7 @@ namespace TpsViewSYMERIA
     {
       try
       {
+        lock (_objLock)
         if (_timFlashGhost != null)
         {
           _timFlashGhost.Dispose();
