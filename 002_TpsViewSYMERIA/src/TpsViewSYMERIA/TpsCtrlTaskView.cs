@@ -553,6 +553,10 @@ namespace TpsViewSYMERIA
                         _tabControl.Dispose();
                         _tabControl = null;
                     }
+                    if (_imlRunState != null)
+                    {
+                        _imlRunState.Dispose();
+                    }
                     _imlRunState = null;
                     _rapKernel = null;
                     #endregion release resources
