@@ -577,9 +577,11 @@ namespace TpsViewSYMERIA
 					// Draws a one-pixel black frame. Width and height are reduced by one so the
 					// right and bottom edges stay inside the panel; a 419 by 40 panel gets its
 					// frame from 0,0 to 418,39.
-					Pen pen = new Pen(System.Drawing.Color.Black);
-					Rectangle rec = new Rectangle(0, 0, panel.Size.Width-1,panel.Size.Height-1);
-					e.Graphics.DrawRectangle(pen, rec);
+					using (Pen pen = new Pen(System.Drawing.Color.Black))
+					{
+						Rectangle rec = new Rectangle(0, 0, panel.Size.Width-1,panel.Size.Height-1);
+						e.Graphics.DrawRectangle(pen, rec);
+					}
 				}
 			}
 			catch(Exception ex)
