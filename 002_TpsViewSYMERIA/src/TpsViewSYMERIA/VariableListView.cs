@@ -149,7 +149,7 @@ namespace TpsViewSYMERIA
           if(size.Width > 500)
           {
             _colValue.Width = _iBtnLeft - _colDescription.Width - 25;
-            _colButton.Width = _iBtnWidth + _iBtnLeft + 25;
+            _colButton.Width = _iBtnWidth + _iBtnGap + 25;
           }
           else
           {
@@ -395,7 +395,7 @@ namespace TpsViewSYMERIA
               else if(j == MaxVisibleItems - 1)
               {
                 //last visible item which is not last element
-                if(TopItem.Index + j < Items.Count)
+                if(TopItem.Index + j < Items.Count - 1)
                 {
                   bShow = false;
                 }
