@@ -185,6 +185,10 @@ namespace TpsViewSYMERIA
                     // column, so the left view spans the whole panel.
                     CreateLeftListView(new Size(638, 278), 40, 70, 300);
                     _lsvVariablesLeft.ClearItems();
+                    if (_lsvVariablesRight != null)
+                    {
+                        _lsvVariablesRight.ClearItems();
+                    }
                 }
                 if (list1 != null && list1.Count > 0)
                 {
