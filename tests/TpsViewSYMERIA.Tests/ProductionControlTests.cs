@@ -272,7 +272,7 @@ namespace TpsViewSYMERIA.Tests
 
         [Theory]
         [InlineData(2, 0, "TXT_DLG_CYCLE_COUNT_ZERO", "[\"Warm-up\",\"1\",2,1,3,0,1,0]")]
-        [InlineData(4, 2, "TXT_DLG_CYCLE_INTERVAL_ZERO", "[\"Clean chuck\",\"5\",4,3,2,0,0,0]")]
+        [InlineData(4, 2, "TXT_DLG_CYCLE_INTERVAL_ZERO", "[\"Clean chuck\",\"5\",4,3,1,10,0,0]")]
         public void CycleEditorWarnsOfZeroCountOrInterval(int arrayIndex, int count, string warning, string record)
         {
             Cell.Run(cell =>

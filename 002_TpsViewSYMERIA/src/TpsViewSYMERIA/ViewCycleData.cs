@@ -648,6 +648,7 @@ namespace TpsViewSYMERIA
 					if (_theCycleData.CycleType == CycleType.Periodical && _theCycleData.Interval < 1)
 					{
 						DRAVEVIO.Robotics.Tps.Windows.Forms.GTPUMessageBox.Show(this, null, GRM.GetString("TXT_DLG_CYCLE_INTERVAL_ZERO"), GRM.GetString("TXT_DLG_HEADER_CYCLE_APPLY"), MessageBoxIcon.Warning, MessageBoxButtons.OK);
+						return;
 					}
 				}
 
