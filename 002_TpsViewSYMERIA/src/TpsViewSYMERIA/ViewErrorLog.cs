@@ -185,12 +185,12 @@ namespace TpsViewSYMERIA
                         listViewItem.Tag = this._xmlErrLog.ErrorMessages[i];
                         this.lsvMessages.Items.Add(listViewItem);
                     }
-                    if (previousRow > -1 && previousRow <= this.lsvMessages.Items.Count)
+                    if (previousRow > -1 && previousRow < this.lsvMessages.Items.Count)
                     {
                         this.lsvMessages.SelectedIndex = previousRow;
                         lsvMessages.EnsureVisible(previousRow);
                     }
-                    else
+                    else if (this.lsvMessages.Items.Count > 0)
                     {
                         this.lsvMessages.SelectedIndex = 0;
                     }
@@ -679,7 +679,7 @@ namespace TpsViewSYMERIA
             }
             finally
             {
-                this.mnuRefresh.Enabled = true;
+                this.mnuRefresh.Enabled = this.mnuRefresh.Image != null;
                 Cursor.Current = Cursors.Default;
                 MessageHandling.ClearInfoMsg();
             }
