@@ -542,7 +542,7 @@ namespace TpsViewSYMERIA
                 tabControl.SuspendLayout();
 
                 // Update pages
-                for (int page = 0; page < _rapTask.SignalPages.Count; page++)
+                for (int page = _rapTask.SignalPages.Count - 1; page >= 0; page--)
                 {
                     // A page with no signals loses its tab, but its panel has already been emptied
                     // above.
@@ -575,6 +575,7 @@ namespace TpsViewSYMERIA
                         }
                     }
                 }
+                tabControl.ResumeLayout(false);
             }
             catch (Exception ex)
             {
@@ -727,7 +728,7 @@ namespace TpsViewSYMERIA
                     int task = mnuItem.Index;
                     // Choosing the task already shown does nothing; its item is also disabled by
                     // UpdateTaskSelectMenu.
-                    if (!_rapTask.Equals(_rapKernel.RapidTasks[task]))
+                    if (_rapTask == null || !_rapTask.Equals(_rapKernel.RapidTasks[task]))
                     {
                         // Panels are deactivated before the task is swapped and reactivated after
                         // they are refilled, matching the refresh sequence.
