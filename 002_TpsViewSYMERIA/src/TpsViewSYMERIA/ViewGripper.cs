@@ -193,6 +193,7 @@ namespace TpsViewSYMERIA
                 catch (Exception Ex)
                 {
                     ExceptionHandler.HandleException(this, "MenuGripDataEnabled.get", Ex);
+                    return false;
                 }
                 return true;
             }
@@ -1721,9 +1722,11 @@ namespace TpsViewSYMERIA
                 System.Windows.Forms.Panel pan = sender as System.Windows.Forms.Panel;
                 if (pan != null)
                 {
-                    System.Drawing.Pen myPen = new System.Drawing.Pen(System.Drawing.Color.Black);
-                    System.Drawing.Rectangle myRect = new System.Drawing.Rectangle(0, 0, pan.Size.Width - 1, pan.Size.Height - 1);
-                    e.Graphics.DrawRectangle(myPen, myRect);
+                    using (System.Drawing.Pen myPen = new System.Drawing.Pen(System.Drawing.Color.Black))
+                    {
+                        System.Drawing.Rectangle myRect = new System.Drawing.Rectangle(0, 0, pan.Size.Width - 1, pan.Size.Height - 1);
+                        e.Graphics.DrawRectangle(myPen, myRect);
+                    }
                 }
             }
             catch (Exception Ex)
@@ -1977,7 +1980,7 @@ namespace TpsViewSYMERIA
                 {
                     taskname = mnuItm.Text;
                     int index = mnuItm.Index;
-                    if (!_rapTask.Equals(_rapKernel.RapidTasks[index]))
+                    if (_rapTask == null || !_rapTask.Equals(_rapKernel.RapidTasks[index]))
                     {
                         _bInitialize = true;
                         Deactivate();
