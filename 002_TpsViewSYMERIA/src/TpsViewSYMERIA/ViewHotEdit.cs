@@ -1019,7 +1019,7 @@ namespace TpsViewSYMERIA
 					int taskIndex = item.Index;
 					taskName = item.Text;
 
-					if (_rapTask != null && !_rapTask.Equals(_rapKernel.RapidTasks[taskIndex]))
+					if (_rapTask == null || !_rapTask.Equals(_rapKernel.RapidTasks[taskIndex]))
 					{
 						_rapTask = _rapKernel.RapidTasks[taskIndex];
 						_rapTask.PartdataChanged += new System.EventHandler(_rapTask_PartDataChanged);
