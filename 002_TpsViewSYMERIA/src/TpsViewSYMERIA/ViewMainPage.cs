@@ -139,6 +139,7 @@ namespace TpsViewSYMERIA
                         // or touch the splash while the form is being torn down.
                         timStartUp.Enabled = false;
                         timLaunchProduction.Enabled = false;
+                        ErrLog.ErrorLogChanged -= new EventHandler(ErrLog_ErrorLogChanged);
                         if (null != _panMessageHeader)
                         {
                             _panMessageHeader.Dispose();
