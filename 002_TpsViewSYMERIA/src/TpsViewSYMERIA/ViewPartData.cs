@@ -872,7 +872,7 @@ namespace TpsViewSYMERIA
                 txtAuxCode.Text = string.Empty;
                 txtProgCode.Text = string.Empty;
                 ledProgCode.Value = -1;
-                ledProgCode.Tag = -1;
+                txtProgCode.Tag = -1L;
                 txtGripCode.Text = string.Empty;
                 // A boxed long is stored so the (long) unboxing in _sigToolCode_Changed works; a
                 // plain -1 would box an int, and that cast would throw.
@@ -1290,6 +1290,10 @@ namespace TpsViewSYMERIA
                             }
                             _rapTask = null;
                             _rapKernel = null;
+                            if (_dravevioCtrl != null)
+                            {
+                                _dravevioCtrl.CtrlOpModeChanged -= new EventHandler<OperatingModeChangedEventArgs>(_dravevioCtrl_CrtlOpModeChanged);
+                            }
                             _dravevioCtrl = null;
                             imlPartData = null;
                             imlTestCodes = null;
