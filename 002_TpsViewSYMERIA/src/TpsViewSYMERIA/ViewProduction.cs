@@ -134,7 +134,7 @@ namespace TpsViewSYMERIA
         if (_rapKernel != null && _rapKernel.HasSignalPages)
           mnuSignals.Click += this.mnuSignals_Click;
         else
-          mnuController.MenuItems.Remove(mnuSignals);
+          mnuFunctions.MenuItems.Remove(mnuSignals);
 
         // Toggle lets mnuStart stay pressed while the start menu is shown.
         mnuStart.Toggle = true;
@@ -265,7 +265,7 @@ namespace TpsViewSYMERIA
       {
         // With no external applications the Applications item loses its image, and no child items
         // or array are created.
-        if (_rapKernel.ExternalApplications.Count == 0)
+        if (_rapKernel == null || _rapKernel.ExternalApplications.Count == 0)
           mnuApplications.Image = null;
         else
         {
@@ -368,7 +368,7 @@ namespace TpsViewSYMERIA
         if (currTask != null)
         {
           mnuSignals.Enabled = currTask.SignalPages.Count > 0;
-          mnuHotEdit.Enabled = currTask.HotEditList.Count > 0;
+          mnuHotEdit.Enabled = currTask.HotEditList.Count > 0 && UserAuthorization.CheckControllerGrant(Grant.ModifyRapidPosition);
           mnuService.Enabled = (currTask.ServiceMenuDataList.Count != 0) && ((currTask.CellOperationMode == CellModeType.Service) || currTask.ConfigApiCommand.NoCellOpMode);
 
           if (currTask.GripperData.Count == 0 && currTask.GripperPart.Count == 0 && currTask.GripperSequences.Count == 0)
@@ -905,7 +905,10 @@ namespace TpsViewSYMERIA
             string.Format(CultureInfo.InvariantCulture, GRM.GetString("TXT_ERR_START_EXT_APP"), extAppName), exc);
 
           if (appDeactivated)
+          {
+            _rapKernel.ExternalApplications.ApplicationClosed -= this.ExternalApp_Closed;
             Activate();
+          }
         }
         finally
         {
@@ -1068,6 +1071,7 @@ namespace TpsViewSYMERIA
               // controller.
               if (_rapKernel != null)
                 _rapKernel.CellOperationModeChanged -= this._rapKernel_CellOperationModeChanged;
+              ErrLog.ErrorLogChanged -= this.ErrLog_ErrorLogChanged;
               _rapKernel = null;
               _dravevioCtrl = null;
             }
