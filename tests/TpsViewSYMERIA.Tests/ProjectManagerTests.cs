@@ -47,6 +47,9 @@ namespace TpsViewSYMERIA.Tests
                 ViewProjectManager pm = Open(page);
                 Cell.Select(pm, "lsvProjectList", "Cell2");
                 Cell.Tap(pm, "mnuLoad");
+                Assert.Equal("Save project Cell1 first?", Cell.Answer("Cancel"));
+                Assert.Empty(Cell.Boxes);
+                Cell.Tap(pm, "mnuLoad");
                 Assert.Equal("Save project Cell1 first?", Cell.Answer("No"));
                 Assert.Equal("Load project Cell2?", Cell.Answer("Yes"));
                 Assert.Equal("Project Cell2 is loaded.", Cell.Boxes.Last());

@@ -496,10 +496,11 @@ class ViewProjectManager : TpsForm
                 Cursor.Current = Cursors.Default;
             }
             // A state of "LOAD" or "EXPORT" means the save question only preceded another action.
-            // After the optional save, the matching dialog opens and this handler returns early.
+            // Unless the operator cancelled, the matching dialog opens after the optional save and
+            // this handler returns early.
             // The menu is then re-enabled by the finally blocks of MsgBoxLoadProject or
             // ExportProject_Closed, which always run once those dialogs close.
-            if (e.State != null)
+            if (e.State != null && e.DialogResult != DialogResult.Cancel)
             {
                 switch((string)e.State)
                 {
