@@ -139,7 +139,7 @@ namespace TpsViewSYMERIA
                 Valid = true;
 
                 // Read and create the master list for the current views
-                using (FileStream fs = new FileStream(fileName, FileMode.Open))
+                using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
                     using (XmlTextReader xmlReader = new XmlTextReader(fs))
                     {
