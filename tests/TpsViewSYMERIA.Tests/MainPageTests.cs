@@ -64,7 +64,7 @@ namespace TpsViewSYMERIA.Tests
 
         #endregion
 
-        #region Confirmation dialogs (J1)
+        #region Confirmation dialogs
 
         [Theory]
         [InlineData("mnuDialogProgStart", "conf_dialog_progstart")]
@@ -111,7 +111,7 @@ namespace TpsViewSYMERIA.Tests
 
         #endregion
 
-        #region Error log (J2)
+        #region Error log
 
         [Fact]
         public void ErrorLogShowsNewEntriesOnRefreshAndClearStartsAnEmptyLog()
@@ -166,7 +166,7 @@ namespace TpsViewSYMERIA.Tests
 
         #endregion
 
-        #region Operator messages (J3)
+        #region Operator messages
 
         [Fact]
         public void AcknowledgingAMessageEmptiesItsSlotAndTellsItsTask()
