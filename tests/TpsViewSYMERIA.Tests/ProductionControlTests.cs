@@ -48,7 +48,7 @@ namespace TpsViewSYMERIA.Tests
             {
                 ViewProduction production = Cell.OpenProduction(cell.Start());
 
-                Tap(Cell.Field<CtrlMenuItem2>(Cell.OperationMenu(production, 0), "_mniChangeOpMode"));
+                Tap(Cell.Field<CtrlTwoStateMenuItem>(Cell.OperationMenu(production, 0), "_mniChangeOpMode"));
 
                 Assert.Equal("1", Cell.Rapid("T_ROB1", "MT_BASE", "MT_nCellOpMode"));
                 Assert.Equal(1f, Cell.Signal("goT_ROB1_OpMode"));

@@ -72,7 +72,7 @@ namespace TpsViewSYMERIA
         /// so a single Click handler serves every menu.
         /// </summary>
         private CtrlMenuItem       _mniHomeRun;
-        private CtrlMenuItem2      _mniChangeOpMode;
+        private CtrlTwoStateMenuItem _mniChangeOpMode;
         private CtrlMenuItem       _mniStopAfterCycle;
         private CtrlMenuItem       _mniProgStop;
         /// <summary>
@@ -80,7 +80,7 @@ namespace TpsViewSYMERIA
         /// ActivateMenu sets SecondStateActive from the execution state, and MniProgStartClick
         /// reads it to choose between stop and start.
         /// </summary>
-        private CtrlMenuItem2      _mniProgStart;
+        private CtrlTwoStateMenuItem _mniProgStart;
         /// <summary>
         /// The operator's last choice. FrmCycleStartDialogClosed reads it when the start box is
         /// cancelled: HomeRun resets the home-run request and StartCycle clears the queued cycle.
@@ -289,7 +289,7 @@ namespace TpsViewSYMERIA
                 _mnuCtrlAction.AddMenuItem(_mniProgStop);
 
                 //Start and start with powered
-                _mniProgStart = new CtrlMenuItem2(GRM.GetString("TXT_MENU_PROG_START"), GRM.GetString("TXT_MENU_STOP_IMMEDIATELY"), "", false, true, null);
+                _mniProgStart = new CtrlTwoStateMenuItem(GRM.GetString("TXT_MENU_PROG_START"), GRM.GetString("TXT_MENU_STOP_IMMEDIATELY"), "", false, true, null);
                 _mniProgStart.EnableImageIndex = 12; //new
                 _mniProgStart.DisableImageIndex = 13; //new
                 _mniProgStart.SecondStateImageIndex = 8;//new
@@ -342,7 +342,7 @@ namespace TpsViewSYMERIA
                 // so that method's RefreshAll step is skipped.
                 if (_rapTask.OpModeChangingAllowed && !_rapTask.ConfigApiCommand.NoCellOpMode)
                 {
-                    _mniChangeOpMode = new CtrlMenuItem2(GRM.GetString("TXT_MENU_RUNWITHROBOT"), GRM.GetString("TXT_MENU_RUNWITHOUTROBOT"), "", false, true, null);
+                    _mniChangeOpMode = new CtrlTwoStateMenuItem(GRM.GetString("TXT_MENU_RUNWITHROBOT"), GRM.GetString("TXT_MENU_RUNWITHOUTROBOT"), "", false, true, null);
                     _mniChangeOpMode.EnableImageIndex = 2; //new
                     _mniChangeOpMode.DisableImageIndex = 1; //new
                     _mniChangeOpMode.SecondStateImageIndex = 3;//new

@@ -873,7 +873,7 @@ namespace TpsViewSYMERIA
     /// <summary>
     /// Project menu Item which can toggle between two states.
     /// </summary>
-    internal class CtrlMenuItem2 : CtrlMenuItem
+    internal class CtrlTwoStateMenuItem : CtrlMenuItem
     {
         /// <summary>
         /// Icon shown while the item is enabled and in the second state; it is 0 until
@@ -887,7 +887,7 @@ namespace TpsViewSYMERIA
         /// </summary>
         private bool _bSecondStateActive;
 
-        public CtrlMenuItem2(string text1, string text2, string info, bool haveButton, bool fixedMenu, object tag)
+        public CtrlTwoStateMenuItem(string text1, string text2, string info, bool haveButton, bool fixedMenu, object tag)
             : base(text1, info, haveButton, fixedMenu, tag)
         {
             _strText1 = text1;
