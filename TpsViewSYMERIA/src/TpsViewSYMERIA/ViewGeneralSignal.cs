@@ -539,8 +539,6 @@ namespace TpsViewSYMERIA
                 // The title is set again here so it also follows refreshes and task switches.
                 this.Text = string.Format(CultureInfo.InvariantCulture, GRM.GetString("TXT_GSP_TITLE"), _rapTask.RobotName);
 
-                tabControl.SuspendLayout();
-
                 // Update pages
                 for (int page = _rapTask.SignalPages.Count - 1; page >= 0; page--)
                 {
@@ -575,7 +573,6 @@ namespace TpsViewSYMERIA
                         }
                     }
                 }
-                tabControl.ResumeLayout(false);
             }
             catch (Exception ex)
             {
