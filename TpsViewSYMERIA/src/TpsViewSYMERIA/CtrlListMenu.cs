@@ -520,17 +520,26 @@ namespace TpsViewSYMERIA
                     {
                     _lsvDynamicMenu.Items.Remove(item);
                     }
-                if (item.HasButton)
-                    {
-                    item.InfoButton.Visible = false;
-                    item.MenuButtonClick -= new EventHandler(item_MenuButtonClick);
-                    Controls.Remove(item.InfoButton);
-                    }
+                DetachInfoButton(item);
                 }
             catch (Exception ex)
                 {
                 ExceptionHandler.ReThrowException(this, "RemoveMenuItem", ex);
                 throw;
+                }
+            }
+
+        /// <summary>
+        /// Hides an item's info button, takes it off this control and unsubscribes the handler
+        /// added in AddMenuItem, so that the item no longer calls into this control.
+        /// </summary>
+        private void DetachInfoButton(CtrlMenuItem item)
+            {
+            if (item.HasButton)
+                {
+                item.InfoButton.Visible = false;
+                item.MenuButtonClick -= new EventHandler(item_MenuButtonClick);
+                Controls.Remove(item.InfoButton);
                 }
             }
 
@@ -821,14 +830,7 @@ namespace TpsViewSYMERIA
 				{
 				foreach (CtrlMenuItem item in _lsvDynamicMenu.Items)
 					{
-					if (item.HasButton)
-						{
-						item.InfoButton.Visible = false;
-						// Unsubscribes the handler added in AddMenuItem so that a disposed item no
-						// longer calls into this control.
-						item.MenuButtonClick -= new EventHandler (item_MenuButtonClick);
-						Controls.Remove (item.InfoButton);
-						}
+					DetachInfoButton(item);
 					item.Dispose();
 					}
 				// The list is emptied only after the loop, because clearing it during the foreach
