@@ -2,14 +2,18 @@
  * Jobs of the robot station view (production → robot tile): resetting the cycle counter,
  * preselecting a cycle, test mode, ghost mode and the RAPID logging level; then the branches they
  * rest on: the reset for all robots, the counter column, deselecting, a refused preselection, a
- * refused test-mode write, ghost mode already active and the logging notices.
+ * refused test-mode write, ghost mode already active, the test-mode grant, the tabs of a task
+ * switch and of the variable sets, a long cycle list and the logging notices.
  */
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
 using Led = DRAVEVIO.Robotics.Tps.Windows.Forms.Led;
 using ListView = DRAVEVIO.Robotics.Tps.Windows.Forms.ListView;
+using MenuItem = DRAVEVIO.Robotics.Tps.Windows.Forms.MenuItem;
+using TabControl = DRAVEVIO.Robotics.Tps.Windows.Forms.TabControl;
 
 namespace TpsViewSYMERIA.Tests
 {
@@ -202,6 +206,68 @@ namespace TpsViewSYMERIA.Tests
                 Assert.False(check.Checked);
                 Assert.Equal("FALSE", Rob1("MT_bGhostModeRequest"));
             });
+        }
+
+        [Fact]
+        public void TestModeNeedsItsGrantAlsoWhereGhostModeIsInhibited()
+        {
+            Cell.Run(cell =>
+            {
+                cell.Edit("simulation.txt", "Grant = SYMERIA_TESTMODE\n", "");
+                cell.Edit("SYSPAR/PROC.cfg", "-inhib_ghost_mode_sel \"FALSE\"", "-inhib_ghost_mode_sel \"TRUE\"");
+                ViewRobotStation view = Cell.OpenRobotStation(cell.Start());
+
+                Assert.False(Cell.Field<Control>(view, "grpGhostMode").Visible);
+                Assert.False(Cell.Field<Control>(view, "grpDebug").Enabled);
+            });
+        }
+
+        [Fact]
+        public void SwitchingBackToATaskShowsItsTabsAndGhostModeAgain()
+        {
+            Cell.Run(cell =>
+            {
+                ViewRobotStation view = Cell.OpenRobotStation(cell.Start());
+                MenuItem tasks = Cell.Field<MenuItem>(view, "mnuSelectTask");
+
+                Cell.Click(tasks.MenuItems[1]);
+                Assert.Equal(new[] { "Status" }, TabTexts(view));
+                Cell.Click(tasks.MenuItems[0]);
+
+                Assert.Equal(new[] { "Status", "Variables", "Signals" }, TabTexts(view));
+                Assert.True(Cell.Field<Control>(view, "grpGhostMode").Visible);
+                Assert.Equal(3, Cell.Field<ListView>(Cell.Field<Control>(view, "_panSignals"), "lsvOutputs").Items.Count +
+                    Cell.Field<ListView>(Cell.Field<Control>(view, "_panSignals"), "lsvInputs").Items.Count);
+            });
+        }
+
+        [Fact]
+        public void RobotWithOnlyTheThirdVariableSetShowsItsSecondVariableTab()
+        {
+            Cell.Run(cell =>
+            {
+                cell.Edit("RAPID/T_ROB1/MT_CELL.mod", "PERS stationvariable ROBOT_VARIABLES{2}", "PERS stationvariable ROBOT_VARIABLES3{2}");
+
+                Assert.Equal(new[] { "Status", "Variables 2", "Signals" }, TabTexts(Cell.OpenRobotStation(cell.Start())));
+            });
+        }
+
+        [Fact]
+        public void CycleListShowsMoreThanTwentyCycles()
+        {
+            Cell.Run(cell =>
+            {
+                string cycles = string.Concat(Enumerable.Range(5, 21).Select(i => "[\"Cycle " + i + "\",\"4\",1,0,0,0,0,0],"));
+                cell.Edit("RAPID/T_ROB1/MainModule.mod", "MT_CycleList{5} := [[\"Production\",\"4\",1,0,0,0,0,0],",
+                    "MT_CycleList{26} := [[\"Production\",\"4\",1,0,0,0,0,0]," + cycles);
+
+                Assert.Equal(25, Cell.Field<ListView>(Cell.OpenRobotStation(cell.Start()), "lsvCycleList").Items.Count);
+            });
+        }
+
+        private static string[] TabTexts(ViewRobotStation view)
+        {
+            return Cell.Field<TabControl>(view, "tabControl1").TabPages.Cast<TabPage>().Select(page => page.Text).ToArray();
         }
 
         [Theory]

@@ -403,8 +403,11 @@ namespace TpsViewSYMERIA
         for (int iCycle = 0; iCycle < _rapTask.CycleDataList.Count; iCycle++)
         {
           // Clears the previous task's count, so stale numbers are not shown before the next
-          // change event arrives.
-          _strCycleCounter[iCycle] = string.Empty;
+          // change event arrives. Cycles past the array's length keep no count.
+          if (iCycle < _strCycleCounter.Length)
+          {
+            _strCycleCounter[iCycle] = string.Empty;
+          }
 
           ListViewItem item = new ListViewItem(_rapTask.CycleDataList[iCycle].Name);
           item.Tag = _rapTask.CycleDataList[iCycle].ArrayIndex;
@@ -530,16 +533,17 @@ namespace TpsViewSYMERIA
           _rdIntCycleData = null;
         }
 
-        // If the task's GUI settings inhibit ghost-mode selection, the whole ghost group is
-        // hidden. Otherwise the test-mode group and the ghost request checkbox follow the grants
-        // read in the constructor.
+        // The test-mode group follows the grant read in the constructor. If the task's GUI
+        // settings inhibit ghost-mode selection, the whole ghost group is hidden. Otherwise it is
+        // shown and the ghost request checkbox follows its grant.
+        grpDebug.Enabled = _bUAS_ChangeTestMode;
         if (_rapTask.ConfigGuiSettings.InhibitGhostModeSelection)
         {
           grpGhostMode.Visible = false;
         }
         else
         {
-          grpDebug.Enabled = _bUAS_ChangeTestMode;
+          grpGhostMode.Visible = true;
           chkGhostModeRequest.Enabled =_bUAS_ChangeGhostMode;
         }
 
@@ -574,8 +578,8 @@ namespace TpsViewSYMERIA
 
     /// <summary>
     /// Fills the signal panel from the station's signals, creating the panel on first use. With no
-    /// signals the Signals tab is removed from the control and disposed, and tabSignals becomes
-    /// null.
+    /// signals the Signals tab is removed from the control but kept, so that a task with signals
+    /// shows it again as the last tab.
     /// </summary>
     private void CreateSignalPage()
     {
@@ -583,6 +587,11 @@ namespace TpsViewSYMERIA
       {
         if (_rapTask.RobotStation.StationSignals.Count > 0)
         {
+          if (!tabControl1.TabPages.Contains(tabSignals))
+          {
+            tabControl1.AddTabPage(tabSignals);
+          }
+
           if (_panSignals == null)
           {
             _panSignals = new SignalPanel();
@@ -607,8 +616,6 @@ namespace TpsViewSYMERIA
             if (tabControl1.TabPages[i] == tabSignals)
             {
               tabControl1.RemoveTabPage(i);
-              tabSignals.Dispose();
-              tabSignals = null;
               break;
             }
           }
@@ -622,8 +629,9 @@ namespace TpsViewSYMERIA
     }
 
     /// <summary>
-    /// The first variable tab shows variable sets 1 and 2 together in one panel. It is kept when
-    /// either set has entries and is removed and disposed when both are empty.
+    /// The first variable tab shows variable sets 1 and 2 together in one panel. It is shown,
+    /// second after the status tab, when either set has entries and is removed from the control,
+    /// but kept for a later task, when both are empty.
     /// </summary>
     private void CreateVariablePage1()
     {
@@ -632,6 +640,11 @@ namespace TpsViewSYMERIA
         if (_rapTask.RobotStation.StationVariables1.Count > 0 ||
           _rapTask.RobotStation.StationVariables2.Count > 0)
         {
+          if (!tabControl1.TabPages.Contains(tabVariables1))
+          {
+            tabControl1.TabPages.Insert(1, tabVariables1);
+          }
+
           if (_panVariables1 == null)
           {
             _panVariables1 = new VariablePanel(this);
@@ -648,9 +661,6 @@ namespace TpsViewSYMERIA
             if (tabControl1.TabPages[i] == tabVariables1)
             {
               tabControl1.RemoveTabPage(i);
-
-              tabVariables1.Dispose();
-              tabVariables1 = null;
               break;
             }
           }
@@ -664,9 +674,9 @@ namespace TpsViewSYMERIA
     }
 
     /// <summary>
-    /// Does the same for sets 3 and 4 on the second tab. When this tab is kept, the first tab is
-    /// relabelled with TXT_STATION_TAB_VARIABLES1 so the two tabs carry distinct names; otherwise
-    /// the first tab keeps TXT_STATION_TAB_VARIABLES from InitializeText.
+    /// Does the same for sets 3 and 4 on the second tab, shown after the first one. When this tab
+    /// is shown, the first tab is relabelled with TXT_STATION_TAB_VARIABLES1 so the two tabs carry
+    /// distinct names; otherwise the first tab keeps TXT_STATION_TAB_VARIABLES from InitializeText.
     /// </summary>
     private void CreateVariablePage2()
     {
@@ -675,6 +685,11 @@ namespace TpsViewSYMERIA
         if (_rapTask.RobotStation.StationVariables3.Count > 0 ||
           _rapTask.RobotStation.StationVariables4.Count > 0)
         {
+          if (!tabControl1.TabPages.Contains(tabVariables2))
+          {
+            tabControl1.TabPages.Insert(tabControl1.TabPages.Contains(tabVariables1) ? 2 : 1, tabVariables2);
+          }
+
           tabVariables1.Text = GRM.GetString("TXT_STATION_TAB_VARIABLES1");
 
           if (_panVariables2 == null)
@@ -693,9 +708,6 @@ namespace TpsViewSYMERIA
             if (tabControl1.TabPages[i] == tabVariables2)
             {
               tabControl1.RemoveTabPage(i);
-
-              tabVariables2.Dispose();
-              tabVariables2 = null;
               break;
             }
           }
@@ -874,6 +886,11 @@ namespace TpsViewSYMERIA
               _panSignals.Dispose();
               _panSignals = null;
             }
+            // A tab removed for a task is no longer among the tab control's pages, so the pages
+            // are released here.
+            tabVariables1.Dispose();
+            tabVariables2.Dispose();
+            tabSignals.Dispose();
             if (_frmCycleDataSetting != null)
             {
               _frmCycleDataSetting.Dispose();
