@@ -1,17 +1,21 @@
 /*
  * Stations: enabling and disabling a station from its view (production → station tile), and the
  * rules behind it: the refusal of a malformed stationdata record, the status expressions, the
- * Enabled rule and the search for the station variables.
+ * Enabled rule and the search for the station variables; a station's applications sub-menu.
  */
 using System;
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Helper;
+using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using Xunit;
 
+using CheckBox = System.Windows.Forms.CheckBox;
 using Led = DRAVEVIO.Robotics.Tps.Windows.Forms.Led;
+using MenuItem = DRAVEVIO.Robotics.Tps.Windows.Forms.MenuItem;
 
 namespace TpsViewSYMERIA.Tests
 {
@@ -74,6 +78,26 @@ namespace TpsViewSYMERIA.Tests
 
                 Assert.Equal(false, led.Value);
                 Assert.False(Cell.Field<bool>(Cell.Field<Collection<TpsCtrlStationPanel>>(stations, "_liPanels")[2], "_bEnabled"));
+            });
+        }
+
+        [Fact]
+        public void ApplicationOfTheSubMenuDeactivatesTheViewUntilItCloses()
+        {
+            Cell.Run(cell =>
+            {
+                File.Copy(typeof(StationPanel).Assembly.Location, Path.Combine(cell.Folder, "HOME", "StationPanel.dll"));
+                cell.Edit("RAPID/T_ROB1/MT_CELL.mod", "ST1_APPLICATIONS{1} := [[\"Lathe panel\",\"\",\"LathePanel.dll\",\"DRAVEVIO.Robotics.Tps.LathePanel\",\"LathePanel\"]]",
+                    "ST1_APPLICATIONS{2} := [[\"Chuck\",\"\",\"StationPanel.dll\",\"TpsViewSYMERIA.Tests\",\"StationPanel\"],[\"Door\",\"\",\"StationPanel.dll\",\"TpsViewSYMERIA.Tests\",\"StationPanel\"]]");
+                ViewStationData view = Cell.OpenStation(cell.Start(), 1);
+                Station lathe = Cell.Field<Station>(view, "_theStation");
+                Func<int> subscriptions = () => Cell.Field<EventHandler>(lathe, "StationdataChanged").GetInvocationList().Count(handler => handler.Target == view);
+
+                Cell.Click(Cell.Field<MenuItem>(view, "mnuApplications").MenuItems[1]);
+                Assert.Equal(0, subscriptions());
+                Cell.Field<TpsForm>(lathe.ExternalApps[1], "_frmTpsForm").CloseMe();
+
+                Assert.Equal(1, subscriptions());
             });
         }
 
@@ -195,5 +219,10 @@ namespace TpsViewSYMERIA.Tests
                 Assert.Equal(list4, names(station.StationVariables4));
             });
         }
+    }
+
+    /// <summary>An application that a station hosts in its view: a pendant form with nothing on it.</summary>
+    public class StationPanel : TpsForm
+    {
     }
 }

@@ -592,8 +592,9 @@ namespace TpsViewSYMERIA
         
         /// <summary>
         /// Handles one item of the applications sub-menu. The item's Index, set when the item was
-        /// created, selects the ExternalApps entry. The view is not deactivated here, but
-        /// ExternalApps_ApplicationClosed still calls Activate when the application closes.
+        /// created, selects the ExternalApps entry. As with a single application, the view is
+        /// deactivated while the application is shown; ExternalApps_ApplicationClosed activates it
+        /// again when the application closes, and the catch block when it fails to start.
         /// </summary>
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
         private void mnuExternalApp_Click(object sender, EventArgs e)
@@ -608,6 +609,7 @@ namespace TpsViewSYMERIA
                 {
                     int index = button.Index;
                     appInfo = _theStation.ExternalApps[index].AppInfo;
+                    Deactivate();
                     _theStation.ExternalApps[index].ShowMe(this);
                     // The handler is subscribed only after ShowMe succeeds, and it removes itself
                     // when it runs.
@@ -624,6 +626,7 @@ namespace TpsViewSYMERIA
                     ErrLog.ShowErrorMessage(this, ErrorCategory.Info, "ViewStationData.mnuExternalApp_Click",
                         string.Format(System.Globalization.CultureInfo.InvariantCulture,
                             GRM.GetString("TXT_ERR_START_EXT_APP"), appInfo), ex);
+                    Activate();
                 }
             }
         }
@@ -1230,7 +1233,7 @@ namespace TpsViewSYMERIA
         {
             // Every call adds event subscriptions, so each Activate must be paired with a
             // Deactivate. The constructor calls it, as do ExternalApps_ApplicationClosed and a
-            // failed single-application launch. Both station events share one handler. Panels that
+            // failed application launch. Both station events share one handler. Panels that
             // were never built are null and are skipped. Errors are handled here and not rethrown.
             try
             {
