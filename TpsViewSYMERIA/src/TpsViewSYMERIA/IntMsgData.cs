@@ -422,8 +422,8 @@ namespace TpsViewSYMERIA
         #region Constructor
 
         /// <summary>
-        /// Default instance: type code -1, no icon loaded, and no position list until a record is
-        /// parsed.
+        /// Default instance: type code -1, no icon loaded, and an empty position list until a record
+        /// is parsed.
         /// </summary>
         public HotEditData()
         {
@@ -436,6 +436,7 @@ namespace TpsViewSYMERIA
             _strPosition3 = string.Empty;
             _lngTypeCode = -1;
             _imgIcon = null;
+            _strPositionList = new string[0];
         }
 
         /// <summary>
